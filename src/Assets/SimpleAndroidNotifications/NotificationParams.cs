@@ -1,0 +1,33 @@
+using System;
+using UnityEngine;
+
+namespace Assets.SimpleAndroidNotifications
+{
+	public class NotificationParams
+	{
+		public int Id;
+
+		public TimeSpan Delay;
+
+		public string Title;
+
+		public string Message;
+
+		public string Ticker;
+
+		public NotificationIcon SmallIcon;
+
+		public Color SmallIconColor;
+
+		public string LargeIcon;
+
+		/// <summary>
+		/// Sound, vibration and light default to on, so each must be turned off explicitly.
+		/// </summary>
+		public bool Sound = true;
+        
+		public bool Vibrate = true;
+        
+		public bool Light = true;
+	}
+}

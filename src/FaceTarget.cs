@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class FaceTarget : MonoBehaviour
+{
+	void Start()
+	{
+	}
+
+	void Update()
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+[AttributeUsage(AttributeTargets.Field)]
+public class LayerAttribute : PropertyAttribute
+{
+	public LayerAttribute()
+	{
+		
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class OptimizedRotationGroup : MonoBehaviour
+{
+    /// <summary>
+    /// Key labelling a rotation group.
+    /// </summary>
+    public string key;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Has no behaviour of its own.
+/// </summary>
+public class SplashScreen : MonoBehaviour
+{
+}
