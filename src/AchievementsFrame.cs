@@ -429,7 +429,7 @@ public class AchievementsFrame : ScalingFrame, ILeaderboardSource, IAchievementS
         facebookButtonText.text = Localizer.GetText("social.fb.logout");
         StartCoroutine(RefreshListDueToFBLogin());
 
-        RMAnalyticsHelper.OnSocialLoginConnected("FB", SocialLoginLocation.Leaderboards);
+        RMAnalyticsHelper.OnSocialLoginConnected("FB", SocialLoginLocation.Leaderboards, 0);
 
         // After login the game scene is reloaded with services reset, so this frame does not
         // refresh its own lists.

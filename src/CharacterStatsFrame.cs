@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using Lanretor.Recycler;
 using Characters;
+using NorriZo;
 
 /// <summary>
 /// Stats popup frame that builds the same recycled stat rows as CharacterStatPanel.

@@ -293,7 +293,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 
 	protected virtual void OnCharacterBump(UniversalEvents.BumpEvent evt)
 	{
-		if( evt.type == BumpType.Minor )
+		if( evt.type == UniversalEvents.BumpEvent.BumpType.SideBump )
 		{
 			cameraSmoother.MinorBump();
 			AudioManager.Instance.PlaySFX( AudioId.Bounce );

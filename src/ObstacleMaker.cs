@@ -1,6 +1,5 @@
 using UnityEngine;
 using Lanretor;
-using Obstacle;
 using System.Linq;
 using System.Collections.Generic;
 

@@ -2,7 +2,7 @@ using UnityEngine.Assertions;
 using UnityEngine;
 using Lanretor.Util;
 using Lanretor.Events;
-using GameUI;
+using static GameUI;
 
 public class Teleporter : MonoBehaviour {
     public Transform teleportPoint;

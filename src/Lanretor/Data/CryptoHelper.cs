@@ -24,7 +24,7 @@ namespace Lanretor.Data
 		/// <param name="input">Input.</param>
 		/// <param name="secret">Secret.</param>
 		/// <param name="base64">Base64.</param>
-		public static string Encode (string input, string secret, bool base64)
+		public static string Encode (string input, string secret, bool base64 = true)
 		{
 			// The key is the lowercase hex MD5 of the secret, not the secret itself, so the server
 			// must derive it the same way.

@@ -220,7 +220,7 @@ namespace Lanretor.Data
 
 
         #region Copy
-        public static void CopyFile(DirectoryType srcDir, string srcSubDir, string srcFileName, DirectoryType destDir, string destSubDir, string destFileName, Action<bool, string> resultCallback)
+        public static void CopyFile(DirectoryType srcDir, string srcSubDir, string srcFileName, DirectoryType destDir, string destSubDir, string destFileName, Action<bool, string> resultCallback = null)
 		{
 			
 			srcSubDir = TrimTrailingSlashes(TrimLeadingSlashes(srcSubDir));

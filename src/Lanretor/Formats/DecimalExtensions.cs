@@ -10,7 +10,7 @@ namespace Lanretor.Formats {
 			// Takes the first specific culture whose region uses this currency; the code
 			// comparison ignores case.
 			var culture = (from c in CultureInfo.GetCultures( CultureTypes.SpecificCultures )
-										 let r = new RegionInfo( c.LCID )
+										 let r = new RegionInfo( c.Name )
 										 where r != null && r.ISOCurrencySymbol.ToUpper() == currencyCode.ToUpper()
 										 select c).FirstOrDefault();
 

@@ -189,7 +189,7 @@ namespace Lanretor.UI
         {
             // Escape also maps to the Android hardware back button in Unity, so each active frame
             // receives it every time it is pressed.
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.Escape))
             {
                 DidPressAndroidBack();
             }

@@ -1,6 +1,6 @@
 namespace Lanretor.UI {
 	using UnityEngine;
-    using NorriZo;
+    using global::NorriZo;
 
 	/// <summary>
 	/// On start, pushes each key in keys to RMFrameManager in array order.

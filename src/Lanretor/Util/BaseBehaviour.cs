@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using Object = UnityEngine.Object;
 
 namespace Lanretor.Util {
+	using Input = UnityEngine.Input; // here, not above: "Input" would otherwise be the namespace Lanretor.Input
 	/// <summary>
 	/// A base MonoBehaviour with input polling driven by tasks, and helpers for looking up
 	/// components.

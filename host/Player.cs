@@ -1,0 +1,160 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace NorriZo.Host
+{
+    /// <summary>
+    /// The player's device: registers the scenes as the build settings would, loads the first, and turns each
+    /// action into what the engine sees (touches, keys, contacts, time).
+    /// Actions: click NAME, tap, drag DX, key KEYCODE, contact A B, wait SECONDS, screen, quit.
+    /// </summary>
+    public class Player
+    {
+        public const float FrameTime = 1f / 30f;
+
+        public static Player Start()
+        {
+            EngineLoop.Reset();
+            SceneManager.RegisterScene("Game", () => { });
+            SceneManager.LoadScene("Game");
+            Player player = new Player();
+            player.Wait(FrameTime);
+            return player;
+        }
+
+        /// <summary>Runs one action line; false when the player quits.</summary>
+        public bool Do(string line)
+        {
+            string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                return true;
+            }
+            switch (words[0])
+            {
+                case "click":
+                    Say(Click(string.Join(" ", words.Skip(1))) ? null : "no active button named " + string.Join(" ", words.Skip(1)));
+                    break;
+                case "tap":
+                    Tap();
+                    break;
+                case "drag":
+                    Drag(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    break;
+                case "key":
+                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                    Wait(FrameTime);
+                    break;
+                case "contact":
+                    Say(Contact(words[1], words[2]) ? null : "no active objects named " + words[1] + " and " + words[2]);
+                    break;
+                case "wait":
+                    Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    break;
+                case "screen":
+                    Console.Write(Screen());
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    Say("unknown action: " + words[0]);
+                    break;
+            }
+            return true;
+        }
+
+        public void Quit()
+        {
+            Wait(FrameTime);
+        }
+
+        /// <summary>Runs the player loop for the given seconds of real time.</summary>
+        public void Wait(float seconds)
+        {
+            for (float t = 0f; t < seconds; t += FrameTime)
+            {
+                EngineLoop.Frame(FrameTime);
+            }
+        }
+
+        public bool Click(string name)
+        {
+            foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
+            {
+                if (button.gameObject.name == name && button.Press())
+                {
+                    Wait(FrameTime);
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public void Tap()
+        {
+            Vector2 at = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+            Touch(TouchPhase.Began, at, Vector2.zero);
+            Touch(TouchPhase.Ended, at, Vector2.zero);
+        }
+
+        public void Drag(float dx)
+        {
+            Vector2 at = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+            Touch(TouchPhase.Began, at, Vector2.zero);
+            const int steps = 5;
+            Vector2 step = new Vector2(dx / steps, 0f);
+            for (int i = 0; i < steps; i++)
+            {
+                at += step;
+                Touch(TouchPhase.Moved, at, step);
+            }
+            Touch(TouchPhase.Ended, at, Vector2.zero);
+        }
+
+        void Touch(TouchPhase phase, Vector2 position, Vector2 delta)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = position, rawPosition = position, deltaPosition = delta, deltaTime = FrameTime, tapCount = 1 });
+            Wait(FrameTime);
+        }
+
+        public bool Contact(string a, string b)
+        {
+            GameObject first = GameObject.Find(a);
+            GameObject second = GameObject.Find(b);
+            if (first == null || second == null)
+            {
+                return false;
+            }
+            PhysicsContacts.Trigger(first, second);
+            Wait(FrameTime);
+            return true;
+        }
+
+        /// <summary>The active objects that show text, and the texts.</summary>
+        public string Screen()
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
+            {
+                if (!string.IsNullOrEmpty(text.text))
+                {
+                    sb.Append("  ").Append(text.gameObject.name).Append(": ").Append(text.text).Append('\n');
+                }
+            }
+            return sb.ToString();
+        }
+
+        static void Say(string message)
+        {
+            if (message != null)
+            {
+                Console.WriteLine(message);
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Lanretor.Data
+{
+    /// <summary>
+    /// Where FileHelper keeps a file: Application.persistentDataPath or temporaryCachePath.
+    /// </summary>
+    public enum DirectoryType
+    {
+        PersistentData,
+        TemporaryCache
+    }
+}

@@ -1,0 +1,9 @@
+namespace Stats
+{
+    public enum DailyQuestDifficulty
+    {
+        EASY,
+        MEDIUM,
+        HARD
+    }
+}
