@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's Color (plain: RGBA floats, the named colors src uses, Lerp, Vector4 conversions).
+// Stand-in for UnityEngine's Color (plain: RGBA floats, the named colors src uses, Lerp, Vector4 conversions)
+// and ColorUtility's RGBA hex text.
 using System;
 using System.Globalization;
 
@@ -46,6 +47,20 @@ namespace UnityEngine
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+        }
+    }
+
+    public static class ColorUtility
+    {
+        /// <summary>"RRGGBBAA" in upper-case hex, each channel clamped to 0..1 and rounded to a byte.</summary>
+        public static string ToHtmlStringRGBA(Color color)
+        {
+            return Hex(color.r) + Hex(color.g) + Hex(color.b) + Hex(color.a);
+        }
+
+        private static string Hex(float channel)
+        {
+            return ((int)Math.Round(Math.Clamp(channel, 0f, 1f) * 255f)).ToString("X2", CultureInfo.InvariantCulture);
         }
     }
 }

@@ -130,6 +130,11 @@ namespace UnityEngine
             return Deliver(a, b, "OnCollisionEnter", false);
         }
 
+        public static bool CollideExit(GameObject a, GameObject b)
+        {
+            return Deliver(a, b, "OnCollisionExit", false);
+        }
+
         private static bool Deliver(GameObject a, GameObject b, string message, bool trigger)
         {
             Collider ca = ColliderOf(a);

@@ -1,0 +1,8 @@
+/// <summary>
+/// How a row of the character stats panel shows its value.
+/// </summary>
+public enum CharacterStatMode
+{
+    Stars,
+    Number
+}

@@ -1,0 +1,11 @@
+namespace Daldedor.Powerups
+{
+    public enum PowerupType
+    {
+        CoinMagnet,
+        CoinShower,
+        ExtraLife,
+        SlowMotion,
+        SpeedBoost
+    }
+}

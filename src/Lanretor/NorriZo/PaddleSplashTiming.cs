@@ -1,0 +1,11 @@
+namespace Lanretor.NorriZo
+{
+    /// <summary>
+    /// Whether a paddle splashes when it enters the water or when it leaves it.
+    /// </summary>
+    public enum PaddleSplashTiming
+    {
+        OnEnter,
+        OnExit
+    }
+}

@@ -1,0 +1,7 @@
+public enum TrickDirection
+{
+    Up,
+    Down,
+    Left,
+    Right
+}
