@@ -272,14 +272,18 @@ namespace Lanretor.Monetization
 
 		void UnlockCharacter(string characterKey, UnlockMethod method)
 		{
-			// TODO h9 API
-			RMAnalyticsHelper.OnCharacterUnlocked(characterKey, method);
+			if (PlayerDataManager.Instance.UnlockCharacter(characterKey))
+			{
+				RMAnalyticsHelper.OnCharacterUnlocked(characterKey, method);
+			}
 		}
 
 		void UnlockSkin(string characterKey, string skinKey, UnlockMethod method)
 		{
-			// TODO h9 API
-			RMAnalyticsHelper.OnSkinUnlocked(characterKey, skinKey, method);
+			if (PlayerDataManager.Instance.UnlockCharacterSkin(characterKey, skinKey))
+			{
+				RMAnalyticsHelper.OnSkinUnlocked(characterKey, skinKey, method);
+			}
 		}
 	}
 }
