@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Lanretor.UI;
 
 namespace NorriZo.Host
 {
@@ -20,8 +22,8 @@ namespace NorriZo.Host
         public static Player Start()
         {
             EngineLoop.Reset();
-            SceneManager.RegisterScene("Game", () => { });
-            SceneManager.LoadScene("Game");
+            GameScene.Register();
+            SceneManager.LoadScene(GameScene.Name);
             Player player = new Player();
             player.Wait(FrameTime);
             return player;
@@ -135,16 +137,28 @@ namespace NorriZo.Host
             return true;
         }
 
-        /// <summary>The active objects that show text, and the texts.</summary>
+        /// <summary>
+        /// The open frames (RMFrameManager's stack, bottom to top, by id) with the texts each shows, then the
+        /// texts shown outside the frames (the loading screen ...).
+        /// </summary>
         public string Screen()
         {
             StringBuilder sb = new StringBuilder();
-            foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
+            List<Text> texts = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => !string.IsNullOrEmpty(t.text)).ToList();
+            RMFrameManager frames = RMFrameManager.Instance;
+            for (int i = frames == null ? -1 : frames.FrameCount() - 1; i >= 0; i--)
             {
-                if (!string.IsNullOrEmpty(text.text))
+                Frame frame = frames.FrameFromTop(i);
+                sb.Append('[').Append(frame.Identifier).Append(']').Append(frame.gameObject.activeInHierarchy ? "" : " (minimized)").Append('\n');
+                foreach (Text text in texts.Where(t => t.GetComponentInParent<Frame>() == frame).ToList())
                 {
                     sb.Append("  ").Append(text.gameObject.name).Append(": ").Append(text.text).Append('\n');
+                    texts.Remove(text);
                 }
+            }
+            foreach (Text text in texts)
+            {
+                sb.Append(text.gameObject.name).Append(": ").Append(text.text).Append('\n');
             }
             return sb.ToString();
         }

@@ -1,7 +1,6 @@
 using System;
-using System.Collections.Generic;
+using System.Collections;
 using Common.Audio;
-using Lanretor.Data;
 using Lanretor.Events;
 using Lanretor.PlayFab;
 using Lanretor.Util;
@@ -15,8 +14,9 @@ using uPromise;
 /// <summary>
 /// The root of the "Game" scene. It boots the game behind the loading screen (game data, the save,
 /// the PlayFab login and sync), opens the first frame, raises LoadingScreenEnded, and reloads the
-/// scene when a ReloadGameScene event asks for it. It must wake after the scene's managers (last in
-/// the script execution order), because its Awake loads the save that their Start methods read.
+/// scene when a ReloadGameScene event asks for it. In the script execution order it wakes after the
+/// managers and before the run's objects: its Awake registers the game data and loads the save that
+/// they read.
 /// </summary>
 public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
 {
@@ -31,7 +31,7 @@ public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
     private static UniversalEvents.ReloadGameScene reloadRequest;
 
     private readonly Deferred syncDeferred = new Deferred();
-    private string userDataBeforeSync;
+    private RMPlayerInfo playerInfoBeforeSync;
 
     private void Awake()
     {
@@ -46,7 +46,7 @@ public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
         syncManager.Init();
         if (!syncManager.IsInitialized)
         {
-            userDataBeforeSync = UserData();
+            playerInfoBeforeSync = SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PlayerInfo;
         }
     }
 
@@ -69,23 +69,25 @@ public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
         }
     }
 
-    private void Start()
+    private IEnumerator Start()
     {
         UniversalEvents.ReloadGameScene request = reloadRequest;
         reloadRequest = null;
 
         if (request != null && request.autoPlay)
         {
-            // Straight into a new run; the sync goes on behind it.
+            // Straight into a new run, once the game manager has placed the boat (in its Start); the
+            // sync goes on behind it.
+            yield return null;
             SingletonBehaviour<GameManager>.Instance.QuickReplay();
-            return;
+            yield break;
         }
         if (request != null && !request.resetGameServices)
         {
             // Back from a run: the menu opens at once and the sync goes on behind it.
             OpenFirstFrame();
             SingletonBehaviour<EventManager>.Instance.TriggerEvent(new UniversalEvents.LoadingScreenEnded());
-            return;
+            yield break;
         }
 
         // First start, or the services were reset (a Facebook login or logout): the player waits
@@ -120,21 +122,14 @@ public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
 
     private void DidSync(PlayFabSyncManager syncManager)
     {
-        // When the cloud copy was taken in, what the managers read at Start is out of date.
-        if (userDataBeforeSync != null && userDataBeforeSync != UserData())
+        // Taking in the cloud copy (or another account's data) replaces the player's info, and what the
+        // managers read at Start is out of date.
+        if (playerInfoBeforeSync != null && playerInfoBeforeSync != SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PlayerInfo)
         {
             StatManager.Instance.Reset();
             SingletonBehaviour<GameManager>.Instance.ResetGame();
         }
         syncDeferred.Resolve();
-    }
-
-    private string UserData()
-    {
-        PlayFabSyncManager syncManager = SingletonBehaviour<PlayFabSyncManager>.Instance;
-        Dictionary<string, string> userData = ((PlayFabData)DataManager.Instance.GetSaveData(syncManager.saveDataSlot)).GetUserData();
-        userData.Remove("Metadata");
-        return CryptoHelper.Format(userData);
     }
 
     public void ResolveConflict(PlayFabData localData, PlayFabData cloudData, Action<PlayFabSyncResolution> resolution)

@@ -1,0 +1,185 @@
+using Common.Audio;
+using Daldedor.MapGeneration;
+using Lanretor.Ads;
+using Lanretor.Analytics;
+using Lanretor.Config;
+using Lanretor.Data;
+using Lanretor.Events;
+using Lanretor.Input;
+using Lanretor.Monetization;
+using Lanretor.Network;
+using Lanretor.PlayFab;
+using Lanretor.Recycler;
+using Lanretor.Social;
+using Lanretor.UI;
+using Notifications;
+using Stats;
+using Tutorial;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace NorriZo.Host
+{
+    /// <summary>
+    /// The "Game" scene: its managers and scene objects with their inspector values, in the order they wake (the
+    /// script execution order: the camera before the input manager, the managers, then GameSceneRoot, which
+    /// registers the game data and loads the save, then the run). The assets and prefabs are made once per
+    /// start, with the first scene.
+    /// </summary>
+    public static class GameScene
+    {
+        public const string Name = "Game";
+
+        static FrameList frameList;
+
+        public static void Register()
+        {
+            frameList = null;
+            SceneManager.RegisterScene(Name, BuildScene);
+        }
+
+        static void BuildScene()
+        {
+            Camera camera = Build.Scene<Camera>("Main Camera");
+            camera.gameObject.tag = "MainCamera";
+
+            Build.Scene<EventManager>("EventManager");
+            RMFrameManager frameManager = Build.Scene<RMFrameManager>("RMFrameManager");
+            if (frameList == null)
+            {
+                Assets.Load();
+                frameList = Frames.Load(frameManager);
+            }
+            frameManager.frameList = frameList;
+
+            Build.Scene<SharedConfiguration>("SharedConfiguration");
+            DataManager dataManager = Build.Scene<DataManager>("DataManager");
+            dataManager.dataFiles = Build.List(new DataFile { fileName = "PlayerData.dat", directory = "Save", type = "PlayerData", version = "1" });
+            GameDataManager gameDataManager = Build.Scene<GameDataManager>("GameDataManager");
+            Build.Scene<RivrDataManager>("RivrDataManager");
+            Build.Scene<GachaManager>("GachaManager");
+            Build.Scene<PlayerDataManager>("PlayerDataManager");
+            Build.Scene<StatManager>("StatManager");
+            Build.Scene<InputManager>("InputManager");
+            Build.Scene<AudioManager>("AudioManager");
+            Build.Scene<ObjectRecycler>("ObjectRecycler").lists = Build.List(Assets.Get<RecyclableList>());
+            Banners();
+            Build.Scene<DailyQuestNotificationHandler>("DailyQuestNotificationHandler");
+            TutorialManager tutorialManager = Build.Scene<TutorialManager>("TutorialManager");
+            tutorialManager.ingameTutorial = Assets.Get<TutorialData>("tutorial.ingame");
+            tutorialManager.gachaTutorial = Assets.Get<TutorialData>("tutorial.gacha");
+            tutorialManager.rivrTutorial = Assets.Get<TutorialData>("tutorial.rivr");
+            tutorialManager.cutout = Build.Child<TutorialCutout>(tutorialManager.transform, "Cutout");
+            tutorialManager.cutout.material = new Material(Shader.Find("UI/TutorialCutout"));
+            tutorialManager.tapButton.onClick.AddPersistentListener(tutorialManager, "DidTap");
+
+            FacebookManager facebookManager = Build.Scene<FacebookManager>("FacebookManager");
+            PurchaseManager purchaseManager = Build.Scene<PurchaseManager>("PurchaseManager");
+            Build.Scene<PurchaseReceiver>("PurchaseReceiver");
+            PlayFabManager playFabManager = Build.Scene<PlayFabManager>("PlayFabManager");
+            playFabManager.facebookManager = facebookManager;
+            playFabManager.purchaseManager = purchaseManager;
+            GameObject sync = Build.Object("PlayFabSyncManager");
+            sync.AddComponent<InternetReachabilityVerifier>();
+            // GameSceneRoot starts the sync once the game data is registered.
+            Build.Add<PlayFabSyncManager>(sync, false).initOnStart = false;
+            GameObject gifts = Build.Object("PlayFabGiftManager");
+            gifts.AddComponent<InternetReachabilityVerifier>();
+            Build.Add<PlayFabGiftManager>(gifts, false);
+            Build.Scene<PlayFabPromoManager>("PlayFabPromoManager");
+            Build.Scene<DeltaDNAManager>("DeltaDNAManager");
+            Build.Scene<DeltaDNAAdManager>("DeltaDNAAdManager");
+            Build.Scene<LeaderboardManager>("LeaderboardManager");
+            Build.Scene<RMGiftManager>("RMGiftManager");
+            Build.Scene<RMPromoManager>("RMPromoManager");
+            Build.Scene<RMFBManager>("RMFBManager");
+            Build.Scene<NetworkManager>("NetworkManager");
+
+            Build.Set(frameManager, "loader", Build.Child<LoadingScreen>(frameManager.transform, "Loader"));
+            Build.Set(frameManager, "loadingScreenPrefab", Frames.LoadingScreen);
+            LoadingSceneRoot loading = Loading();
+            Build.Set(Build.Scene<CoinBurstSpawner>("CoinBurstSpawner"), "_coinRewardBurst", Build.Child<CoinRewardBurst>(camera.transform, "CoinRewardBurst"));
+            Build.Scene<InitialChecker>("InitialChecker");
+
+            GameSceneRoot root = Build.Scene<GameSceneRoot>("GameSceneRoot");
+            Build.Set(root, "gameDataManager", gameDataManager);
+            Build.Set(root, "loadingSceneRoot", loading);
+
+            Run(camera);
+        }
+
+        /// <summary>
+        /// The progress banners: one banner template per kind; the animator sends the end of the hide
+        /// animation (the banners are shown at once).
+        /// </summary>
+        static void Banners()
+        {
+            GameObject go = Build.Object("NotificationManager");
+            Animator animator = go.AddComponent<Animator>();
+            animator.AddEvent("Hide", 0.5f, "OnAnimationHideEnd");
+            NotificationManager notifications = Build.Add<NotificationManager>(go, false);
+            Build.Set(notifications, "_animation", animator);
+            Build.Set(notifications, "_notificationData", Build.List(
+                Banner(NotificationType.ACHIEVEMENT, Build.Prefab<Notifications.Frames.AchievementNotifItem>("AchievementBanner")),
+                Banner(NotificationType.DAILY_QUEST, Build.Prefab<Notifications.Frames.DailyQuestNotifItem>("DailyQuestBanner"))));
+        }
+
+        static NotificationData Banner(NotificationType type, Notifications.Frames.NotificationItemFrame template)
+        {
+            object data = new NotificationData();
+            Build.Set(data, "_type", type);
+            Build.Set(data, "_framePrefab", template);
+            return (NotificationData)data;
+        }
+
+        /// <summary>
+        /// The loading screen: its animator sends the end of the show and hide animations.
+        /// </summary>
+        static LoadingSceneRoot Loading()
+        {
+            GameObject go = Build.Object("LoadingSceneRoot");
+            Animator animator = go.AddComponent<Animator>();
+            animator.AddEvent("Show", 0.5f, "OnLoadingShowAnimationEnd");
+            animator.AddEvent("Hide", 0.5f, "OnLoadingHideAnimationEnd");
+            LoadingSceneRoot loading = Build.Add<LoadingSceneRoot>(go, false);
+            Build.Set(loading, "loadingAnimator", animator);
+            // The texts lie on the overlay.
+            Transform overlay = Build.Get<GameObject>(loading, "bgOverlay").transform;
+            foreach (string text in new[] { "loadingLog", "loadingTooltip", "playFabID", "gameVersion" })
+            {
+                Build.Get<Component>(loading, text).transform.SetParent(overlay, false);
+            }
+            return loading;
+        }
+
+        /// <summary>
+        /// The run's objects: the game manager with the river (map slice manager), the shark, the trick bar,
+        /// the intro animator and the points a run starts from.
+        /// </summary>
+        static void Run(Camera camera)
+        {
+            // The river wakes first: the game manager's reset state loads its pattern.
+            MapSliceManager river = Build.Scene<MapSliceManager>("MapSliceManager");
+            river.spawnAheadDistance = 120f;
+            river.spawnBehindDistance = 60f;
+            Build.Set(river, "animator", Build.Child<MapCurveAnimator>(river.transform, "MapCurveAnimator"));
+            GameObject go = Build.Object("GameManager");
+            ChaserGameManager game = go.AddComponent<ChaserGameManager>();
+            game.mapSliceManager = river;
+            Build.Set(game.mapSliceManager, "defaultPatternKey", "default");
+            game.defaultPatternKey = "default";
+            game.speedTiers = Build.List(new SpeedTier { minimumSpeed = 0f, speedForce = 1f });
+            game.chaser = Build.Child<Chaser>(go.transform, "Shark");
+            game.trickBar = Build.Child<TrickBar>(go.transform, "TrickBar");
+            game.trickBar.gameObject.AddComponent<PositionCopierXYZ>();
+            game.trickBar.gameObject.AddComponent<LookAt>();
+            GameObject intro = Build.Object("IntroAnimator", go.transform);
+            game.introAnimator = intro.AddComponent<Animator>();
+            Build.Fill(intro.AddComponent<TransformSetter>(), true);
+            game.cameraSmoother = Build.Add<SmoothCamera2D>(camera.gameObject, true);
+            game.cameraRotater = Build.Add<RotateCamera3D>(camera.gameObject, true);
+            game.saver = Build.Child<ImageSaver>(go.transform, "ImageSaver");
+            Build.Fill(game, false);
+        }
+    }
+}
