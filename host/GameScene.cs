@@ -62,7 +62,7 @@ namespace NorriZo.Host
             Build.Scene<StatManager>("StatManager");
             Build.Scene<InputManager>("InputManager");
             Build.Scene<AudioManager>("AudioManager");
-            Build.Scene<ObjectRecycler>("ObjectRecycler").lists = Build.List(Assets.Get<RecyclableList>());
+            Build.Scene<ObjectRecycler>("ObjectRecycler").lists = Build.List(Assets.Get<RecyclableList>(), Assets.Get<RecyclableList>("pools.run"));
             Banners();
             Build.Scene<DailyQuestNotificationHandler>("DailyQuestNotificationHandler");
             TutorialManager tutorialManager = Build.Scene<TutorialManager>("TutorialManager");
@@ -72,24 +72,18 @@ namespace NorriZo.Host
             tutorialManager.cutout = Build.Child<TutorialCutout>(tutorialManager.transform, "Cutout");
             tutorialManager.cutout.material = new Material(Shader.Find("UI/TutorialCutout"));
             tutorialManager.tapButton.onClick.AddPersistentListener(tutorialManager, "DidTap");
+            // The tap button is hidden until a tutorial's ACTIVATE_TAP shows it.
+            tutorialManager.tapButton.gameObject.SetActive(false);
 
-            FacebookManager facebookManager = Build.Scene<FacebookManager>("FacebookManager");
-            PurchaseManager purchaseManager = Build.Scene<PurchaseManager>("PurchaseManager");
-            Build.Scene<PurchaseReceiver>("PurchaseReceiver");
-            PlayFabManager playFabManager = Build.Scene<PlayFabManager>("PlayFabManager");
-            playFabManager.facebookManager = facebookManager;
-            playFabManager.purchaseManager = purchaseManager;
-            GameObject sync = Build.Object("PlayFabSyncManager");
-            sync.AddComponent<InternetReachabilityVerifier>();
             // GameSceneRoot starts the sync once the game data is registered.
-            Build.Add<PlayFabSyncManager>(sync, false).initOnStart = false;
-            GameObject gifts = Build.Object("PlayFabGiftManager");
-            gifts.AddComponent<InternetReachabilityVerifier>();
-            Build.Add<PlayFabGiftManager>(gifts, false);
+            Online().initOnStart = false;
+            Build.Scene<PurchaseReceiver>("PurchaseReceiver");
             Build.Scene<PlayFabPromoManager>("PlayFabPromoManager");
             Build.Scene<DeltaDNAManager>("DeltaDNAManager");
             Build.Scene<DeltaDNAAdManager>("DeltaDNAAdManager");
-            Build.Scene<LeaderboardManager>("LeaderboardManager");
+            LeaderboardManager leaderboards = Build.Scene<LeaderboardManager>("LeaderboardManager");
+            leaderboards.leaderboardListFriends = Build.List<PlayFab.ClientModels.PlayerLeaderboardEntry>();
+            leaderboards.leaderboardListGlobal = Build.List<PlayFab.ClientModels.PlayerLeaderboardEntry>();
             Build.Scene<RMGiftManager>("RMGiftManager");
             Build.Scene<RMPromoManager>("RMPromoManager");
             Build.Scene<RMFBManager>("RMFBManager");
@@ -106,22 +100,46 @@ namespace NorriZo.Host
             Build.Set(root, "loadingSceneRoot", loading);
 
             Run(camera);
+            DemoScene.GachaTester();
         }
 
         /// <summary>
-        /// The progress banners: one banner template per kind; the animator sends the end of the hide
-        /// animation (the banners are shown at once).
+        /// The online managers that the Game scene and the demo scene share: Facebook, the store, PlayFab, its
+        /// save sync and its gifts (each of these two with its reachability check). Returns the sync manager.
+        /// </summary>
+        public static PlayFabSyncManager Online()
+        {
+            FacebookManager facebookManager = Build.Scene<FacebookManager>("FacebookManager");
+            PurchaseManager purchaseManager = Build.Scene<PurchaseManager>("PurchaseManager");
+            PlayFabManager playFabManager = Build.Scene<PlayFabManager>("PlayFabManager");
+            playFabManager.facebookManager = facebookManager;
+            playFabManager.purchaseManager = purchaseManager;
+            GameObject sync = Build.Object("PlayFabSyncManager");
+            sync.AddComponent<InternetReachabilityVerifier>();
+            PlayFabSyncManager syncManager = Build.Add<PlayFabSyncManager>(sync, false);
+            GameObject gifts = Build.Object("PlayFabGiftManager");
+            gifts.AddComponent<InternetReachabilityVerifier>();
+            Build.Add<PlayFabGiftManager>(gifts, false);
+            return syncManager;
+        }
+
+        /// <summary>
+        /// The progress banners: one banner template per kind; the animator sends the end of the show
+        /// animation (its int "Show" is the count of banners) and of the hide animation.
         /// </summary>
         static void Banners()
         {
             GameObject go = Build.Object("NotificationManager");
             Animator animator = go.AddComponent<Animator>();
+            animator.AddEvent("Show", 0.5f, "OnAnimationShowEnd");
             animator.AddEvent("Hide", 0.5f, "OnAnimationHideEnd");
             NotificationManager notifications = Build.Add<NotificationManager>(go, false);
             Build.Set(notifications, "_animation", animator);
+            Notifications.Frames.DailyQuestNotifItem quest = Build.Prefab<Notifications.Frames.DailyQuestNotifItem>("DailyQuestBanner");
+            Build.Set(Build.Get<RivrUpgradeProgressBar>(quest, "_progressBar"), "localizedKey", "quests.complete");
             Build.Set(notifications, "_notificationData", Build.List(
                 Banner(NotificationType.ACHIEVEMENT, Build.Prefab<Notifications.Frames.AchievementNotifItem>("AchievementBanner")),
-                Banner(NotificationType.DAILY_QUEST, Build.Prefab<Notifications.Frames.DailyQuestNotifItem>("DailyQuestBanner"))));
+                Banner(NotificationType.DAILY_QUEST, quest)));
         }
 
         static NotificationData Banner(NotificationType type, Notifications.Frames.NotificationItemFrame template)
@@ -173,13 +191,14 @@ namespace NorriZo.Host
             game.trickBar = Build.Child<TrickBar>(go.transform, "TrickBar");
             game.trickBar.gameObject.AddComponent<PositionCopierXYZ>();
             game.trickBar.gameObject.AddComponent<LookAt>();
-            GameObject intro = Build.Object("IntroAnimator", go.transform);
-            game.introAnimator = intro.AddComponent<Animator>();
-            Build.Fill(intro.AddComponent<TransformSetter>(), true);
+            // The intro animation's events (DidFinishIntro ...) go to the game manager on the same object.
+            game.introAnimator = go.AddComponent<Animator>();
+            Build.Fill(go.AddComponent<TransformSetter>(), true);
             game.cameraSmoother = Build.Add<SmoothCamera2D>(camera.gameObject, true);
             game.cameraRotater = Build.Add<RotateCamera3D>(camera.gameObject, true);
             game.saver = Build.Child<ImageSaver>(go.transform, "ImageSaver");
             Build.Fill(game, false);
+            River.Scene(game, camera);
         }
     }
 }

@@ -13,17 +13,21 @@ namespace NorriZo.Host
     /// <summary>
     /// The player's device: registers the scenes as the build settings would, loads the first, and turns each
     /// action into what the engine sees (touches, keys, contacts, time).
-    /// Actions: click NAME, tap, drag DX, key KEYCODE, contact A B, wait SECONDS, screen, quit.
+    /// Actions: click NAME (a button's object name or CalvoniaButton key), tap, drag DX, key KEYCODE, contact A B, wait SECONDS, screen, events, quit.
     /// </summary>
     public class Player
     {
         public const float FrameTime = 1f / 30f;
 
-        public static Player Start()
+        /// <summary>Starts the game (or the scene named, e.g. the demo scene) on a fresh engine.</summary>
+        public static Player Start(string scene = GameScene.Name)
         {
             EngineLoop.Reset();
+            // A new start of the app: the services' answers to the last one are not delivered.
+            StandIns.ServiceStandIns.NewStart();
             GameScene.Register();
-            SceneManager.LoadScene(GameScene.Name);
+            DemoScene.Register();
+            SceneManager.LoadScene(scene);
             Player player = new Player();
             player.Wait(FrameTime);
             return player;
@@ -61,6 +65,9 @@ namespace NorriZo.Host
                 case "screen":
                     Console.Write(Screen());
                     break;
+                case "events":
+                    Console.Write(Events());
+                    break;
                 case "quit":
                     return false;
                 default:
@@ -88,7 +95,7 @@ namespace NorriZo.Host
         {
             foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
             {
-                if (button.gameObject.name == name && button.Press())
+                if ((button.gameObject.name == name || (button is CalvoniaButton && ((CalvoniaButton)button).buttonKey == name)) && button.Press())
                 {
                     Wait(FrameTime);
                     return true;
@@ -132,8 +139,21 @@ namespace NorriZo.Host
             {
                 return false;
             }
-            PhysicsContacts.Trigger(first, second);
+            // A touch: the bodies meet (a trigger or a collision, as their colliders are), and part the next frame.
+            bool trigger = first.GetComponent<Collider>().isTrigger || second.GetComponent<Collider>().isTrigger;
+            PhysicsContacts.Touch(first, second);
             Wait(FrameTime);
+            if (first != null && second != null)
+            {
+                if (trigger)
+                {
+                    PhysicsContacts.TriggerExit(first, second);
+                }
+                else
+                {
+                    PhysicsContacts.CollideExit(first, second);
+                }
+            }
             return true;
         }
 
@@ -161,6 +181,33 @@ namespace NorriZo.Host
                 sb.Append(text.gameObject.name).Append(": ").Append(text.text).Append('\n');
             }
             return sb.ToString();
+        }
+
+        /// <summary>
+        /// The analytics events recorded so far, oldest first: DeltaDNA's ("ddna NAME {params}"), then Facebook's
+        /// app events and purchases ("fb ...").
+        /// </summary>
+        public static string Events()
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (DeltaDNA.RecordedEvent e in DeltaDNA.DDNA.RecordedEvents)
+            {
+                sb.Append("ddna ").Append(e).Append('\n');
+            }
+            foreach (Facebook.Unity.RecordedAppEvent e in Facebook.Unity.FB.RecordedAppEvents)
+            {
+                sb.Append("fb ").Append(e.Name).Append(' ').Append(Format(e.Parameters)).Append('\n');
+            }
+            foreach (Facebook.Unity.RecordedPurchase e in Facebook.Unity.FB.RecordedPurchases)
+            {
+                sb.Append("fb purchase ").Append(e.Amount.ToString(CultureInfo.InvariantCulture)).Append(' ').Append(e.Currency).Append(' ').Append(Format(e.Parameters)).Append('\n');
+            }
+            return sb.ToString();
+        }
+
+        static string Format(Dictionary<string, object> parameters)
+        {
+            return parameters == null ? "{}" : "{" + string.Join(", ", parameters.Select(p => p.Key + "=" + Convert.ToString(p.Value, CultureInfo.InvariantCulture))) + "}";
         }
 
         static void Say(string message)

@@ -11,7 +11,8 @@ namespace NorriZo.Host
     {
         public static int Main(string[] args)
         {
-            Player player = Player.Start();
+            // "demo" starts the studio's demo scene instead of the game.
+            Player player = args.Length > 0 && args[0] == "demo" ? Player.Start(DemoScene.Name) : Player.Start();
             string line;
             while ((line = Console.In.ReadLine()) != null)
             {

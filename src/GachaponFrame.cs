@@ -58,6 +58,8 @@ public class GachaponFrame : ScalingFrame {
 	[SerializeField]
 	private ParticleSystem 			characterParticles;
 	private List <CharacterSkinRarityItem> prizesList = new List<CharacterSkinRarityItem>();
+	// Per prize of prizesList: whether it is a character, and whether it is a duplicate.
+	private List <bool[]> prizeRolls = new List<bool[]>();
 
 	[SerializeField]
 	private UnityEvent 				resetEvents;
@@ -93,6 +95,7 @@ public class GachaponFrame : ScalingFrame {
 	[SerializeField]
 	private GameObject piggyPanel;
 	private Animator piggyAnimator;
+	private Coroutine hidePiggyRoutine;
 	[SerializeField]
 	private Text piggyCoinText;
 
@@ -230,7 +233,7 @@ public class GachaponFrame : ScalingFrame {
 		gachaponPurchasedData.skinID = skin.skinKey;
 		gachaponPurchasedData.skinRarity = RarityClass.FromCharacterRarity(skin.rarity);
 		gachaponPurchasedData.isDuplicate = isDuplicate;
-		gachaponPurchasedData.coinsReceived = isDuplicate ? 0 : Balance.GachaDuplicatePiggyBank(prize.rarity);
+		gachaponPurchasedData.coinsReceived = isDuplicate ? Balance.GachaDuplicatePiggyBank(prize.rarity) : 0;
 		gachaponPurchasedData.coinsSpent = Balance.GACHAPON_COST;
 		gachaponPurchasedData.coins = (int)SingletonBehaviour<PlayerDataManager>.Instance.GetCoins();
 		gachaponPurchasedData.iapsPurchased = SingletonBehaviour<PlayerDataManager>.Instance.GetInAppsBoughtQuantity();
@@ -370,6 +373,7 @@ public class GachaponFrame : ScalingFrame {
 				var character = randomizer.GetRandomCharacter(characterRarity);
 				var isDuplicate = SingletonBehaviour<PlayerDataManager>.Instance.SetcharacterGachaponed(character.characterKey, true, characterRarity);
 				prizesList.Add(character);
+				prizeRolls.Add(new[] { true, isDuplicate });
 			}
 			else
 			{
@@ -377,6 +381,7 @@ public class GachaponFrame : ScalingFrame {
 				var isDuplicate = SingletonBehaviour<PlayerDataManager>.Instance.SetAccessoryGachaponed(accessory.characterKey, accessory.skinKey, characterRarity);
 				SingletonBehaviour<PlayerDataManager>.Instance.SetEquippedAccessoryForCharacterKey(accessory.characterKey, accessory.skinKey);
 				prizesList.Add(accessory);
+				prizeRolls.Add(new[] { false, isDuplicate });
 			}
 
 			if (SingletonBehaviour<GachaManager>.Instance.GetGachapons() > 0)
@@ -480,6 +485,8 @@ public class GachaponFrame : ScalingFrame {
 		// gachaIndex is read here and then post-incremented on the next line, so after this call
 		// it points at the next prize to show. HasNextGachaToShow and the gachaIndex > 1 check in
 		// MachineAnim both rely on that.
+		didRollCharacter = prizeRolls[gachaIndex][0];
+		didRollDuplicate = prizeRolls[gachaIndex][1];
 		prizeRarity = prizesList[gachaIndex].rarity;
 		prize = prizesList[gachaIndex++];
 
@@ -778,9 +785,9 @@ public class GachaponFrame : ScalingFrame {
 			if (didRollDuplicate)
 			{
 				StartCoroutine(PiggyCoinGain(Balance.GachaDuplicatePiggyBank(prizeRarity)));
-				StopCoroutine("HidePiggyPanel");
+				if (hidePiggyRoutine != null) StopCoroutine(hidePiggyRoutine);
 				piggyPanel.SetActive(true);
-				StartCoroutine(HidePiggyPanel(Balance.GachaDuplicatePiggyBank(prizeRarity)));
+				hidePiggyRoutine = StartCoroutine(HidePiggyPanel(Balance.GachaDuplicatePiggyBank(prizeRarity)));
 			}
 			
 			// glow effects

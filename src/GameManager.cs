@@ -116,8 +116,8 @@ public class GameManager : SingletonBehaviour<GameManager> {
 
 	public float CurrentDistance
 	{
-		// The reported distance includes the offset carried over from a continue or restart.
-		get { return _currentDistance + _currentDistanceOffset; }
+		// UpdateDistance already adds the offset carried over from a continue.
+		get { return _currentDistance; }
 	}
 
 	public int CurrentBestScore

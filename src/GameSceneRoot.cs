@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Common.Audio;
 using Lanretor.Events;
+using Lanretor.Monetization;
 using Lanretor.PlayFab;
 using Lanretor.Util;
 using NorriZo;
@@ -13,10 +14,10 @@ using uPromise;
 
 /// <summary>
 /// The root of the "Game" scene. It boots the game behind the loading screen (game data, the save,
-/// the PlayFab login and sync), opens the first frame, raises LoadingScreenEnded, and reloads the
-/// scene when a ReloadGameScene event asks for it. In the script execution order it wakes after the
-/// managers and before the run's objects: its Awake registers the game data and loads the save that
-/// they read.
+/// the PlayFab login and sync), opens the first frame, raises LoadingScreenEnded, offers the gifts
+/// that PlayFab holds for the player, and reloads the scene when a ReloadGameScene event asks for
+/// it. In the script execution order it wakes after the managers and before the run's objects: its
+/// Awake registers the game data and loads the save that they read.
 /// </summary>
 public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
 {
@@ -37,6 +38,9 @@ public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
     {
         // Registered first: a new save reads the character list (PlayerData.ResetData).
         gameDataManager.LoadPromise();
+
+        // Purchases are granted once PlayFab has validated their receipts.
+        SingletonBehaviour<PurchaseManager>.Instance.Validator = SingletonBehaviour<PlayFabManager>.Instance;
 
         PlayFabSyncManager syncManager = SingletonBehaviour<PlayFabSyncManager>.Instance;
         syncManager.Delegate = this;
@@ -91,7 +95,9 @@ public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
         }
 
         // First start, or the services were reset (a Facebook login or logout): the player waits
-        // behind the loading screen until the account's data is synced.
+        // behind the loading screen until the account's data is synced. Once a start, the Rivr
+        // tutorial may be offered when the loading screen ends (TutorialManager clears the flag).
+        gameDataManager.UpdateShouldShowRivrTutorial();
         loadingSceneRoot.SetGameVersion(Localizer.GetFormattedText("loading.version", gameDataManager.RawGameVersion));
         loadingSceneRoot.ShowPromise()
             .Then(() => syncDeferred.Promise)
@@ -101,7 +107,33 @@ public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
                 OpenFirstFrame();
             })
             .Then(() => loadingSceneRoot.HidePromise())
-            .Done(() => SingletonBehaviour<EventManager>.Instance.TriggerEvent(new UniversalEvents.LoadingScreenEnded()));
+            .Done(() =>
+            {
+                SingletonBehaviour<EventManager>.Instance.TriggerEvent(new UniversalEvents.LoadingScreenEnded());
+                OfferGifts();
+            });
+    }
+
+    /// <summary>
+    /// The gifts that the title data holds for this player (not claimed, within their dates, their
+    /// recipient filters passed), each offered in the receive-gift frame and redeemed on OK.
+    /// </summary>
+    private void OfferGifts()
+    {
+        SingletonBehaviour<RMGiftManager>.Instance.ClaimGiftTest((giftManager, gifts) =>
+        {
+            foreach (PlayFabGift gift in gifts)
+            {
+                RMFrameManager.Instance.ShowReceiveGift(gift.title, gift.message, Localizer.GetText("button.ok"), gift, DidAcceptGift);
+            }
+        });
+    }
+
+    private void DidAcceptGift(PlayFabGift gift)
+    {
+        // The frame destroys itself; it leaves the frame stack here.
+        RMFrameManager.Instance.HideCurrent();
+        SingletonBehaviour<RMGiftManager>.Instance.RedeemGift(gift);
     }
 
     /// <summary>
@@ -129,6 +161,8 @@ public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
             StatManager.Instance.Reset();
             SingletonBehaviour<GameManager>.Instance.ResetGame();
         }
+        // The leaderboards (global, and friends when logged in to Facebook) of the synced account.
+        SingletonBehaviour<LeaderboardManager>.Instance.ReloadAllHighScores();
         syncDeferred.Resolve();
     }
 

@@ -61,6 +61,7 @@ public class InAppFrame : ScalingFrame, IInAppItemSource
         // The promo stays hidden until ShowPromo gets a set with active items. Update only runs
         // the countdown while it is visible.
         promoButton.gameObject.SetActive(false);
+        ShowPromo();
 
         _animator = GetComponent<Animator>();
 
@@ -294,10 +295,8 @@ public class InAppFrame : ScalingFrame, IInAppItemSource
 					{
 						if (promoData.SetID.Equals(promoItemSet.setID))
 						{
-							promoData.LastShownDate = (new DateTime()).ToString();
-							// i was already incremented by the skip check, so this stores the
-							// set's position plus one.
-							promoData.LastShownItemIndex = i;
+							promoData.LastShownDate = DateTime.Now.ToString();
+							promoData.LastShownItemIndex = promoItemSet.lastShownIndex;
 						}
 					}
 					break;
@@ -312,9 +311,9 @@ public class InAppFrame : ScalingFrame, IInAppItemSource
 
 	public void DidPressBuyBundleButton() {
 
-		// Records where the purchase reward effects should spawn. This is only the position; the
-		// purchase itself is not started here.
+		// Records where the purchase reward effects should spawn, then buys the promo shown.
 		SingletonBehaviour<PurchaseReceiver>.Instance.spawnPosition = transform.position;
+		PurchaseManager.Instance.Purchase(inAppData.productID);
 	
 	}
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Lanretor.Events;
 using Lanretor.Util;
 using NorriZo;
 
@@ -103,12 +104,13 @@ public class PostGameFrame : ScalingFrame
 		rivrCollectButton.gameObject.SetActive(false);
 	}
 
+	/// <summary>
+	/// A new run on a fresh scene: the reload plays the quick intro (ReloadGameScene.autoPlay), so the
+	/// river and the run's distance start over.
+	/// </summary>
 	public void DidPressPlay()
 	{
-		// As GashaponFrame's restart: the reset comes before the frames close and the intro plays.
-		SingletonBehaviour<GameManager>.Instance.ResetGame();
-		RMFrameManager.Instance.HideAll(true);
-		SingletonBehaviour<GameManager>.Instance.PlayIntro();
+		SingletonBehaviour<EventManager>.Instance.TriggerEvent(new UniversalEvents.ReloadGameScene { autoPlay = true });
 	}
 
 	public void DidPressHome()

@@ -14,12 +14,10 @@ public static class RMAnalyticsHelper
     #region Analytics
 
     /// <summary>
-    /// The singletons are fetched once, when the class is first used. If a manager does not exist
-    /// at that moment, this field stays null and every event for that service is skipped for the
-    /// rest of the session, even if the manager is created later.
+    /// The singletons are looked up on each use, so the managers of a reloaded scene are found.
     /// </summary>
-    static DeltaDNAManager _ddnaAnalytics = SingletonBehaviour<DeltaDNAManager>.Instance;
-    static FacebookManager _facebookAnalytics = SingletonBehaviour<FacebookManager>.Instance;
+    static DeltaDNAManager _ddnaAnalytics { get { return SingletonBehaviour<DeltaDNAManager>.Instance; } }
+    static FacebookManager _facebookAnalytics { get { return SingletonBehaviour<FacebookManager>.Instance; } }
 
     #endregion
 
@@ -1020,7 +1018,7 @@ public static class RMAnalyticsHelper
 
         CharacterData character = CurrentCharacterSelected();
 
-        data.characterRarity = RarityClass.FromCharacterRarity(character.rarity);
+        data.characterRarity = RarityClass.FromCharacterRarity(structure.rarity);
 
         data.isTrial = SingletonBehaviour<PlayerDataManager>.Instance.IsRunningTrial();
         data.coins = (int)SingletonBehaviour<PlayerDataManager>.Instance.GetCoins();

@@ -90,7 +90,6 @@ public class RivrFrame : ScalingFrame, IRivrItemSelect {
 			canCollect = false;
 			if(coinFrame == null)
             {
-				RivrDataManager.Instance.RetrieveCoinsToCollectForKey(collectCoinAmount);
 				revenueText.text = "100";
 			}
 
@@ -174,8 +173,8 @@ public class RivrFrame : ScalingFrame, IRivrItemSelect {
 				int maxFollowers = (int)RivrDataManager.Instance.rivrUpgradeList.baseMaxFollowers + (int)RivrDataManager.Instance.GetBonusFollowerLimit(data.key);
 				int currentFollowers = rivrData.F;
 
-				// Only the hours past whole days count: 50 elapsed hours give 50 % 24 = 2.
-				int remainder = (int)(ts.TotalHours % timeIntervalToDecay);
+				// Each whole day away counts: 50 elapsed hours give 50 / 24 = 2.
+				int remainder = (int)(ts.TotalHours / timeIntervalToDecay);
 				// Integer divisions truncate before the multiply: max 5000 and current 2999 give
 				// (5 + 2) * 2 = 14 followers, before the decay reduction.
 				double followersToDecay = (double)(maxFollowers / 1000 + currentFollowers / 1000) * remainder;

@@ -253,14 +253,12 @@ public class RivrUpgradeItem : MonoBehaviour
 			// balance.
 			PlayerDataManager.Instance.ConsumeCoins(levelData.price);
 			itemDelegate.DidSelectItem(rivrUpgradeData.upgradeKey);
-			// This raises currentLevel, so the upgradeLevel reported below is the new level plus
-			// one.
 			AnimateToLevel(currentLevel + 1);
 
 			RMAnalyticsHelper.OnRivrUpgradePurchased(new RivrUpgradePurchasedData() {
 				characterID = RMAnalyticsHelper.ParseCharacterID(characterKey),
 				upgradeID = rivrUpgradeData.upgradeKey,
-				upgradeLevel = currentLevel + 1,
+				upgradeLevel = currentLevel,
 				coinsSpent = levelData.price,
 				coins = (int)PlayerDataManager.Instance.GetCoins(),
 				discounted = false

@@ -7,19 +7,45 @@ namespace NorriZo.Host
 {
     public static partial class Assets
     {
-        /// <summary>Character keys, their rarity and stunt power-up; each has the skins "default" and "gold".</summary>
+        /// <summary>
+        /// Character keys, their rarity and stunt power-up, in the list's order (the carousel sorts them: otter
+        /// and bear share a rarity, so their names order them). Each has the skins of SkinKeys.
+        /// </summary>
         static readonly (string key, CharacterRarity rarity, PowerupType powerup)[] CharacterKeys =
         {
             ("default", CharacterRarity.Free, PowerupType.SpeedBoost),
+            ("otter", CharacterRarity.Common, PowerupType.CoinShower),
             ("bear", CharacterRarity.Common, PowerupType.CoinMagnet),
             ("fox", CharacterRarity.Rare, PowerupType.CoinShower),
+            ("lynx", CharacterRarity.Epic, PowerupType.SlowMotion),
         };
 
-        public static readonly string[] SkinKeys = { "default", "gold" };
+        public static readonly string[] SkinKeys = { "default", "river", "gold" };
+
+        /// <summary>GameValues' prices (in the device's currency) by rarity, shown when the store has no price.</summary>
+        static readonly float[] RarityPrices = { 0f, 0.99f, 1.99f, 2.99f, 4.99f };
+
+        /// <summary>
+        /// A skin's rarity: the default skin has the character's, "river" is common on free and common
+        /// characters and rare on the others, "gold" is epic.
+        /// </summary>
+        public static CharacterRarity SkinRarity(CharacterRarity character, string skin)
+        {
+            if (skin == "default")
+            {
+                return character;
+            }
+            if (skin == "river")
+            {
+                return character <= CharacterRarity.Common ? CharacterRarity.Common : CharacterRarity.Rare;
+            }
+            return CharacterRarity.Epic;
+        }
 
         /// <summary>
         /// The characters with their skins and boats, the trial list, the stunt power-ups, the prices per
-        /// rarity, the rarity colours, the skin index table, the gachapon odds and the stat displays.
+        /// rarity, the rarity colours, the skin index table, the gachapon odds (every character but the free
+        /// one, every skin but the default ones) and the stat displays.
         /// </summary>
         static void Characters()
         {
@@ -35,8 +61,9 @@ namespace NorriZo.Host
                 for (short i = 0; i < SkinKeys.Length; i++)
                 {
                     string skin = SkinKeys[i];
-                    CharacterRarity rarity = skin == "default" ? c.rarity : CharacterRarity.Epic;
-                    string product = "com.norrizo." + c.key + (skin == "default" ? "" : "." + skin);
+                    CharacterRarity rarity = SkinRarity(c.rarity, skin);
+                    // The free character is not sold: its default skin has no product.
+                    string product = rarity == CharacterRarity.Free ? null : "com.norrizo." + c.key + (skin == "default" ? "" : "." + skin);
                     shopSkins.Add(Build.Asset<CharacterSkin>("skinKey", skin, "rarity", rarity, "productID", product, "stats", Stats()));
                     ingameSkins.Add(Build.Asset<CharacterSkin>("skinKey", skin, "rarity", rarity, "productID", product, "stats", Stats()));
                     items[i] = new SkinIndexItem(skin, i);
@@ -48,14 +75,15 @@ namespace NorriZo.Host
                 SkinIndexGroup group = new SkinIndexGroup(c.key);
                 group.SetSkinIndexItems(items);
                 groups.Add(group);
-                if (c.key != "default")
+                if (c.rarity != CharacterRarity.Free)
                 {
                     characterOdds.Add(Odds(c.key, "default", c.rarity, 10));
                 }
+                int level = (int)c.rarity;
                 characters.Add(Add(Build.Asset<CharacterData>(
                     "key", c.key, "rarity", c.rarity, "powerup", c.powerup,
                     "gamePrefab", Boats.Prefab(c.key), "shopPrefab", Boats.ShopModel(c.key),
-                    "stats", Build.List(Stat(CharacterStatType.Speed, 3), Stat(CharacterStatType.Handling, 3), Stat(CharacterStatType.Jump, 3)),
+                    "stats", Build.List(Stat(CharacterStatType.Speed, 1 + level), Stat(CharacterStatType.Handling, 3), Stat(CharacterStatType.Jump, 5 - level)),
                     "shopSkins", shopSkins, "ingameSkins", ingameSkins), "character." + c.key));
             }
             Add(Build.Asset<CharacterList>("characters", characters.ToArray()));
@@ -70,12 +98,11 @@ namespace NorriZo.Host
 
             List<RarityPricing> prices = new List<RarityPricing>();
             List<RarityData> rarities = new List<RarityData>();
-            float price = 0f;
             foreach (CharacterRarity rarity in System.Enum.GetValues(typeof(CharacterRarity)))
             {
-                prices.Add(Build.Set(Build.Set(Build.Set(new RarityPricing(), "rarity", rarity), "price", price), "key", price.ToString("0")));
-                rarities.Add(new RarityData { rarity = rarity, backgroundColor = Color.white, textFillColor = Color.white, textOutlineColor = Color.black, selectParticleKey = "select" + rarity.ToString().ToLowerInvariant() });
-                price = price == 0f ? 1000f : price * 2f;
+                float price = RarityPrices[(int)rarity];
+                prices.Add(Build.Set(Build.Set(Build.Set(new RarityPricing(), "rarity", rarity), "price", price), "key", rarity.ToString().ToLowerInvariant()));
+                rarities.Add(new RarityData { rarity = rarity, backgroundColor = Color.white, inactiveBackgroundColor = Color.grey, textFillColor = Color.white, textOutlineColor = Color.black, selectParticleKey = "select" + rarity.ToString().ToLowerInvariant() });
             }
             Add(Build.Asset<GameValues>("pricingList", prices));
             Add(Build.Asset<RarityList>("rarities", rarities));
@@ -91,7 +118,7 @@ namespace NorriZo.Host
         {
             return new SkinStats
             {
-                speed = 10f, scoreScale = 1f, groundRotationSpeed = 120f, airRotationSpeed = 240f, jumpForce = 8f,
+                speed = 1000f, scoreScale = 1f, groundRotationSpeed = 120f, airRotationSpeed = 240f, jumpForce = 300f,
                 initialChaseImmunity = 2f, minimumSpeed = 4f, minimumWarningSpeed = 5f, timeBelowMinimumDurationTrigger = 1f,
                 fallBehindSpeed = 3f, fallBehindDurationTrigger = 1f, chaseProgress = 0f, chaseDecrement = 1f, attackPause = 2f,
                 currentAttackTime = 0f,

@@ -8,21 +8,22 @@ namespace NorriZo.Host
         public const int RivrMaxLevel = 3;
 
         /// <summary>
-        /// Rivr: the five upgrades (theme, camera, sticker, writer, actor) with their prices per level, the
-        /// commenters with their like types and captions, and one theme per theme level.
+        /// Rivr: the five upgrades (theme, camera, sticker, writer, actor) with, per level bought (levelData[N-1]
+        /// is level N), its price and its bonus: a fraction more followers (cmr) or coins (stk), less decay (wrt),
+        /// more followers allowed (act); the commenters with their like types and captions, and one theme per
+        /// theme level (0 to max), its name colour growing warmer.
         /// </summary>
         static void Rivr()
         {
             List<RivrUpgradeData> upgrades = new List<RivrUpgradeData>();
             foreach (string key in new[] { "thm", "cmr", "stk", "wrt", "act" })
             {
-                RivrUpgradeLevelData[] levels = new RivrUpgradeLevelData[RivrMaxLevel + 1];
+                RivrUpgradeLevelData[] levels = new RivrUpgradeLevelData[RivrMaxLevel];
                 for (int level = 0; level < levels.Length; level++)
                 {
                     levels[level] = new RivrUpgradeLevelData
                     {
-                        title = "upgrades." + key + "." + level + ".title", description = "upgrades." + key + "." + level + ".description",
-                        upgradeValue = 0.1f * level, price = 500 * (level + 1),
+                        upgradeValue = (key == "act" ? 500f : 0.25f) * (level + 1), price = 500 * (level + 1),
                     };
                 }
                 upgrades.Add(new RivrUpgradeData { title = "upgrades." + key, upgradeKey = key, maxLevel = RivrMaxLevel, levelData = levels });
@@ -50,7 +51,7 @@ namespace NorriZo.Host
             {
                 themes[i] = new ThemeData
                 {
-                    characterNameColor = Color.white, characterNameStrokeColor = Color.black, pictureCaptionColor = Color.black,
+                    characterNameColor = new Color(1f, 1f, 1f - 0.25f * i), characterNameStrokeColor = Color.black, pictureCaptionColor = Color.black,
                     emotesCountColor = Color.black, commentBackgroundColor = Color.white, commentNameColor = Color.black, commentMessageColor = Color.black,
                 };
             }

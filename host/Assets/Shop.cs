@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Lanretor.Monetization;
 using Lanretor.UI;
 using UnityEngine.Purchasing;
@@ -8,7 +9,7 @@ namespace NorriZo.Host
     public static partial class Assets
     {
         /// <summary>
-        /// The store: coin packs, the promo bundle, the piggy bank and the coin doubler; a product per character
+        /// The store: coin packs, the promo bundles, the piggy bank and the coin doubler; a product per character
         /// skin and the bundles (a trial character with its "bundle" skin); and the product catalogue.
         /// </summary>
         static void Shop()
@@ -19,7 +20,12 @@ namespace NorriZo.Host
                 Coins("shop.coins.medium", "com.norrizo.coins.medium", "$4.99", 30000),
                 Coins("shop.coins.large", "com.norrizo.coins.large", "$9.99", 75000),
             };
-            InAppData[] promos = { Coins("shop.promo.bundle", "com.norrizo.promo.bundle", "$2.99", 20000) };
+            // The promo bundles: what each gives comes from the promo title data (Promos).
+            InAppData[] promos =
+            {
+                Coins("shop.promo.bundle", "com.norrizo.promo.bundle", "$2.99", 20000),
+                Coins("shop.promo.gachapons", "com.norrizo.promo.gachapons", "$3.99", 0),
+            };
             InAppData piggy = Coins("shop.piggybank", "com.norrizo.piggybank", "$1.99", 0);
             InAppData doubler = Coins("shop.doubler", "com.norrizo.doubler", "$2.99", 1);
             Add(Build.Asset<InAppList>("inAppList", coins, "promoBundleInAppList", promos, "piggyBankInApp", piggy, "coinMultInApp", doubler));
@@ -54,10 +60,24 @@ namespace NorriZo.Host
             {
                 products.Add(new UnityProductDefinition { id = item.productID, type = ProductType.Consumable });
             }
-            products.Add(new UnityProductDefinition { id = promos[0].productID, type = ProductType.Consumable });
+            foreach (InAppData item in promos)
+            {
+                products.Add(new UnityProductDefinition { id = item.productID, type = ProductType.Consumable });
+            }
             products.Add(new UnityProductDefinition { id = piggy.productID, type = ProductType.Consumable });
             products.Add(new UnityProductDefinition { id = doubler.productID, type = ProductType.NonConsumable });
             Add(Build.Asset<ProductDefinitionList>("productList", products.ToArray()));
+
+            // The store's prices, as the store console lists them.
+            StandardPurchasingModule.ProductPrices.Clear();
+            foreach (InAppData item in coins.Concat(promos).Concat(new[] { piggy, doubler }))
+            {
+                StandardPurchasingModule.ProductPrices[item.productID] = (decimal)item.cost;
+            }
+            foreach (CharacterInAppData item in skins)
+            {
+                StandardPurchasingModule.ProductPrices[item.productID] = (decimal)item.cost;
+            }
         }
 
         static InAppData Coins(string name, string product, string price, int quantity)

@@ -29,6 +29,7 @@ namespace NorriZo.Host
             Characters();
             Rivr();
             Progress();
+            Run();
             return Build.Asset<FrameList>("frameData", frames.ToArray());
         }
 

@@ -6,13 +6,16 @@ namespace NorriZo.Host
     {
         /// <summary>
         /// The menus: the coin bar, the main menu (its buttons open the other frames; Play starts a run as the
-        /// tutorial frame does), the tutorial frame, settings, credits and the sync conflict modal.
+        /// tutorial frame does), the tutorial frame, settings, credits, the reset prompt, and the modals of a
+        /// sync conflict and of a gift.
         /// </summary>
         static void Menus()
         {
             CoinFrame coin = Frame<CoinFrame>("coin");
             coin.gameObject.tag = "CoinFrameRoot";
             coin.gameObject.AddComponent<Animator>();
+            // The post-game count of the run's coins pops this panel's animator.
+            Build.Get<GameObject>(coin, "coinsToAddPanel").AddComponent<Animator>();
             Wire(coin.addCoinButton, manager, "ShowInAppFrame");
 
             TutorialPlayFrame menu = Frame<TutorialPlayFrame>("mainmenu");
@@ -34,11 +37,31 @@ namespace NorriZo.Host
             Build.Button(settings.transform, "ResetButton", settings, "ResetData");
             Build.Button(settings.transform, "CreditsButton", settings, "DidPressCredits");
             Wire(settings.facebookButton.gameObject, settings, "DidPressFacebook");
+            // The music and sound switches (a toggle's two states), the language list and its one option.
+            Build.Button(settings.transform, "MusicOnButton", settings, "ToggleBGM", true);
+            Build.Button(settings.transform, "MusicOffButton", settings, "ToggleBGM", false);
+            Build.Button(settings.transform, "SoundOnButton", settings, "ToggleSFX", true);
+            Build.Button(settings.transform, "SoundOffButton", settings, "ToggleSFX", false);
+            Build.Button(settings.transform, "LanguageButton", settings, "ToggleDropDown");
+            Build.Button(settings.transform, "EnglishButton", settings, "LanguageSelectionChanged", 0);
+
+            CreditsFrame credits = Frame<CreditsFrame>("credits");
+            Back(credits);
+            Build.Button(credits.transform, "CreditsTapArea", credits, "DidTap");
+
+            // Yes is live after the countdown; No is the back button.
+            ResetDataModal reset = Frame<ResetDataModal>("resetdatamodal");
+            Wire(Build.Get<GameObject>(reset, "yesButton"), reset, "DidPressConfirm");
+            Build.Button(reset.transform, "NoButton", reset, "DidPressBack");
 
             ConflictResolverFrame conflict = Frame<Lanretor.UI.Frame>("conflictresolver").gameObject.AddComponent<ConflictResolverFrame>();
             Build.Fill(conflict, true);
             Build.Button(conflict.transform, "KeepLocalButton", conflict, "DidConfirm");
             Build.Button(conflict.transform, "KeepCloudButton", conflict, "DidCancel");
+
+            ReceiveGiftFrame gift = Frame<Lanretor.UI.Frame>("receivegift").gameObject.AddComponent<ReceiveGiftFrame>();
+            Build.Fill(gift, true);
+            Build.Button(gift.transform, "AcceptGiftButton", gift, "DidConfirm");
         }
     }
 }

@@ -116,6 +116,7 @@ namespace Lanretor
 					}
 
 					var cachedFilePath = cachePath + "/" + configFileName;
+					var answeredFromCache = false;
 					if (File.Exists(cachedFilePath))
 					{
 						// Cache age is measured from the file's creation time, in local time, to
@@ -123,9 +124,8 @@ namespace Lanretor
 						var creationTime = File.GetCreationTime(cachedFilePath);
 						if ((currentDate - creationTime).TotalSeconds < cacheDuration)
 						{
-							// If this load completes synchronously and succeeds, it returns the
-							// cached gifts; the title data fetch below still runs either way,
-							// because the return only leaves the inner lambda.
+							// A load that succeeds answers with the cached gifts, and the title
+							// data is not fetched.
 							FileHelper.LoadBinaryData(DirectoryType.TemporaryCache, cacheDirectory, configFileName, (success, data, message) => {
 								if (success)
 								{
@@ -133,6 +133,7 @@ namespace Lanretor
 									if (!string.IsNullOrEmpty(jsonData))
 									{
 										_isFetching = false;
+										answeredFromCache = true;
 										lastUpdateTime = creationTime;
 										IngestGiftData(jsonData);
 										RefreshClaimableGifts(currentDate);
@@ -145,6 +146,10 @@ namespace Lanretor
 								}
 							});
 						}
+					}
+					if (answeredFromCache)
+					{
+						return;
 					}
 
 					_playFabManager.FetchTitleData(new List<string>{titleDataKey}, (m_lambda2, data) => {

@@ -4,8 +4,8 @@
 // "Container" child, so that the cell at ScrollPosition + half the view width sits at the scroller's own x.
 // The view width is the scroller's RectTransform rect width (0 if it has none). Positions change by
 // ScrollPosition, by JumpToDataIndex (eased over its time, on unscaled time, in this component's Update) and by
-// the ScrollRect on the same GameObject: a change of its normalizedPosition made from outside is a user drag; it
-// raises scrollerScrollingChanged(true), and once a whole frame passes without a change,
+// the ScrollRect on the same GameObject (which a moving touch drags): a change of its normalizedPosition made from
+// outside is a user drag; it raises scrollerScrollingChanged(true), and once a whole frame passes without a change,
 // scrollerScrollingChanged(false) and, if snapping is on, Snap(). Every position change raises scrollerScrolled.
 using System;
 using System.Collections.Generic;
@@ -136,6 +136,12 @@ namespace EnhancedUI.EnhancedScroller
                 {
                     FinishTween();
                 }
+            }
+            // A finger moving on the screen drags the ScrollRect, as the EventSystem sends it the drag (there is no
+            // layout to hit-test here: every active scroller with a ScrollRect takes it).
+            if (scrollRect != null && Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Moved && ScrollSize > 0f)
+            {
+                scrollRect.horizontalNormalizedPosition = (scrollPosition - Input.GetTouch(0).deltaPosition.x) / ScrollSize;
             }
             if (dragging && Time.frameCount > lastDragFrame + 1)
             {

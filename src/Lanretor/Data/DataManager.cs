@@ -261,9 +261,6 @@ namespace Lanretor.Data
 				// Shared success path for the main file and both backups.
 				Action<SaveData> saveDataLoaded = (saveData) => {
 					if (saveData != null) {
-						// Keeps a last-successful-load copy as .lsl for recovery.
-						FileHelper.CopyFile (DirectoryType.PersistentData, file.directory, file.fileName, DirectoryType.TemporaryCache, file.directory, file.fileName + ".lsl");
-
 						saveData.PropertyChanged += OnPropertyChanged;
 
 						saveData.DataModelVersion = file.version;

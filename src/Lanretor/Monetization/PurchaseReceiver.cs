@@ -177,8 +177,9 @@ namespace Lanretor.Monetization
 		/// <summary>
 		/// Grants the contents of the bundle's promo item: "coins", "premium", "character"
 		/// (content id: character key), "skin" (content id: "characterKey.skinKey") and "gachapon"
-		/// (capsules queued in GachaManager). A bundle the promo data does not know gives its
-		/// configured quantity of coins. The purchase is recorded with the promo set offering it.
+		/// (capsules queued in GachaManager; the reward frame then offers to open them). A bundle the
+		/// promo data does not know gives its configured quantity of coins. The purchase is recorded
+		/// with the promo set offering it.
 		/// </summary>
 		void GrantPromoBundle(Product product, InAppData data)
 		{
@@ -241,6 +242,7 @@ namespace Lanretor.Monetization
 					break;
 				case "gachapon":
 					GachaManager.Instance.RandomizeRarity(content.quantity);
+					RMFrameManager.Instance.ShowGachaponRewardFrame();
 					break;
 				default:
 					Debug.LogWarning("Promo content type " + content.type + " grants nothing");

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input (working: the host gives the touches, keys and mouse of the next frame).
+// Stand-in for UnityEngine.Input (working: the host gives the touches, keys and mouse of the next frame; the first
+// touch also drives the mouse, as on a device).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -136,9 +137,14 @@ namespace UnityEngine
             return keysUp.Contains(key);
         }
 
+        // The first touch also moves and presses the mouse, as Unity simulates the mouse with touches on a device.
         public static void SetTouches(params Touch[] touches)
         {
             frameTouches = touches ?? new Touch[0];
+            if (frameTouches.Length > 0)
+            {
+                SetMouse(frameTouches[0].position, frameTouches[0].phase != TouchPhase.Ended && frameTouches[0].phase != TouchPhase.Canceled);
+            }
         }
 
         public static void PressKey(KeyCode key)

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine's Animator and its state machine hooks (plain: no clips are played). The Animator
 // keeps its parameters. What the game's animation controllers and clips would do is tied on by the host:
 // AddState makes a trigger enter a state for a time (StateMachineBehaviours get OnStateEnter/OnStateExit and
-// GetCurrentAnimatorStateInfo reports it), and AddEvent makes a trigger or a state send an animation event:
+// GetCurrentAnimatorStateInfo reports it), and AddEvent makes a trigger, a state or an int parameter that
+// becomes non-zero send an animation event:
 // after a delay, a message to the MonoBehaviours on the Animator's GameObject, as a clip's event would.
 using System;
 using System.Collections.Generic;
@@ -83,9 +84,18 @@ namespace UnityEngine
             return Get<bool>(name);
         }
 
+        // An int parameter that becomes non-zero starts what is tied to its name (a transition on "name > 0").
         public void SetInteger(string name, int value)
         {
+            bool starts = value != 0 && GetInteger(name) == 0;
             _parameters[name] = value;
+            foreach (Tie tie in _ties.ToArray())
+            {
+                if (starts && tie.Key == name)
+                {
+                    Begin(tie);
+                }
+            }
         }
 
         public int GetInteger(string name)
@@ -119,10 +129,10 @@ namespace UnityEngine
             return unchecked((int)hash);
         }
 
-        // Host-facing: when SetTrigger(triggerOrState) is called, or the state of that name is entered, after
-        // delay seconds (of the animator's time; paused while the Animator is not active and enabled) the
-        // message methodName (with argument, if the method takes one) is sent to every MonoBehaviour on this
-        // GameObject. An event tied to a state is dropped if the state is left first.
+        // Host-facing: when SetTrigger(triggerOrState) is called, an int parameter of that name becomes non-zero,
+        // or the state of that name is entered, after delay seconds (of the animator's time; paused while the
+        // Animator is not active and enabled) the message methodName (with argument, if the method takes one)
+        // is sent to every MonoBehaviour on this GameObject. An event tied to a state is dropped if the state is left first.
         public void AddEvent(string triggerOrState, float delay, string methodName, object argument = null)
         {
             _ties.Add(new Tie { Key = triggerOrState, Delay = delay, Method = methodName, Argument = argument });

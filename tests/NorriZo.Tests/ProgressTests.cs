@@ -1,0 +1,254 @@
+using System;
+using System.Linq;
+using Lanretor.UI;
+using NorriZo.Host;
+using Stats;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace NorriZo.Tests
+{
+    // Daily quests and achievements with the leaderboards (jobs 21 and 22), from the start through the host's scene.
+    [Collection("Engine")]
+    public class ProgressTests : EngineTest
+    {
+        // Each test starts from a new player (its own data folder, which holds the server's state too).
+        public ProgressTests()
+        {
+            Environment.SetEnvironmentVariable("NORRIZO_DATA", System.IO.Path.Combine(Environment.GetEnvironmentVariable("NORRIZO_DATA"), Guid.NewGuid().ToString("N")));
+        }
+
+        // A player past the tutorials, whose save the first start changed, started again.
+        static Player Returning(Action<PlayerDataManager> change = null)
+        {
+            Player player = Player.Start();
+            player.Wait(2f);
+            change?.Invoke(PlayerDataManager.Instance);
+            foreach (string key in new[] { "TUT_INITIAL", "TUT_GACHA", "TUT_RIVR" })
+            {
+                PlayerDataManager.Instance.AddTutorialKey(key);
+            }
+            player.Quit();
+            player = Player.Start();
+            player.Wait(2f);
+            return player;
+        }
+
+        static Action<PlayerDataManager> Quest(string name, int progress, bool claimed, int daysAgo = 0)
+        {
+            return data =>
+            {
+                data.SetDailyQuestAtIndex(0, new RMDailyQuestInfo(name, progress, claimed, DateTime.Now, 1));
+                data.SetDailyQuestDate(DateTime.Now.AddDays(-daysAgo));
+            };
+        }
+
+        // A run from the main menu: a stunt, then the boat hits a rock; the results show. Gives the screen early in the run.
+        static string Run(Player player)
+        {
+            player.Click("PlayButton");
+            player.Wait(3f);
+            string screen = player.Screen();
+            player.Tap();
+            player.Wait(0.2f);
+            player.Tap();
+            player.Wait(2f);
+            Assert.True(player.Contact(GameManager.Instance.boat.name, "Rock"));
+            player.Wait(5f);
+            return screen;
+        }
+
+        // The sprite a medal of the named achievement's row shows.
+        static string Medal(string achievement, string medal)
+        {
+            AchievementsItem item = UnityEngine.Object.FindObjectsOfType<AchievementsItem>()
+                .First(i => i.GetComponentsInChildren<Text>().Any(t => t.text == achievement));
+            return Build.Get<Image>(item, medal).sprite.name;
+        }
+
+        static int Coins()
+        {
+            return (int)PlayerDataManager.Instance.GetCoins();
+        }
+
+        [Fact]
+        public void QuestsAdvanceInARunShowTheirBannerAndPayTheirReward()
+        {
+            Player player = Returning(Quest("quest.games.easy", 2, false));
+            player.Click("QuestsButton");
+            player.Wait(1f);
+            string screen = player.Screen();
+            Assert.Contains("questDescription: Play 3 games\n", screen);
+            Assert.Contains("levelText: 2 / 3", screen);
+            Assert.Contains("unlockCost: 500", screen);
+            Assert.Contains("unlockCost: 1000", screen);
+
+            // Slot 2 bought with coins: a quest other than slot 1's.
+            player.Click("UnlockButton");
+            Assert.Equal(1500, Coins());
+            Assert.NotEqual("quest.games.easy", StatManager.Instance.DailyQuest2.Name);
+            Assert.DoesNotContain("unlockCost: 500", player.Screen());
+            player.Click("BackButton");
+            player.Wait(0.5f);
+
+            Run(player);
+            screen = player.Screen();
+            Assert.Contains("[postgame]", screen);
+            Assert.Contains("questTask: Play 3 games", screen);
+            Assert.Contains("levelText: Complete! 3 / 3", screen);
+            Assert.True(StatManager.Instance.DailyQuest1.Complete);
+
+            player.Click("HomeButton");
+            player.Wait(1f);
+            player.Click("QuestsButton");
+            player.Wait(1f);
+            int coins = Coins();
+            Assert.True(player.Click("claimButton"));
+            player.Wait(1f);
+            Assert.Equal(coins + 100, Coins());
+            Assert.True(StatManager.Instance.DailyQuest1.RewardClaimed);
+            Assert.False(player.Click("claimButton"));
+        }
+
+        [Fact]
+        public void QuestsAreKeptTheSameDayAndDrawnAgainAfterADay()
+        {
+            Returning(Quest("quest.stunts.medium", 7, true));
+            Assert.Equal("quest.stunts.medium", StatManager.Instance.DailyQuest1.Name);
+            Assert.Equal(7, StatManager.Instance.DailyQuest1.Progress);
+            Assert.True(StatManager.Instance.DailyQuest1.RewardClaimed);
+
+            Returning(Quest("quest.stunts.medium", 7, true, 1));
+            Assert.Equal(0, StatManager.Instance.DailyQuest1.Progress);
+            Assert.False(StatManager.Instance.DailyQuest1.RewardClaimed);
+            Assert.True(PlayerDataManager.Instance.GetDailyQuestDate() > DateTime.Now.AddMinutes(-1));
+        }
+
+        [Fact]
+        public void EachDrawTakesTheNextDifficultyOfTheCurveAndNoHeldQuest()
+        {
+            Player player = Returning(Quest("quest.games.easy", 0, false));
+            DailyQuestList list = NorriZo.Host.Assets.Get<DailyQuestList>();
+            DailyQuestDifficulty Difficulty(DailyQuest quest) => list.DailyQuests.First(q => q.name == quest.Name).difficulty;
+            int index = PlayerDataManager.Instance.GetDQDifficultyIndex();
+            player.Click("QuestsButton");
+            player.Wait(1f);
+            player.Click("UnlockButton");
+            player.Click("UnlockButton");
+            StatManager stats = StatManager.Instance;
+            Assert.Equal(list.DifficultyCurve[index % 4], Difficulty(stats.DailyQuest2));
+            Assert.Equal(list.DifficultyCurve[(index + 1) % 4], Difficulty(stats.DailyQuest3));
+            string[] held = { stats.DailyQuest1.Name, stats.DailyQuest2.Name, stats.DailyQuest3.Name };
+            Assert.Equal(3, held.Distinct().Count());
+            stats.AddNewQuest();
+            Assert.DoesNotContain(stats.DailyQuest1.Name, held);
+            Assert.Equal(list.DifficultyCurve[(index + 2) % 4], Difficulty(stats.DailyQuest1));
+        }
+
+        [Fact]
+        public void AnUnlockWithoutTheCoinsOffersTheShop()
+        {
+            Player player = Returning(data => data.ConsumeCoins(1700));
+            player.Click("QuestsButton");
+            player.Wait(1f);
+            player.Click("UnlockButton");
+            Assert.Equal(300, Coins());
+            Assert.Null(StatManager.Instance.DailyQuest2);
+            Assert.Contains("[basicmodal]", player.Screen());
+            Assert.Contains("Not enough coins.", player.Screen());
+        }
+
+        [Fact]
+        public void WhenEverySlotIsDoneAnAdGivesANewQuest()
+        {
+            Player player = Returning(Quest("quest.games.easy", 3, true));
+            player.Click("QuestsButton");
+            player.Wait(1f);
+            Assert.EndsWith("[watchadquest]", player.Screen().Split('\n').Last(l => l.StartsWith("[")));
+            player.Click("WatchAdButton");
+            player.Wait(1f);
+            Assert.NotEqual("quest.games.easy", StatManager.Instance.DailyQuest1.Name);
+            Assert.False(StatManager.Instance.DailyQuest1.RewardClaimed);
+            Assert.DoesNotContain("[watchadquest]", player.Screen());
+        }
+
+        [Fact]
+        public void AchievementsCountAcrossRunsAnnounceThemselvesAndPayOnce()
+        {
+            Player player = Returning(data => data.SetAchievementTallyProgress("games", 4));
+            Assert.Contains("questName: Regular", Run(player));
+            player.Click("HomeButton");
+            player.Wait(1f);
+
+            player.Click("AchievementsButton");
+            player.Wait(1f);
+            // Its main medal (bronze) lights up once the reward is claimed.
+            Assert.Equal("emptyMedalSprite", Medal("Regular", "bronzeMedal"));
+            int coins = Coins();
+            Assert.True(player.Click("claimButton"));
+            player.Wait(2f);
+            Assert.Equal(coins + 200, Coins());
+            Assert.Equal("bronzeSprite", Medal("Regular", "bronzeMedal"));
+            Assert.Equal("emptyMedalSprite", Medal("Regular", "silverMedal"));
+            Assert.Equal("silverSprite", Medal("Shark Dodger", "silverMedal"));
+            Assert.True(StatManager.Instance.Achievements["games1"].RewardClaimed);
+            Assert.False(player.Click("claimButton"));
+        }
+
+        [Fact]
+        public void AChainShowsOneLinkAndATwoTallyAchievementNeedsBoth()
+        {
+            Player player = Returning(data =>
+            {
+                data.SetAchievementTallyProgress("coins", 100);
+                data.SetAchievementTallyProgress("games", 10);
+            });
+            player.Click("AchievementsButton");
+            player.Wait(1f);
+            Assert.Contains("Coin Collector", player.Screen());
+            Assert.DoesNotContain("Coin Hoarder", player.Screen());
+            Assert.False(StatManager.Instance.Achievements["allround"].IsDone());
+
+            player.Click("claimButton");
+            player.Wait(1f);
+            Assert.Contains("Coin Hoarder", player.Screen());
+            Assert.DoesNotContain("Coin Collector", player.Screen());
+        }
+
+        [Fact]
+        public void TheLeaderboardsShowTheServersScoresAndNeedTheNetwork()
+        {
+            Player player = Returning();
+            Run(player);
+            int score = GameManager.Instance.CurrentScore;
+            player.Click("HomeButton");
+            player.Wait(1f);
+            player.Click("AchievementsButton");
+            player.Wait(1f);
+            player.Click("LeaderboardsTab");
+            player.Click("GlobalTab");
+            string screen = player.Screen();
+            Assert.Contains("rankText: 1", screen);
+            Assert.Contains("nameText: " + Lanretor.PlayFab.PlayFabSyncManager.Instance.PlayFabId, screen);
+            Assert.Contains("scoreText: " + score, screen);
+            player.Quit();
+
+            Environment.SetEnvironmentVariable("NORRIZO_OFFLINE", "1");
+            try
+            {
+                player = Player.Start();
+                player.Wait(2f);
+                player.Click("AchievementsButton");
+                player.Wait(1f);
+                player.Click("LeaderboardsTab");
+                Assert.Contains("Check your internet connection.", player.Screen());
+                Assert.DoesNotContain("rankText", player.Screen());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NORRIZO_OFFLINE", null);
+            }
+        }
+    }
+}

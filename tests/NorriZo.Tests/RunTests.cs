@@ -1,0 +1,245 @@
+using System.IO;
+using System.Linq;
+using Daldedor.MapGeneration;
+using Daldedor.Powerups;
+using Lanretor.Events;
+using NorriZo.Host;
+using Tutorial;
+using UnityEngine;
+using Xunit;
+
+namespace NorriZo.Tests
+{
+    // A run (jobs 4 to 11), played from the menu as the player does: touches, and contacts as the physics
+    // engine reports them (the host's river: banks, rocks, coins, pickups, portals, the camera pickup, the shark).
+    [Collection("Engine")]
+    public class RunTests : EngineTest
+    {
+        Player player;
+
+        static GameManager Game
+        {
+            get { return GameManager.Instance; }
+        }
+
+        static DragBoat Boat
+        {
+            get { return Game.boat; }
+        }
+
+        // A returning player (the initial tutorial done) presses Play in the main menu; the intro ends.
+        void Play()
+        {
+            player = Player.Start();
+            player.Wait(2f);
+            TutorialManager.Instance.OnTutorialDataComplete("TUT_INITIAL");
+            player.Quit();
+            player = Player.Start();
+            player.Wait(2f);
+            Assert.True(player.Click("PlayButton"));
+            player.Wait(2.5f);
+            Assert.True(Game.InGame);
+        }
+
+        void Hit(string obstacle)
+        {
+            Assert.True(player.Contact(Boat.name, obstacle));
+        }
+
+        [Fact]
+        public void FirstRunStartsFromTheTutorialFrame()
+        {
+            player = Player.Start();
+            player.Wait(2f);
+            player.Click("PlayButton");
+            player.Wait(4f);
+            Assert.True(Game.InGame);
+            Assert.True(Boat.transform.position.z > 10f);
+            Assert.StartsWith("[game]", player.Screen());
+        }
+
+        [Fact]
+        public void PlayPauseResumeAndQuitToTheMenu()
+        {
+            Play();
+            player.Wait(1f);
+            Assert.Matches("distance: [1-9]", player.Screen());
+            Assert.True(player.Click("pauseButton"));
+            Assert.Contains("[PAUSEFRAME]", player.Screen());
+            float z = Boat.transform.position.z;
+            player.Wait(1f);
+            Assert.Equal(z, Boat.transform.position.z);
+            Assert.True(player.Click("ResumeButton"));
+            Assert.False(Game.InGame);
+            player.Wait(3.2f);
+            Assert.True(Game.InGame);
+            Assert.True(Boat.transform.position.z > z);
+
+            player.Click("pauseButton");
+            player.Click("MainMenuButton");
+            Assert.True(player.Click("ExitButton"));
+            player.Wait(1f);
+            Assert.Contains("[mainmenu]", player.Screen());
+            Assert.False(Game.InGame);
+        }
+
+        [Fact]
+        public void DragSteersTapJumpsAndStuntsFillTheBarForThePowerup()
+        {
+            Play();
+            player.Drag(-200f);
+            player.Wait(0.5f);
+            Assert.True(Boat.transform.position.x > 0.1f);
+            player.Tap();
+            Assert.True(Boat.rigidBody.velocity.y > 0f);
+            int score = Game.CurrentStuntScore.Value;
+            player.Wait(0.2f);
+            player.Tap();
+            player.Wait(0.1f);
+            Assert.Equal(score + 50, Game.CurrentStuntScore.Value);
+            Assert.True(Game.trickBar.root.activeSelf);
+            // Two stunts a jump (12.5 then 25 of 100): the third jump fills the bar.
+            for (int i = 0; i < 4 && Boat.GetComponent<SpeedBoostEffect>() == null; i++)
+            {
+                player.Wait(1.5f);
+                player.Tap();
+                player.Tap();
+                player.Wait(0.55f);
+                if (Boat.GetComponent<SpeedBoostEffect>() == null)
+                {
+                    player.Tap();
+                    player.Wait(0.6f);
+                }
+            }
+            Assert.NotNull(Boat.GetComponent<SpeedBoostEffect>());
+            Assert.Equal(0f, Game.trickBar.currentValue);
+        }
+
+        [Fact]
+        public void CoinsCountIntoTheRunAndPowerupsStartAndStop()
+        {
+            Play();
+            int picked = GameDataManager.Instance.currentRunData.coinsPickedUp;
+            Assert.True(player.Contact("CoinCollector", "collectible_coin0"));
+            player.Wait(4f);
+            Assert.Equal(1, Game.CurrentCoins);
+            Assert.Equal(picked + 1, GameDataManager.Instance.currentRunData.coinsPickedUp);
+            Assert.Contains("coins: 1", player.Screen());
+
+            float force = Boat.GetForce();
+            Assert.True(player.Contact("PowerupCollector", "speedboost_powerup0"));
+            Assert.Equal(force + 500f, Boat.GetForce());
+            player.Wait(5.1f);
+            Assert.Equal(force, Boat.GetForce());
+            Assert.Null(Boat.GetComponent<SpeedBoostEffect>());
+        }
+
+        [Fact]
+        public void TheRiverIsBuiltAheadAndRemovedBehind()
+        {
+            Play();
+            Assert.True(player.Contact(Boat.name, "Portal"));
+            player.Wait(0.5f);
+            float z = Boat.transform.position.z;
+            Assert.True(z > 200f);
+            float[] slices = Object.FindObjectsOfType<MapSlice>().Select(s => s.transform.position.z).ToArray();
+            Assert.True(slices.Min() > 0f);
+            Assert.True(slices.Max() + 40f >= z + Game.mapSliceManager.spawnAheadDistance);
+        }
+
+        [Fact]
+        public void ASideHitBumpsAHeadOnHitKillsAndTheGameEndsOnce()
+        {
+            Play();
+            int ends = 0;
+            EventManager.Instance.AddListener<ChaseEvent>(e => ends += e.chaseState == ChaseEvent.ChaseState.End ? 1 : 0);
+            Hit("LeftBank");
+            Assert.True(Boat.isAlive);
+            Assert.True(Boat.rigidBody.velocity.x > 0f);
+            Hit("Rock");
+            Assert.False(Boat.isAlive);
+            Assert.False(Game.InGame);
+            Assert.Equal(1, ends);
+        }
+
+        [Fact]
+        public void TheSharkChasesASlowBoatAndItsBiteKills()
+        {
+            Play();
+            // Steered hard across the river the boat is slow downstream.
+            player.Drag(600f);
+            ChaserGameManager chase = (ChaserGameManager)Game;
+            for (int i = 0; i < 200 && !chase.chaser.attackObject.activeInHierarchy; i++)
+            {
+                player.Wait(Player.FrameTime);
+            }
+            Assert.Equal(ChaseState.Attacking, chase.chaseState);
+            Hit("SharkBite");
+            Assert.False(Boat.isAlive);
+        }
+
+        [Fact]
+        public void DeathOffersAContinueThenResultsAreSaved()
+        {
+            Play();
+            PlayerDataManager data = PlayerDataManager.Instance;
+            data.SaveData.PlayerInfo.Resources.CoinMult = true;
+            double coins = data.GetCoins();
+            int piggy = data.GetPigCoins();
+            for (int i = 0; i < 3; i++)
+            {
+                Hit("Portal");
+                player.Wait(0.2f);
+            }
+            Hit("Rock");
+            player.Wait(6f);
+            Assert.Contains("[watchadcontinue]", player.Screen());
+            int score = Game.CurrentScore;
+            Assert.True(player.Click("WatchAdButton"));
+            player.Wait(3f);
+            Assert.True(Boat.isAlive);
+            Assert.True(Game.InGame);
+            Assert.True(Game.CurrentScore > score);
+            Assert.Equal(Mathf.FloorToInt(Game.CurrentDistance), Game.CurrentScore);
+
+            player.Contact("CoinCollector", "collectible_coin0");
+            player.Wait(3f);
+            Hit("Rock");
+            player.Wait(6f);
+            string screen = player.Screen();
+            Assert.Contains("[postgame]", screen);
+            Assert.Contains("scoreText: " + Game.CurrentScore.ToString("n0"), screen);
+            Assert.Equal(coins + 2 * Game.CurrentCoins, data.GetCoins());
+            Assert.Equal(Game.CurrentScore, (int)data.SaveData.PlayerStats.BestDistance);
+            Assert.Equal(piggy + Game.CurrentScore / 100, data.GetPigCoins());
+
+            // Play again: a fresh scene and river, the run's distance from the start.
+            Assert.True(player.Click("PlayAgainButton"));
+            player.Wait(2f);
+            Assert.True(Game.InGame);
+            Assert.True(Game.CurrentScore < 40);
+            Assert.True(Object.FindObjectsOfType<MapSlice>().Min(s => s.transform.position.z) <= 0f);
+        }
+
+        [Fact]
+        public void PhotoModePausesPostsThePhotoForFollowersAndResumes()
+        {
+            Play();
+            int followers = RivrDataManager.Instance.GetFollowersForKey("default");
+            Assert.True(player.Contact("PowerupCollector", "camera_pickup0"));
+            player.Wait(1f);
+            Assert.StartsWith("[SCREENSHOTFRAME]", player.Screen());
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(player.Click("TakePhotoButton"));
+            player.Wait(0.2f);
+            Assert.Single(Directory.GetFiles(Application.persistentDataPath, "default_*.png"));
+            Assert.Contains("captionText: ", player.Screen());
+            Assert.Equal("default", PlayerDataManager.Instance.SaveData.LocalSettings.GetRivrPostListForKey("default").Last().img.Split('_')[0]);
+            Assert.True(player.Click("ContinueButton"));
+            player.Wait(4f);
+            Assert.True(Game.InGame);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(RivrDataManager.Instance.GetFollowersForKey("default") > followers);
+        }
+    }
+}
