@@ -46,6 +46,10 @@ namespace NorriZo.Host
             Build.Button(Build.Get<GameObject>(offer, "watchPanel").transform, "WatchAdButton", offer, "DidPressWatchAd");
             Build.Button(offer.transform, "NoThanksButton", offer, "DidPressBack");
 
+            WatchAdCoinsFrame coinsOffer = Frame<WatchAdCoinsFrame>("watchadcoins");
+            Build.Button(coinsOffer.watchPanel.transform, "WatchAdButton", coinsOffer, "DidPressWatchAd");
+            Build.Button(coinsOffer.transform, "NoThanksButton", coinsOffer, "DidPressBack");
+
             PostGameFrame results = Frame<PostGameFrame>("postgame");
             Wire(results.getCoinsButton.gameObject, results, "DidPressGetCoins");
             results.getCoinsText.transform.SetParent(results.getCoinsButton.transform, false);

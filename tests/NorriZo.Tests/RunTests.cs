@@ -222,6 +222,24 @@ namespace NorriZo.Tests
         }
 
         [Fact]
+        public void AnAdOnTheResultsGivesHalfTheRunsCoinsAgain()
+        {
+            Play();
+            PlayerDataManager data = PlayerDataManager.Instance;
+            data.SaveData.PlayerInfo.Resources.CoinMult = true;
+            player.Contact("CoinCollector", "collectible_coin0");
+            player.Wait(3f);
+            Hit("Rock");
+            player.Wait(6f);
+            double coins = data.GetCoins();
+            Assert.True(player.Click("getCoinsButton"));
+            Assert.True(player.Click("WatchAdButton"));
+            player.Wait(1f);
+            Assert.Equal(coins + Game.CurrentCoins, data.GetCoins());
+            Assert.False(Game.postGameFrame.getCoinsButton.interactable);
+        }
+
+        [Fact]
         public void PhotoModePausesPostsThePhotoForFollowersAndResumes()
         {
             Play();
