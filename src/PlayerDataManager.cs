@@ -649,6 +649,7 @@ public class PlayerDataManager : SingletonBehaviour<PlayerDataManager>
                 info.DQ3 = quest;
                 break;
         }
+        RMAnalyticsHelper.OnQuestStarted(quest.Key, quest.Count);
         Save();
     }
 
@@ -698,6 +699,8 @@ public class PlayerDataManager : SingletonBehaviour<PlayerDataManager>
     /// </summary>
     public void SetDailyQuestCompleted(int index)
     {
+        RMDailyQuestInfo quest = GetDailyQuestAtIndex(index);
+        RMAnalyticsHelper.OnQuestCompleted(new QuestCompletedData { questID = quest.Key, questNumber = quest.Count, coins = (int)GetCoins() });
         Save();
     }
 
@@ -706,9 +709,11 @@ public class PlayerDataManager : SingletonBehaviour<PlayerDataManager>
     /// </summary>
     public void ClaimQuestReward(int index, int reward)
     {
-        GetDailyQuestAtIndex(index).IsClaimed = true;
+        RMDailyQuestInfo quest = GetDailyQuestAtIndex(index);
+        quest.IsClaimed = true;
         SingletonBehaviour<GameManager>.Instance.coinsBeforeGain = (int)GetCoins();
         AddCoins(reward, SingletonBehaviour<CoinBurstSpawner>.Instance.coinBurstDuration);
+        RMAnalyticsHelper.OnQuestRewardClaimed(new QuestRewardClaimedData { questID = quest.Key, questNumber = quest.Count, coinsReceived = reward, coins = (int)GetCoins() });
         Save();
     }
 

@@ -16,7 +16,7 @@ namespace NorriZo.Host
             coin.gameObject.AddComponent<Animator>();
             // The post-game count of the run's coins pops this panel's animator.
             Build.Get<GameObject>(coin, "coinsToAddPanel").AddComponent<Animator>();
-            Wire(coin.addCoinButton, manager, "ShowInAppFrame");
+            Wire(coin.addCoinButton, coin, "DidPressCoins");
 
             TutorialPlayFrame menu = Frame<TutorialPlayFrame>("mainmenu");
             menu.playButton = Build.Button(menu.transform, "PlayButton", menu, "DidPressPlay");

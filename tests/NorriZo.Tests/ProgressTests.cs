@@ -1,4 +1,5 @@
 using System;
+using DeltaDNA;
 using System.Linq;
 using Lanretor.UI;
 using NorriZo.Host;
@@ -109,6 +110,10 @@ namespace NorriZo.Tests
             Assert.Equal(coins + 100, Coins());
             Assert.True(StatManager.Instance.DailyQuest1.RewardClaimed);
             Assert.False(player.Click("claimButton"));
+            // The quest's events: slot 2's new quest started, slot 1's quest completed and claimed.
+            Assert.Equal(StatManager.Instance.DailyQuest2.Name, DDNA.RecordedEvents.Last(e => e.Name == "questStarted").Parameters["questID"]);
+            Assert.Equal("quest.games.easy", DDNA.RecordedEvents.Last(e => e.Name == "questCompleted").Parameters["questID"]);
+            Assert.Equal(100, DDNA.RecordedEvents.Last(e => e.Name == "questRewardClaimed").Parameters["coinsReceived"]);
         }
 
         [Fact]
