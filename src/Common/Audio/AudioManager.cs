@@ -58,11 +58,6 @@ namespace Common.Audio
         /// </summary>
         public Track CurrentTrack { get; private set; }
 
-        /// <summary>
-        /// True while the in-game ambience is on.
-        /// </summary>
-        public bool IsInGame { get; private set; }
-
         public bool IsBGMOn
         {
             get
@@ -182,7 +177,6 @@ namespace Common.Audio
         public void ToggleInGame(bool inGame)
         {
             EnsureSources();
-            IsInGame = inGame;
             if (inGame)
             {
                 if (!ambienceSource.isPlaying)
