@@ -183,7 +183,7 @@ public class SmoothCamera2D : MonoBehaviour
             offset *= curve.Evaluate(Mathf.Clamp01(timeMult * time)) * shakeScale;
             transform.position += offset;
             time += Time.deltaTime;
-            yield return new WaitForEndOfFrame();
+            yield return null;
         }
         yield return null;
     }

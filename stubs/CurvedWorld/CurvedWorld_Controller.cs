@@ -12,11 +12,5 @@ namespace VacuumShaders.CurvedWorld
         {
             bend = newBend;
         }
-
-        /// <summary>Test-facing: the bend last set.</summary>
-        public Vector3 GetBend()
-        {
-            return bend;
-        }
     }
 }

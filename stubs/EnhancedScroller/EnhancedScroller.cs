@@ -84,11 +84,6 @@ namespace EnhancedUI.EnhancedScroller
             }
         }
 
-        public int NumberOfCells
-        {
-            get { return scrollerDelegate == null ? 0 : scrollerDelegate.GetNumberOfCells(this); }
-        }
-
         /// <summary>Host-facing: the scroll offset along the content, kept between 0 and the content width less the view width.</summary>
         public float ScrollPosition
         {

@@ -38,11 +38,6 @@ namespace PlayFab
             ErrorMessage = message;
             HttpCode = 400;
         }
-
-        public string GenerateErrorReport()
-        {
-            return Error + ": " + ErrorMessage;
-        }
     }
 }
 

@@ -56,11 +56,6 @@ namespace UnityEngine.Purchasing
         public string transactionID { get; internal set; }
         public string receipt { get; internal set; }
 
-        public bool hasReceipt
-        {
-            get { return !string.IsNullOrEmpty(receipt); }
-        }
-
         internal Product(ProductDefinition definition, ProductMetadata metadata, bool availableToPurchase)
         {
             this.definition = definition;
@@ -86,11 +81,6 @@ namespace UnityEngine.Purchasing
         public Product WithID(string id)
         {
             return _products.FirstOrDefault(p => p.definition.id == id);
-        }
-
-        public Product WithStoreSpecificID(string id)
-        {
-            return _products.FirstOrDefault(p => p.definition.storeSpecificId == id);
         }
     }
 

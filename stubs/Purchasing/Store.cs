@@ -22,13 +22,6 @@ namespace UnityEngine.Purchasing
         AppleAppStore
     }
 
-    public enum FakeStoreUIMode
-    {
-        Default,
-        StandardUser,
-        DeveloperUser
-    }
-
     public interface IStoreListener
     {
         void OnInitializeFailed(InitializationFailureReason error);
@@ -68,8 +61,6 @@ namespace UnityEngine.Purchasing
         {
             get { return AppStore.GooglePlay; }
         }
-
-        public FakeStoreUIMode useFakeStoreUIMode { get; set; }
 
         private StandardPurchasingModule()
         {

@@ -24,13 +24,6 @@ namespace Spine
             }
             queue.Add(animationName);
         }
-
-        /// <summary>Test-facing: the animation set on a track, then the ones queued after it (empty if none).</summary>
-        public IList<string> GetTrack(int trackIndex)
-        {
-            List<string> queue;
-            return tracks.TryGetValue(trackIndex, out queue) ? queue.AsReadOnly() : new List<string>().AsReadOnly();
-        }
     }
 }
 

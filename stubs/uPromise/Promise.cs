@@ -19,11 +19,6 @@ namespace uPromise
         {
             promise.Settle(true, null);
         }
-
-        public void Reject(Exception error)
-        {
-            promise.Settle(false, error);
-        }
     }
 
     public class Promise

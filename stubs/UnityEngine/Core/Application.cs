@@ -31,13 +31,6 @@ namespace UnityEngine
         ChineseTraditional = 41
     }
 
-    public enum NetworkReachability
-    {
-        NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork
-    }
-
     public enum DeviceType
     {
         Unknown,
@@ -115,17 +108,6 @@ namespace UnityEngine
         public static void SetSystemLanguage(SystemLanguage value)
         {
             language = value;
-        }
-
-        // No network when NORRIZO_OFFLINE is set.
-        public static NetworkReachability internetReachability
-        {
-            get
-            {
-                return string.IsNullOrEmpty(Environment.GetEnvironmentVariable("NORRIZO_OFFLINE"))
-                    ? NetworkReachability.ReachableViaLocalAreaNetwork
-                    : NetworkReachability.NotReachable;
-            }
         }
 
         public static int targetFrameRate { get; set; } = -1;

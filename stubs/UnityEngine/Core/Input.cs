@@ -86,19 +86,9 @@ namespace UnityEngine
         // A phone held upright and still.
         public static Vector3 acceleration { get; private set; } = new Vector3(0f, -1f, 0f);
 
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && mouseHeld;
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
             return button == 0 && mouseDown;
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && mouseUp;
         }
 
         public static bool GetButton(string buttonName)
@@ -130,11 +120,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key)
         {
             return keysDown.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return keysUp.Contains(key);
         }
 
         // The first touch also moves and presses the mouse, as Unity simulates the mouse with touches on a device.

@@ -32,11 +32,6 @@ namespace UnityEngine
 
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         internal static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.destroyed;

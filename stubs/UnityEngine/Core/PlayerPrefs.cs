@@ -73,11 +73,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static bool HasKey(string key)
-        {
-            return Prefs.Ints.ContainsKey(key) || Prefs.Floats.ContainsKey(key) || Prefs.Strings.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             if (Prefs.Ints.Remove(key) | Prefs.Floats.Remove(key) | Prefs.Strings.Remove(key))

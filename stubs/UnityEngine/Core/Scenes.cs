@@ -48,11 +48,6 @@ namespace UnityEngine.SceneManagement
             scenes.Add(new KeyValuePair<string, Action>(name, build));
         }
 
-        public static Scene GetActiveScene()
-        {
-            return SceneAt(active);
-        }
-
         public static void LoadScene(string sceneName)
         {
             LoadScene(sceneName, LoadSceneMode.Single);

@@ -239,12 +239,6 @@ namespace UnityEngine
 
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
-        public Vector2 anchoredPosition
-        {
-            get { return anchored; }
-            set { anchored = value; }
-        }
-
         public Vector3 anchoredPosition3D
         {
             get { return new Vector3(anchored.x, anchored.y, localPos.z); }

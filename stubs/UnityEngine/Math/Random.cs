@@ -5,12 +5,6 @@ namespace UnityEngine
     {
         static System.Random generator = new System.Random();
 
-        // Restarts the sequence from a seed (the host and tests use it for repeatable runs).
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
-
         // min inclusive, max exclusive (returns min when max <= min).
         public static int Range(int min, int max)
         {

@@ -79,11 +79,6 @@ namespace UnityEngine
             _parameters[name] = value;
         }
 
-        public bool GetBool(string name)
-        {
-            return Get<bool>(name);
-        }
-
         // An int parameter that becomes non-zero starts what is tied to its name (a transition on "name > 0").
         public void SetInteger(string name, int value)
         {

@@ -18,13 +18,9 @@ namespace UnityEngine
 
         public float volume { get; set; } = 1f;
 
-        public float pitch { get; set; } = 1f;
-
         public bool loop { get; set; }
 
         public bool mute { get; set; }
-
-        public float spatialBlend { get; set; }
 
         public int priority { get; set; } = 128;
 
@@ -79,12 +75,5 @@ namespace UnityEngine
                 _pausedAt = -1f;
             }
         }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-
-        public static bool pause { get; set; }
     }
 }

@@ -52,11 +52,6 @@ namespace UnityEngine
             return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
-        }
-
         /// <summary>Viewport position: (0, 0) bottom-left to (1, 1) top-right; z is the distance in front.</summary>
         public Vector3 WorldToViewportPoint(Vector3 position)
         {

@@ -85,10 +85,8 @@ namespace UnityEngine
         public Color GetColor(string name) { Color value; return colors.TryGetValue(name, out value) ? value : new Color(0f, 0f, 0f, 0f); }
 
         public void SetVector(string name, Vector4 value) { vectors[name] = value; }
-        public Vector4 GetVector(string name) { Vector4 value; return vectors.TryGetValue(name, out value) ? value : new Vector4(0f, 0f, 0f, 0f); }
 
         public void SetTexture(string name, Texture value) { textures[name] = value; }
-        public Texture GetTexture(string name) { Texture value; return textures.TryGetValue(name, out value) ? value : null; }
 
         public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
         public Vector2 GetTextureOffset(string name) { Vector2 value; return offsets.TryGetValue(name, out value) ? value : new Vector2(0f, 0f); }
