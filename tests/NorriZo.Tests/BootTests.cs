@@ -28,8 +28,7 @@ namespace NorriZo.Tests
             TutorialManager.Instance.OnTutorialDataComplete("TUT_INITIAL");
             player.Quit();
 
-            player = Player.Start();
-            player.Wait(2f);
+            player = Boot();
             string screen = player.Screen();
             Assert.StartsWith("[coin]", screen);
             Assert.Contains("coinText: " + 2000.ToString("n0"), screen);

@@ -4,9 +4,7 @@ using System.Linq;
 using Characters;
 using DeltaDNA;
 using Lanretor.Monetization;
-using Lanretor.Util;
 using NorriZo.Host;
-using Tutorial;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -15,35 +13,8 @@ namespace NorriZo.Tests
 {
     // Characters, skins and the gachapon (jobs 15 to 18).
     [Collection("Engine")]
-    public class CharacterTests : EngineTest, IDisposable
+    public class CharacterTests : EngineTest
     {
-        public void Dispose()
-        {
-            StandardPurchasingModule.TestPaysPurchases = false;
-        }
-
-        // A new player (data folder of its own) past the tutorials, with the welcome gift, at the main menu;
-        // change edits the save first.
-        static Player Menu(Action<PlayerDataManager> change = null)
-        {
-            string data = Environment.GetEnvironmentVariable("NORRIZO_DATA");
-            Environment.SetEnvironmentVariable("NORRIZO_DATA", Path.Combine(Path.GetDirectoryName(data), "Characters" + Guid.NewGuid().ToString("N")));
-            Player player = Player.Start();
-            player.Wait(2f);
-            // The welcome gift of the title data, offered at the first start.
-            player.Click("AcceptGiftButton");
-            foreach (string key in new[] { "TUT_INITIAL", "TUT_GACHA", "TUT_RIVR" })
-            {
-                TutorialManager.Instance.OnTutorialDataComplete(key);
-            }
-            change?.Invoke(PlayerDataManager.Instance);
-            PlayerDataManager.Instance.Save();
-            player.Quit();
-            player = Player.Start();
-            player.Wait(2f);
-            return player;
-        }
-
         static PlayerDataManager Data => PlayerDataManager.Instance;
 
         static bool Active(string name) => GameObject.Find(name) != null;
@@ -58,7 +29,7 @@ namespace NorriZo.Tests
         [Fact]
         public void CarouselIsSortedByRarityThenNameAndPlaysTheChosenCharacter()
         {
-            Player player = Menu();
+            Player player = Returning(gift: true);
             Assert.True(player.Click("CharactersButton"));
             player.Wait(0.2f);
             string[] order = UnityEngine.Object.FindObjectsOfType<CharacterSelectItem>().OrderBy(i => i.dataIndex).Select(i => i.data.key).ToArray();
@@ -81,8 +52,7 @@ namespace NorriZo.Tests
             Assert.Equal("bear", GameManager.Instance.boat.boatKey);
 
             player.Quit();
-            player = Player.Start();
-            player.Wait(2f);
+            player = Boot();
             Assert.True(player.Click("PlayButton"));
             Assert.Equal("bear", GameManager.Instance.boat.boatKey);
         }
@@ -90,7 +60,7 @@ namespace NorriZo.Tests
         [Fact]
         public void CustomizeClearsTheNewFlagsBuysAndEquipsASkin()
         {
-            Player player = Menu();
+            Player player = Returning(gift: true);
             // What the gachapon leaves for a new skin.
             PlayerPrefs.SetInt("NewItemCount", 1);
             PlayerPrefs.SetInt("defaultNewSkinCount", 1);
@@ -126,7 +96,7 @@ namespace NorriZo.Tests
         [Fact]
         public void ASkinOfACharacterNotOwnedAsksToBuyTheCharacterFirst()
         {
-            Player player = Menu();
+            Player player = Returning(gift: true);
             Assert.True(player.Click("CharactersButton"));
             player.Wait(0.2f);
             player.Drag(-500f);
@@ -147,7 +117,7 @@ namespace NorriZo.Tests
         [Fact]
         public void StatsPopupShowsThePowerupAndAStarRowPerStat()
         {
-            Player player = Menu();
+            Player player = Returning(gift: true);
             Assert.True(player.Click("CharactersButton"));
             player.Wait(0.2f);
             for (int open = 0; open < 2; open++)
@@ -171,7 +141,7 @@ namespace NorriZo.Tests
         public void GachaponTakesTheCostRollsWithTheSavedOddsAndUnlocksThePrize()
         {
             // Saved odds that only an epic skin can meet.
-            Player player = Menu(data =>
+            Player player = Returning(gift: true, change: data =>
             {
                 RMGachaponOdds saved = data.GetOdds();
                 saved.CommonAccOdds = saved.RareAccOdds = saved.CommonCharOdds = saved.RareCharOdds = saved.EpicCharOdds = 0f;
@@ -204,7 +174,7 @@ namespace NorriZo.Tests
         [Fact]
         public void ADuplicateGivesPiggyCoinsAndATapSkipsTheMachineAhead()
         {
-            Player player = Menu(data =>
+            Player player = Returning(gift: true, change: data =>
             {
                 foreach (CharacterData c in GameDataManager.Instance.CharacterList.GetAll())
                 {
@@ -236,7 +206,7 @@ namespace NorriZo.Tests
         [Fact]
         public void WithoutEnoughCoinsTheModalLeadsToTheShop()
         {
-            Player player = Menu(data => data.AddCoins(Balance.GACHAPON_COST - 1 - data.GetCoins()));
+            Player player = Returning(gift: true, change: data => data.AddCoins(Balance.GACHAPON_COST - 1 - data.GetCoins()));
             Assert.True(player.Click("GachaponButton"));
             Assert.True(player.Click("buyButton"));
             Assert.Contains("[basicmodal]\n  mainText: Not enough coins.", player.Screen());
@@ -250,7 +220,7 @@ namespace NorriZo.Tests
         public void QueuedGachaponsOpenFromTheRewardFrameOneAfterAnother()
         {
             // Saved odds that only give the epic character: the prizes after the first are duplicates.
-            Player player = Menu(data =>
+            Player player = Returning(gift: true, change: data =>
             {
                 RMGachaponOdds saved = data.GetOdds();
                 saved.CommonAccOdds = saved.RareAccOdds = saved.EpicAccOdds = saved.CommonCharOdds = saved.RareCharOdds = 0f;

@@ -2,18 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using DeltaDNA;
 using Facebook.Unity;
 using Lanretor.Data;
 using Lanretor.Monetization;
 using Lanretor.PlayFab;
 using Lanretor.Social;
-using Lanretor.Util;
 using NorriZo.Host;
 using PlayFab;
 using PlayFab.ClientModels;
-using StandIns;
 using Tutorial;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -23,43 +20,8 @@ namespace NorriZo.Tests
 {
     // PlayFab sign-in, check-in and the cloud save, Facebook, the gifts of the title data and analytics (jobs 24 to 27).
     [Collection("Engine")]
-    public class OnlineTests : EngineTest, IDisposable
+    public class OnlineTests : EngineTest
     {
-        // A device of its own (data folder, device id and the server's state file) for each test.
-        public OnlineTests()
-        {
-            UseDataFolder(Path.Combine(Environment.GetEnvironmentVariable("NORRIZO_DATA"), Guid.NewGuid().ToString("N")));
-        }
-
-        // The data folder of the device; FileHelper keeps the paths it first read (as a device's stay), so they are
-        // read again.
-        internal static void UseDataFolder(string folder)
-        {
-            Environment.SetEnvironmentVariable("NORRIZO_DATA", folder);
-            foreach (string field in new[] { "_persistentDataPath", "_temporaryCachePath" })
-            {
-                typeof(FileHelper).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, string.Empty);
-            }
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("NORRIZO_OFFLINE", null);
-            Environment.SetEnvironmentVariable("NORRIZO_FACEBOOK_USER", null);
-            StandardPurchasingModule.TestPaysPurchases = false;
-        }
-
-        // A start of the app (the services' client side new), online or not, run until the loading has ended.
-        static Player Boot(bool offline = false, Action<Player> started = null)
-        {
-            Environment.SetEnvironmentVariable("NORRIZO_OFFLINE", offline ? "1" : null);
-            ServiceStandIns.NewStart();
-            Player player = Player.Start();
-            started?.Invoke(player);
-            player.Wait(2f);
-            return player;
-        }
-
         static PlayerData Data => PlayerDataManager.Instance.SaveData;
 
         static Dictionary<string, UserDataRecord> Cloud(Player player)
@@ -85,7 +47,7 @@ namespace NorriZo.Tests
         public void BootLogsInChecksInAndUploadsTheSaveSignedWithItsCode()
         {
             List<string> checkIns = new List<string>();
-            Player player = Boot(started: p => PlayFabManager.Instance.CheckedIn += (first, days) => checkIns.Add(first + " " + days));
+            Player player = Boot(started: () => PlayFabManager.Instance.CheckedIn += (first, days) => checkIns.Add(first + " " + days));
             string id = PlayFabManager.Instance.PlayFabId;
             Assert.Equal(id, Data.PlayFabId);
             Assert.True(Data.IsSynced);
@@ -98,7 +60,7 @@ namespace NorriZo.Tests
             Assert.Equal(CryptoHelper.Encode(CryptoHelper.Format(signed), "ChangeMePlease"), cloud["Code"].Value);
             player.Quit();
 
-            Boot(started: p => PlayFabManager.Instance.CheckedIn += (first, days) => checkIns.Add(first + " " + days));
+            Boot(started: () => PlayFabManager.Instance.CheckedIn += (first, days) => checkIns.Add(first + " " + days));
             Assert.Equal(id, PlayFabManager.Instance.PlayFabId);
             Assert.Equal(new[] { "True 0", "False 0" }, checkIns);
         }
@@ -157,10 +119,7 @@ namespace NorriZo.Tests
         [Fact]
         public void FacebookLogInLinksTheAccountAndLogOutGoesBackToTheDevice()
         {
-            Player player = Boot();
-            TutorialManager.Instance.OnTutorialDataComplete("TUT_INITIAL");
-            player.Quit();
-            player = Boot();
+            Player player = Returning(tutorials: 1);
             string account = PlayFabManager.Instance.PlayFabId;
 
             // No Facebook user on the device: the login is cancelled and the player told.
@@ -232,7 +191,7 @@ namespace NorriZo.Tests
             player.Quit();
 
             // The title data is gone from the server: the cached copy answers, once.
-            player = Boot(started: p => PlayFabServer.TitleDataPath = string.Empty);
+            player = Boot(started: () => PlayFabServer.TitleDataPath = string.Empty);
             Assert.Single(Frames(player), "receivegift");
             Assert.True(player.Click("AcceptGiftButton"));
             player.Wait(0.5f);

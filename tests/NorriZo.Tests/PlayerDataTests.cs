@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Characters;
 using Lanretor.Events;
@@ -12,21 +11,7 @@ namespace NorriZo.Tests
     [Collection("Engine")]
     public class PlayerDataTests : EngineTest
     {
-        // A data folder of its own for each test: a new player.
-        public PlayerDataTests()
-        {
-            Environment.SetEnvironmentVariable("NORRIZO_DATA", Path.Combine(Environment.GetEnvironmentVariable("NORRIZO_DATA"), Guid.NewGuid().ToString("N")));
-        }
-
         static PlayerDataManager Data => PlayerDataManager.Instance;
-
-        // A start of the game, once it has booted (the data loaded, the day's quests given).
-        static Player Boot()
-        {
-            Player player = Player.Start();
-            player.Wait(2f);
-            return player;
-        }
 
         [Fact]
         public void NewPlayerHasTheFreeCharacterItsDefaultSkinsAndCoins()

@@ -1,10 +1,8 @@
 using System;
 using DeltaDNA;
 using System.Linq;
-using Lanretor.UI;
 using NorriZo.Host;
 using Stats;
-using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -14,28 +12,6 @@ namespace NorriZo.Tests
     [Collection("Engine")]
     public class ProgressTests : EngineTest
     {
-        // Each test starts from a new player (its own data folder, which holds the server's state too).
-        public ProgressTests()
-        {
-            Environment.SetEnvironmentVariable("NORRIZO_DATA", System.IO.Path.Combine(Environment.GetEnvironmentVariable("NORRIZO_DATA"), Guid.NewGuid().ToString("N")));
-        }
-
-        // A player past the tutorials, whose save the first start changed, started again.
-        static Player Returning(Action<PlayerDataManager> change = null)
-        {
-            Player player = Player.Start();
-            player.Wait(2f);
-            change?.Invoke(PlayerDataManager.Instance);
-            foreach (string key in new[] { "TUT_INITIAL", "TUT_GACHA", "TUT_RIVR" })
-            {
-                PlayerDataManager.Instance.AddTutorialKey(key);
-            }
-            player.Quit();
-            player = Player.Start();
-            player.Wait(2f);
-            return player;
-        }
-
         static Action<PlayerDataManager> Quest(string name, int progress, bool claimed, int daysAgo = 0)
         {
             return data =>
@@ -239,21 +215,12 @@ namespace NorriZo.Tests
             Assert.Contains("scoreText: " + score, screen);
             player.Quit();
 
-            Environment.SetEnvironmentVariable("NORRIZO_OFFLINE", "1");
-            try
-            {
-                player = Player.Start();
-                player.Wait(2f);
-                player.Click("AchievementsButton");
-                player.Wait(1f);
-                player.Click("LeaderboardsTab");
-                Assert.Contains("Check your internet connection.", player.Screen());
-                Assert.DoesNotContain("rankText", player.Screen());
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("NORRIZO_OFFLINE", null);
-            }
+            player = Boot(offline: true);
+            player.Click("AchievementsButton");
+            player.Wait(1f);
+            player.Click("LeaderboardsTab");
+            Assert.Contains("Check your internet connection.", player.Screen());
+            Assert.DoesNotContain("rankText", player.Screen());
         }
     }
 }

@@ -1,10 +1,8 @@
 using System;
-using System.IO;
 using System.Linq;
 using Assets.SimpleAndroidNotifications;
 using DeltaDNA;
 using NorriZo.Host;
-using Tutorial;
 using UnityEngine;
 using Xunit;
 
@@ -25,30 +23,9 @@ namespace NorriZo.Tests
             get { return Data.SaveData.RivrDic["default"]; }
         }
 
-        // A new player past the tutorials, on the main menu.
-        static Player MainMenu()
-        {
-            string data = Environment.GetEnvironmentVariable("NORRIZO_DATA");
-            if (Directory.Exists(data))
-            {
-                Directory.Delete(data, true);
-            }
-            StandIns.ServiceStandIns.NewStart();
-            Player player = Player.Start();
-            player.Wait(2f);
-            foreach (string key in new[] { "TUT_INITIAL", "TUT_GACHA", "TUT_RIVR" })
-            {
-                TutorialManager.Instance.OnTutorialDataComplete(key);
-            }
-            player.Quit();
-            player = Player.Start();
-            player.Wait(2f);
-            return player;
-        }
-
         static Player Feed()
         {
-            Player player = MainMenu();
+            Player player = Returning();
             Assert.True(player.Click("RivrButton"));
             return player;
         }
@@ -87,7 +64,7 @@ namespace NorriZo.Tests
         [Fact]
         public void APhotoInARunIsPostedAndGainsFollowersWhenTheRunGoesOn()
         {
-            Player player = MainMenu();
+            Player player = Returning();
             Assert.True(player.Click("PlayButton"));
             player.Wait(2.5f);
             Assert.True(player.Contact("PowerupCollector", "camera_pickup0"));
@@ -167,7 +144,7 @@ namespace NorriZo.Tests
         [Fact]
         public void EarningsAreCollectedFromTheResultsOfARun()
         {
-            Player player = MainMenu();
+            Player player = Returning();
             Assert.True(player.Click("PlayButton"));
             player.Wait(6f);
             GameManager.Instance.EndGame();
@@ -185,7 +162,7 @@ namespace NorriZo.Tests
         [Fact]
         public void FollowersDecayOncePerDayAwayLessTheWritersBonus()
         {
-            Player player = MainMenu();
+            Player player = Returning();
             RivrDataManager.Instance.AddFollowersForKey("default", 900);
             // Under a day: nothing; the day's mark is kept.
             DateTime lastPlay = DateTime.Now.AddHours(-23);

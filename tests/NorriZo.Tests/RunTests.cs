@@ -4,7 +4,6 @@ using Daldedor.MapGeneration;
 using Daldedor.Powerups;
 using Lanretor.Events;
 using NorriZo.Host;
-using Tutorial;
 using UnityEngine;
 using Xunit;
 
@@ -30,12 +29,7 @@ namespace NorriZo.Tests
         // A returning player (the initial tutorial done) presses Play in the main menu; the intro ends.
         void Play()
         {
-            player = Player.Start();
-            player.Wait(2f);
-            TutorialManager.Instance.OnTutorialDataComplete("TUT_INITIAL");
-            player.Quit();
-            player = Player.Start();
-            player.Wait(2f);
+            player = Returning(tutorials: 1);
             Assert.True(player.Click("PlayButton"));
             player.Wait(2.5f);
             Assert.True(Game.InGame);
@@ -44,18 +38,6 @@ namespace NorriZo.Tests
         void Hit(string obstacle)
         {
             Assert.True(player.Contact(Boat.name, obstacle));
-        }
-
-        [Fact]
-        public void FirstRunStartsFromTheTutorialFrame()
-        {
-            player = Player.Start();
-            player.Wait(2f);
-            player.Click("PlayButton");
-            player.Wait(4f);
-            Assert.True(Game.InGame);
-            Assert.True(Boat.transform.position.z > 10f);
-            Assert.StartsWith("[game]", player.Screen());
         }
 
         [Fact]

@@ -1,11 +1,8 @@
-using System;
 using System.IO;
 using Common.Audio;
 using Lanretor.Data;
 using Lanretor.PlayFab;
-using Lanretor.Util;
 using NorriZo.Host;
-using StandIns;
 using Tutorial;
 using UnityEngine;
 using Xunit;
@@ -16,34 +13,12 @@ namespace NorriZo.Tests
     [Collection("Engine")]
     public class SettingsTests : EngineTest
     {
-        public SettingsTests()
-        {
-            OnlineTests.UseDataFolder(Path.Combine(Environment.GetEnvironmentVariable("NORRIZO_DATA"), Guid.NewGuid().ToString("N")));
-        }
-
-        static Player Boot()
-        {
-            ServiceStandIns.NewStart();
-            Player player = Player.Start();
-            player.Wait(2f);
-            return player;
-        }
-
-        // A player past the first run, at the main menu.
-        static Player Menu()
-        {
-            Player player = Boot();
-            TutorialManager.Instance.OnTutorialDataComplete("TUT_INITIAL");
-            player.Quit();
-            return Boot();
-        }
-
         static PlayerData Data => PlayerDataManager.Instance.SaveData;
 
         [Fact]
         public void SettingsShowVersionAndIdSwitchSoundSaveAndShowCredits()
         {
-            Player player = Menu();
+            Player player = Returning(tutorials: 1);
             Assert.True(player.Click("SettingsButton"));
             string screen = player.Screen();
             Assert.Contains("[settings]", screen);
@@ -83,7 +58,7 @@ namespace NorriZo.Tests
         [Fact]
         public void ResetAfterTheCountdownClearsPrefsAndDataAndReloads()
         {
-            Player player = Menu();
+            Player player = Returning(tutorials: 1);
             PlayerPrefs.SetInt("NewItemCount", 2);
             PlayerPrefs.Save();
             string id = PlayFabManager.Instance.PlayFabId;
@@ -116,7 +91,7 @@ namespace NorriZo.Tests
         [Fact]
         public void DamagedSaveIsRecoveredAndTheLastGoodLoadKept()
         {
-            Player player = Menu();
+            Player player = Returning(tutorials: 1);
             string main = Path.Combine(Application.persistentDataPath, "Save", "PlayerData.dat");
             string backup = Path.Combine(Application.temporaryCachePath, "Save", "PlayerData.dat");
             Assert.True(File.Exists(main));

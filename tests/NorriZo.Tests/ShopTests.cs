@@ -4,43 +4,16 @@ using System.Linq;
 using DeltaDNA;
 using Lanretor.Util;
 using NorriZo.Host;
-using Tutorial;
 using UnityEngine.Purchasing;
 using Xunit;
 
 namespace NorriZo.Tests
 {
-    // The shop, purchases and offers (jobs 12 to 14): the billing stand-in answers unpaid unless a test pays.
+    // The shop, purchases and offers (jobs 12 to 14), for a player who took the welcome gift (2,500 coins): the
+    // billing stand-in answers unpaid unless a test pays.
     [Collection("Engine")]
-    public class ShopTests : EngineTest, IDisposable
+    public class ShopTests : EngineTest
     {
-        public void Dispose()
-        {
-            StandardPurchasingModule.TestPaysPurchases = false;
-        }
-
-        // A new player (data folder of its own) who took the welcome gift (2,500 coins) and is past the tutorials,
-        // at the main menu; change edits the save first.
-        static Player Menu(Action<PlayerDataManager> change = null)
-        {
-            string data = Environment.GetEnvironmentVariable("NORRIZO_DATA");
-            Environment.SetEnvironmentVariable("NORRIZO_DATA", Path.Combine(Path.GetDirectoryName(data), "Shop" + Guid.NewGuid().ToString("N")));
-            Player player = Player.Start();
-            player.Wait(2f);
-            player.Click("AcceptGiftButton");
-            foreach (string key in new[] { "TUT_INITIAL", "TUT_GACHA", "TUT_RIVR" })
-            {
-                TutorialManager.Instance.OnTutorialDataComplete(key);
-            }
-            change?.Invoke(PlayerDataManager.Instance);
-            PlayerDataManager.Instance.Save();
-            player.Wait(0.5f);
-            player.Quit();
-            player = Player.Start();
-            player.Wait(2f);
-            return player;
-        }
-
         static double Coins => PlayerDataManager.Instance.GetCoins();
 
         static bool Recorded(string name) => DDNA.RecordedEvents.Any(e => e.Name == name);
@@ -48,7 +21,7 @@ namespace NorriZo.Tests
         [Fact]
         public void CoinPackFailsUnpaidAndIsGrantedWhenPaid()
         {
-            Player player = Menu();
+            Player player = Returning(gift: true);
             Assert.True(player.Click("addCoinButton"));
             string shop = player.Screen();
             Assert.Contains("[inapp]", shop);
@@ -75,7 +48,7 @@ namespace NorriZo.Tests
         [Fact]
         public void PaidDoublerIsShownOnAndThePaidPiggyBankBreaksIntoCoins()
         {
-            Player player = Menu();
+            Player player = Returning(gift: true);
             StandardPurchasingModule.TestPaysPurchases = true;
             Assert.True(player.Click("ShopButton"));
             Assert.True(player.Click("coinMultiplierButton"));
@@ -100,7 +73,7 @@ namespace NorriZo.Tests
         [Fact]
         public void PromoFromTitleDataIsShownBoughtOncePerPeriod()
         {
-            Player player = Menu();
+            Player player = Returning(gift: true);
             Assert.True(player.Click("ShopButton"));
             player.Wait(0.2f);
             string shop = player.Screen();
@@ -127,7 +100,7 @@ namespace NorriZo.Tests
         [Fact]
         public void PromoSetOffersItsNextProductInTheNextPeriod()
         {
-            Player player = Menu();
+            Player player = Returning(gift: true);
             string file = Path.Combine(Environment.GetEnvironmentVariable("NORRIZO_DATA"), "Promos.json");
             File.WriteAllText(file, "{\"titleData\": {\"Promos\": {\"promo_items\": [" +
                 "{\"product_id\": \"com.norrizo.promo.bundle\", \"name\": \"First\", \"custom_data\": {\"badge\": \"x3\"}}, " +
@@ -150,7 +123,7 @@ namespace NorriZo.Tests
         [Fact]
         public void TrialOfferLendsTheCharacterUntilTheTrialEndsThenItsBundleIsOffered()
         {
-            Player player = Menu(data => data.SaveData.TrialInfo.GamesUntilTrial = 0);
+            Player player = Returning(gift: true, change: data => data.SaveData.TrialInfo.GamesUntilTrial = 0);
             Assert.Contains("[trialcharacter]\n  trialName: Fox", player.Screen());
             Assert.True(player.Click("StartTrialButton"));
             Assert.True(PlayerDataManager.Instance.IsRunningTrial());
@@ -175,7 +148,7 @@ namespace NorriZo.Tests
         [Fact]
         public void PaidBundleGrantsTheCharacterAndItsSkinsAndDecliningIsRecorded()
         {
-            Player player = Menu(data => data.SaveData.TrialInfo.GamesUntilTrial = 0);
+            Player player = Returning(gift: true, change: data => data.SaveData.TrialInfo.GamesUntilTrial = 0);
             Assert.True(player.Click("DeclineButton"));
             Assert.True(Recorded("trialOfferDeclined"));
             Assert.Equal(3, PlayerDataManager.Instance.SaveData.TrialInfo.GamesUntilTrial);
@@ -195,19 +168,6 @@ namespace NorriZo.Tests
             RMFrameManager.Instance.ShowBundleFrame(new CharacterSkinItem("bear", "default"), new CharacterSkinItem("bear", "bundle"));
             Assert.True(player.Click("BackButton"));
             Assert.True(Recorded("trialPurchaseDeclined"));
-        }
-
-        [Fact]
-        public void NotEnoughCoinsForAGachaponLeadsToTheShop()
-        {
-            Player player = Menu(data => data.ConsumeCoins(2450));
-            Assert.True(player.Click("GachaponButton"));
-            Assert.True(player.Click("buyButton"));
-            Assert.Contains("[basicmodal]\n  mainText: Not enough coins.", player.Screen());
-            Assert.True(player.Click("ConfirmButton"));
-            string screen = player.Screen();
-            Assert.DoesNotContain("[basicmodal]", screen);
-            Assert.Contains("[inapp]", screen);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Reflection;
 using NorriZo.Host;
 using Tutorial;
@@ -11,24 +10,6 @@ namespace NorriZo.Tests
     [Collection("Engine")]
     public class TutorialTests : EngineTest
     {
-        public TutorialTests()
-        {
-            Environment.SetEnvironmentVariable("NORRIZO_DATA", System.IO.Path.Combine(Environment.GetEnvironmentVariable("NORRIZO_DATA"), Guid.NewGuid().ToString("N")));
-        }
-
-        // A player whose save the first start changed, started again.
-        static Player Returning(Action<PlayerDataManager> change)
-        {
-            Player player = Player.Start();
-            player.Wait(2f);
-            change(PlayerDataManager.Instance);
-            PlayerDataManager.Instance.Save();
-            player.Quit();
-            player = Player.Start();
-            player.Wait(2f);
-            return player;
-        }
-
         // The running tutorial's key and state, "" when none runs.
         static string Step()
         {
@@ -50,8 +31,7 @@ namespace NorriZo.Tests
         [Fact]
         public void TheFirstRunTeachesSteeringJumpingAndStuntsAndEarnsItsKey()
         {
-            Player player = Player.Start();
-            player.Wait(2f);
+            Player player = Boot();
             Assert.StartsWith("[tutorialplay]", player.Screen());
             player.Click("PlayButton");
             player.Wait(3f);
@@ -83,7 +63,7 @@ namespace NorriZo.Tests
         [Fact]
         public void AfterTheFirstRunTheMenuSlideshowThenAFreeGachaponAreShown()
         {
-            Player player = Returning(data => data.AddTutorialKey("TUT_INITIAL"));
+            Player player = Returning(tutorials: 1);
             Assert.Equal("TUT_GACHA:menu", Step());
             for (int page = 0; page < 3; page++)
             {
@@ -105,14 +85,12 @@ namespace NorriZo.Tests
         {
             Returning(data =>
             {
-                data.AddTutorialKey("TUT_INITIAL");
-                data.AddTutorialKey("TUT_GACHA");
                 data.DidFinishGame();
                 data.DidFinishGame();
-            });
+            }, tutorials: 2);
             Assert.Equal("", Step());
 
-            Player player = Returning(data => data.DidFinishGame());
+            Player player = Returning(data => data.DidFinishGame(), tutorials: 0);
             Assert.Equal("TUT_RIVR:menu", Step());
             player.Click("RivrButton");
             player.Wait(0.5f);
