@@ -144,6 +144,28 @@ namespace NorriZo.Tests
             Assert.Equal(1, ends);
         }
 
+        // Where the camera stands when the frame is drawn, against where its look puts it.
+        public class CameraProbe : MonoBehaviour
+        {
+            public float most;
+
+            void LateUpdate()
+            {
+                float look = CameraLook.rootTransform.position.y + GetComponent<SmoothCamera2D>().currentLook.targetOffset.y;
+                most = Mathf.Max(most, Mathf.Abs(transform.position.y - look));
+            }
+        }
+
+        [Fact]
+        public void ASideHitShakesTheCameraInTheFramesDrawn()
+        {
+            Play();
+            CameraProbe probe = Game.cameraSmoother.gameObject.AddComponent<CameraProbe>();
+            Hit("LeftBank");
+            player.Wait(0.3f);
+            Assert.True(probe.most > 0.02f);
+        }
+
         [Fact]
         public void TheSharkChasesASlowBoatAndItsBiteKills()
         {
