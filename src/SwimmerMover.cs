@@ -43,7 +43,7 @@ public class SwimmerMover : DirectionMover
             float step = this.turnSpeed * Time.fixedDeltaTime;
             // Turns at most turnSpeed radians per physics step, applied to the rigidbody's
             // transform instead of this one.
-            this.rigidBody.transform.forward = Vector3.RotateTowards(this.transform.forward, this.transform.position + this.direction, step, 0);
+            this.rigidBody.transform.forward = Vector3.RotateTowards(this.transform.forward, this.direction, step, 0);
         }
         
         base.FixedUpdate();

@@ -12,8 +12,8 @@ namespace NorriZo.Host
         /// <summary>
         /// The river: the pattern "default" of two areas of 40 m slices. Every slice has coins, a power-up
         /// ("river1" a speed boost, "river2" a coin magnet), the camera pickup (photo mode), a rock mid-stream,
-        /// a log drifting across as the boat nears, and a portal that carries the boat 200 m on. Also the pools
-        /// of what the run spawns by key, and each stunt power-up's item.
+        /// a patrolling croc, a swimmer and a log that start moving as the boat nears, and a portal that carries
+        /// the boat 200 m on. Also the pools of what the run spawns by key, and each stunt power-up's item.
         /// </summary>
         static void Map()
         {
@@ -68,6 +68,26 @@ namespace NorriZo.Host
             log.speed = 1f;
             log.moveDistance = 15f;
             log.lifespan = 6f;
+            // A croc patrols from the right bank to rest 1 s mid-stream and back; a swimmer swims left, facing its way.
+            CrocMover croc = Build.Object("CrocPatrol", slice.transform).AddComponent<CrocMover>();
+            croc.transform.localPosition = new Vector3(0f, 0f, 20f);
+            croc.patroller = Hazard(croc.transform, "Croc", Vector3.zero, ObstacleType.Moving).transform;
+            croc.patroller.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            Build.Object("CrocWake", croc.transform).AddComponent<ParticleGroup>().particles = new ParticleSystem[0];
+            croc.patrolPoints = Build.List(Point(croc.transform, 3f, 0f), Point(croc.transform, 0f, 1f));
+            croc.startingIndex = 1;
+            croc.speed = 3f;
+            croc.loop = true;
+            croc.moveDistance = 20f;
+            SwimmerMover swimmer = Hazard(slice.transform, "Swimmer", new Vector3(3f, 0f, 24f), ObstacleType.Moving).gameObject.AddComponent<SwimmerMover>();
+            swimmer.rigidBody = swimmer.gameObject.AddComponent<Rigidbody>();
+            swimmer.rigidBody.isKinematic = true;
+            swimmer.animator = swimmer.gameObject.AddComponent<Animator>();
+            swimmer.particles = Build.Object("Splash", swimmer.transform).AddComponent<ParticleSystem>();
+            swimmer.direction = Vector3.left;
+            swimmer.moveDistance = 20f;
+            swimmer.lifespan = 6f;
+            swimmer.faceDirection = true;
             GameObject portal = Build.Object("Portal", slice.transform);
             portal.transform.localPosition = new Vector3(0f, 0f, 38f);
             portal.AddComponent<BoxCollider>().isTrigger = true;
@@ -79,6 +99,13 @@ namespace NorriZo.Host
             area.impossiblePrevious = Build.List<string>();
             area.spawnWeight = 1;
             return area;
+        }
+
+        static PatrolPoint Point(Transform parent, float x, float wait)
+        {
+            GameObject marker = Build.Object("PatrolPoint", parent);
+            marker.transform.localPosition = new Vector3(x, 0f, 0f);
+            return new PatrolPoint(marker.transform, wait);
         }
 
         static void Placer(MapSlice slice, string name, string key, float z)

@@ -144,6 +144,30 @@ namespace NorriZo.Tests
             Assert.Equal(1, ends);
         }
 
+        [Fact]
+        public void MovingHazardsPatrolAsSet()
+        {
+            Play();
+            // The croc crosses from the right bank, rests 1 s mid-stream (its first arrival) and heads back.
+            Transform croc = GameObject.Find("Croc").transform;
+            for (int i = 0; i < 90 && croc.position.x > 0.01f; i++)
+            {
+                player.Wait(Player.FrameTime);
+            }
+            player.Wait(0.6f);
+            Assert.Equal(0f, croc.position.x, 3);
+            player.Wait(0.5f);
+            Assert.True(croc.position.x > 0.01f);
+            // The swimmer swims left, facing its way.
+            Transform swimmer = GameObject.Find("Swimmer").transform;
+            Assert.True(swimmer.position.x < 3f);
+            Assert.True(Vector3.Dot(swimmer.forward, Vector3.left) > 0.999f);
+            // Ahead of the boat, the croc kills it head-on.
+            Assert.True(croc.position.z > Boat.transform.position.z + 2f);
+            Hit("Croc");
+            Assert.False(Boat.isAlive);
+        }
+
         // Where the camera stands when the frame is drawn, against where its look puts it.
         public class CameraProbe : MonoBehaviour
         {

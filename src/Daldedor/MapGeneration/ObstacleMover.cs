@@ -124,6 +124,7 @@ namespace Daldedor.MapGeneration
 				if (Vector3.Distance(patroller.transform.position, nextPosition) < .005f)
                 {
                     state = MoveableState.Waiting;
+                    waitTime = patrolPoints[GetNextIndex(currentIndex)].arriveWait;
                 }
             }
             // This is not an else, so an arrival switches to waiting in the same step.
@@ -133,9 +134,6 @@ namespace Daldedor.MapGeneration
                 if(waitTime <= 0){
                     currentIndex = GetNextIndex(currentIndex);
                     nextPosition = GetNextPosition(currentIndex);
-                    // The wait is taken from the point just chosen as the next target, and is used
-                    // after arriving there.
-                    waitTime = patrolPoints[currentIndex].arriveWait;
                     state = MoveableState.Moving;
                 }
             }    
