@@ -127,7 +127,10 @@ namespace NorriZo.Host
 
         void Touch(TouchPhase phase, Vector2 position, Vector2 delta)
         {
-            Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = position, rawPosition = position, deltaPosition = delta, deltaTime = FrameTime, tapCount = 1 });
+            Touch touch = new Touch { fingerId = 0, phase = phase, position = position, rawPosition = position, deltaPosition = delta, deltaTime = FrameTime, tapCount = 1 };
+            Input.SetTouches(touch);
+            // The event system sends the touch to the EventTriggers under it (the photo's stickers ...).
+            UnityEngine.EventSystems.PointerEvents.Send(touch);
             Wait(FrameTime);
         }
 

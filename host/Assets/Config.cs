@@ -35,7 +35,7 @@ namespace NorriZo.Host
                 Pool<RectTransform>("characterstatitem", 3, typeof(CharacterStatItem)),
                 Pool<RectTransform>("rivremote", 3, typeof(RivrLayout)),
                 Pool<RectTransform>("rivrcomment", 3, typeof(RivrLayout)),
-                Pool<RectTransform>("stickerinstance", 2, typeof(StickerInstance)),
+                Pool<RectTransform>("stickerinstance", 2, typeof(StickerInstance), typeof(Image)),
                 Pool<Transform>("Death", 1)));
             foreach (RarityData rarity in Build.Get<List<RarityData>>(Get<RarityList>(), "rarities"))
             {

@@ -1,5 +1,6 @@
 using Lanretor.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace NorriZo.Host
@@ -58,7 +59,11 @@ namespace NorriZo.Host
             Build.Button(results.transform, "HomeButton", results, "DidPressHome");
 
             // Photo mode: the frame's canvas draws with the UI camera; the photo is the square between its corners.
+            // The canvas's rect is the screen (the UI camera shows a world unit a pixel, the screen's corner at 0).
             ScreenshotUI photo = Frame<ScreenshotUI>("screenshot");
+            RectTransform screen = photo.gameObject.AddComponent<RectTransform>();
+            screen.pivot = Vector2.zero;
+            screen.sizeDelta = new Vector2(Screen.width, Screen.height);
             Build.Set(photo, "id", "SCREENSHOTFRAME");
             photo.gameObject.AddComponent<Canvas>();
             Build.Add<CanvasCameraSetter>(photo.gameObject, false).tag = River.UICameraTag;
@@ -73,6 +78,9 @@ namespace NorriZo.Host
             stickers.canvas = photo.GetComponent<Canvas>();
             stickers.setter = photo.GetComponent<CanvasCameraSetter>();
             Build.Fill(stickers, true);
+            // No sticker is dragged until a touch picks one.
+            Object.DestroyImmediate(stickers.dragSprite.gameObject);
+            stickers.dragSprite = null;
             stickers.stickerPanel.SetActive(false);
             Wire(Build.Get<Button>(photo, "_stickerButton").gameObject, stickers, "ShowStickers", true);
             stickers.imageSheet = new StickerButton[3];
@@ -80,6 +88,20 @@ namespace NorriZo.Host
             {
                 stickers.imageSheet[i] = Build.Child<StickerButton>(stickers.stickerPanel.transform, "Sticker" + i);
                 stickers.imageSheet[i].image.gameObject.AddComponent<RectTransform>();
+            }
+            // A sticker is kept when dropped on the photo; the first button sits in its middle, the screen's.
+            stickers.cutoffRect.localPosition = (photo.botLeft.localPosition + photo.topRight.localPosition) / 2f;
+            stickers.cutoffRect.sizeDelta = photo.topRight.localPosition - photo.botLeft.localPosition;
+            stickers.imageSheet[0].image.transform.position = stickers.cutoffRect.position;
+            // Touches on the frame place the stickers.
+            EventTrigger touches = photo.gameObject.AddComponent<EventTrigger>();
+            string[] methods = { "BeginStickerTouch", "DidMoveDrag", "DidEndDrag" };
+            EventTriggerType[] ids = { EventTriggerType.PointerDown, EventTriggerType.Drag, EventTriggerType.EndDrag };
+            for (int i = 0; i < ids.Length; i++)
+            {
+                EventTrigger.Entry entry = new EventTrigger.Entry { eventID = ids[i] };
+                entry.callback.AddPersistentListener(stickers, methods[i]);
+                touches.triggers.Add(entry);
             }
         }
     }

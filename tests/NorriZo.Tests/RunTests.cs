@@ -26,10 +26,11 @@ namespace NorriZo.Tests
             get { return Game.boat; }
         }
 
-        // A returning player (the initial tutorial done) presses Play in the main menu; the intro ends.
-        void Play()
+        // A returning player (the initial tutorial done, the save edited by change) presses Play in the main menu;
+        // the intro ends.
+        void Play(System.Action<PlayerDataManager> change = null)
         {
-            player = Returning(tutorials: 1);
+            player = Returning(change, tutorials: 1);
             Assert.True(player.Click("PlayButton"));
             player.Wait(2.5f);
             Assert.True(Game.InGame);
@@ -270,12 +271,19 @@ namespace NorriZo.Tests
         [Fact]
         public void PhotoModePausesPostsThePhotoForFollowersAndResumes()
         {
-            Play();
+            Play(data => data.SaveData.RivrDic["default"].U.S = 1);
             int followers = RivrDataManager.Instance.GetFollowersForKey("default");
             Assert.True(player.Contact("PowerupCollector", "camera_pickup0"));
             player.Wait(1f);
             Assert.StartsWith("[SCREENSHOTFRAME]", player.Screen());
             Assert.Equal(0f, Time.timeScale);
+            // A sticker dragged from the sheet onto the photo stays; one dropped off the photo is removed.
+            Assert.True(player.Click("stickerButton"));
+            player.Drag(200f);
+            Assert.Single(Object.FindObjectOfType<StickerSheet>().activeStickers);
+            Assert.True(player.Click("stickerButton"));
+            player.Drag(500f);
+            Assert.Single(Object.FindObjectsOfType<StickerInstance>());
             Assert.True(player.Click("TakePhotoButton"));
             player.Wait(0.2f);
             Assert.Single(Directory.GetFiles(Application.persistentDataPath, "default_*.png"));
