@@ -132,32 +132,12 @@ namespace DG.Tweening
     {
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 start = Vector3.zero;
-            bool started = false;
-            return new Tweener(target, duration, t =>
-            {
-                if (!started)
-                {
-                    start = target.position;
-                    started = true;
-                }
-                target.position = Vector3.LerpUnclamped(start, endValue, Tween.OutQuad(t));
-            });
+            return From(target, duration, () => target.position, (start, t) => target.position = Vector3.LerpUnclamped(start, endValue, Tween.OutQuad(t)));
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 start = Vector3.zero;
-            bool started = false;
-            return new Tweener(target, duration, t =>
-            {
-                if (!started)
-                {
-                    start = target.localScale;
-                    started = true;
-                }
-                target.localScale = Vector3.LerpUnclamped(start, endValue, Tween.OutQuad(t));
-            });
+            return From(target, duration, () => target.localScale, (start, t) => target.localScale = Vector3.LerpUnclamped(start, endValue, Tween.OutQuad(t)));
         }
 
         /// <summary>
@@ -166,21 +146,30 @@ namespace DG.Tweening
         /// </summary>
         public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato, float elasticity)
         {
-            Vector3 start = Vector3.zero;
-            bool started = false;
-            return new Tweener(target, duration, t =>
+            return From(target, duration, () => target.localScale, (start, t) =>
             {
-                if (!started)
-                {
-                    start = target.localScale;
-                    started = true;
-                }
                 float swing = Mathf.Sin(t * Mathf.Max(vibrato, 1) * Mathf.PI);
                 if (swing < 0f)
                 {
                     swing *= Mathf.Clamp01(elasticity);
                 }
                 target.localScale = start + punch * (swing * (1f - t));
+            });
+        }
+
+        // A tween that reads its start value when it first runs, then applies each step from it.
+        static Tweener From(Transform target, float duration, Func<Vector3> read, Action<Vector3, float> apply)
+        {
+            Vector3 start = Vector3.zero;
+            bool started = false;
+            return new Tweener(target, duration, t =>
+            {
+                if (!started)
+                {
+                    start = read();
+                    started = true;
+                }
+                apply(start, t);
             });
         }
     }
