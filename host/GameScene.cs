@@ -151,7 +151,8 @@ namespace NorriZo.Host
         }
 
         /// <summary>
-        /// The loading screen: its animator sends the end of the show and hide animations.
+        /// The loading screen: its animator sends the end of the show and hide animations, and its clips put the
+        /// overlay on screen ("Show", "QuickShow") and take it off ("Hide", "QuickHide").
         /// </summary>
         static LoadingSceneRoot Loading()
         {
@@ -163,6 +164,13 @@ namespace NorriZo.Host
             Build.Set(loading, "loadingAnimator", animator);
             // The texts lie on the overlay.
             Transform overlay = Build.Get<GameObject>(loading, "bgOverlay").transform;
+            GOToggle clips = Build.Set(go.AddComponent<GOToggle>(), "offObj", Build.List<GameObject>());
+            clips.shouldToggle = true;
+            clips.AddOnObject(overlay.gameObject);
+            animator.AddEvent("Show", 0f, "Activate", true);
+            animator.AddEvent("QuickShow", 0f, "Activate", true);
+            animator.AddEvent("Hide", 0.5f, "Activate", false);
+            animator.AddEvent("QuickHide", 0.25f, "Activate", false);
             foreach (string text in new[] { "loadingLog", "loadingTooltip", "playFabID", "gameVersion" })
             {
                 Build.Get<Component>(loading, text).transform.SetParent(overlay, false);

@@ -33,6 +33,7 @@ namespace NorriZo.Tests
             Assert.StartsWith("[coin]", screen);
             Assert.Contains("coinText: " + 2000.ToString("n0"), screen);
             Assert.Contains("[mainmenu]", screen);
+            Assert.DoesNotContain("loadingTooltip", screen);
             Assert.Equal(playFabId, PlayFabSyncManager.Instance.PlayFabId);
         }
     }
