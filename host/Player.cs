@@ -93,7 +93,8 @@ namespace NorriZo.Host
 
         public bool Click(string name)
         {
-            foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
+            // The tap reaches the topmost frame (the last opened) before a covered one.
+            foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>().OrderBy(Depth))
             {
                 if ((button.gameObject.name == name || (button is CalvoniaButton && ((CalvoniaButton)button).buttonKey == name)) && button.Press())
                 {
@@ -102,6 +103,20 @@ namespace NorriZo.Host
                 }
             }
             return false;
+        }
+
+        // The place of the button's frame in the frame stack, from the top; after them, buttons of no open frame.
+        static int Depth(Button button)
+        {
+            Frame frame = button.GetComponentInParent<Frame>();
+            for (int i = 0; RMFrameManager.Instance != null && i < RMFrameManager.Instance.FrameCount(); i++)
+            {
+                if (RMFrameManager.Instance.FrameFromTop(i) == frame)
+                {
+                    return i;
+                }
+            }
+            return int.MaxValue;
         }
 
         public void Tap()

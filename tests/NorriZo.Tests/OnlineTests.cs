@@ -188,25 +188,26 @@ namespace NorriZo.Tests
             Assert.Contains("[receivegift]\n  title: Welcome to the river\n  desc: 500 coins and 5 gems to start", screen);
             Assert.DoesNotContain("Thank you", screen);
             Assert.DoesNotContain("Launch week", screen);
-            player.Quit();
-
-            // The title data is gone from the server: the cached copy answers, once.
-            player = Boot(started: () => PlayFabServer.TitleDataPath = string.Empty);
-            Assert.Single(Frames(player), "receivegift");
-            Assert.True(player.Click("AcceptGiftButton"));
-            player.Wait(0.5f);
-            Assert.DoesNotContain("receivegift", Frames(player));
-            Assert.Equal(2500, Data.PlayerInfo.Resources.Coins);
-            Assert.Equal(5, Data.PlayerInfo.Resources.Premium);
             Data.PlayerInfo.InAppsBought = 1;
             PlayerDataManager.Instance.Save();
             player.Wait(0.2f);
             player.Quit();
 
-            // Claimed: not offered again; a purchase meets the buyers' filter.
+            // The title data is gone from the server: the cached copy answers, once; a purchase meets the buyers'
+            // filter: two gifts at once, each OK taking the one on top.
+            player = Boot(started: () => PlayFabServer.TitleDataPath = string.Empty);
+            Assert.Equal(2, Frames(player).Count(f => f == "receivegift"));
+            Assert.True(player.Click("AcceptGiftButton"));
+            Assert.True(player.Click("AcceptGiftButton"));
+            player.Wait(0.5f);
+            Assert.DoesNotContain("receivegift", Frames(player));
+            Assert.Equal(2500, Data.PlayerInfo.Resources.Coins);
+            Assert.Equal(25, Data.PlayerInfo.Resources.Premium);
+            player.Quit();
+
+            // Claimed: not offered again.
             player = Boot();
-            Assert.Equal(new[] { "receivegift" }, Frames(player).Where(f => f == "receivegift"));
-            Assert.Contains("title: Thank you", player.Screen());
+            Assert.DoesNotContain("receivegift", Frames(player));
             Assert.Equal(2500, Data.PlayerInfo.Resources.Coins);
         }
 
