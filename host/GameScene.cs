@@ -204,6 +204,10 @@ namespace NorriZo.Host
             Build.Fill(go.AddComponent<TransformSetter>(), true);
             game.cameraSmoother = Build.Add<SmoothCamera2D>(camera.gameObject, true);
             game.cameraRotater = Build.Add<RotateCamera3D>(camera.gameObject, true);
+            // Photo mode: a drag orbits the camera around the boat at the follow camera's distance, above the water.
+            game.cameraRotater.distanceRange = 10f;
+            game.cameraRotater.rotateScale = new Vector2(100f, 100f);
+            game.cameraRotater.roofClamp = new Vector2(0.1f, 0.9f);
             game.saver = Build.Child<ImageSaver>(go.transform, "ImageSaver");
             Build.Fill(game, false);
             River.Scene(game, camera);

@@ -277,6 +277,13 @@ namespace NorriZo.Tests
             player.Wait(1f);
             Assert.StartsWith("[SCREENSHOTFRAME]", player.Screen());
             Assert.Equal(0f, Time.timeScale);
+            // A drag orbits the camera around the boat, from above.
+            Transform camera = Camera.main.transform;
+            Vector3 seen = camera.position;
+            player.Drag(200f);
+            Assert.NotEqual(seen, camera.position);
+            Assert.InRange(Vector3.Distance(camera.position, Boat.CenterOfMass()), 9f, 10f);
+            Assert.True(camera.position.y > Boat.CenterOfMass().y + 1f);
             // A sticker dragged from the sheet onto the photo stays; one dropped off the photo is removed.
             Assert.True(player.Click("stickerButton"));
             player.Drag(200f);
