@@ -16,7 +16,6 @@ namespace NorriZo.Host
             StatTracker single = Build.Asset<TallySingleStat>("_triggerType", StatTracker.TriggerTypeEnum.INCREMENT);
             StatTracker value = Build.Asset<TallyValueCondition>("_triggerType", StatTracker.TriggerTypeEnum.INCREMENT);
             StatTracker best = Build.Asset<TallyValueCondition>("_triggerType", StatTracker.TriggerTypeEnum.UPDATE);
-            StatTracker run = Build.Asset<TallyValueCondition>("_triggerType", StatTracker.TriggerTypeEnum.SET_VALUE);
             StatTracker perRun = Build.Asset<TallyStatToggle>("_triggerType", StatTracker.TriggerTypeEnum.UPDATE,
                 "_toggleOn", StatTriggers.GameStart, "_toggleOff", StatTriggers.GameEnd);
             StatTracker dodges = Build.Asset<TallyStatMultiToggle>("_triggerType", StatTracker.TriggerTypeEnum.SET_VALUE,
@@ -32,15 +31,15 @@ namespace NorriZo.Host
                     Quest("quest.coins.easy", DailyQuestDifficulty.EASY, 100, 50, value, StatTriggers.CollectCoin),
                     Quest("quest.games.easy", DailyQuestDifficulty.EASY, 100, 3, single, StatTriggers.GameStart),
                     Quest("quest.stunts.easy", DailyQuestDifficulty.EASY, 100, 5, single, StatTriggers.Stunt),
-                    Quest("quest.score.easy", DailyQuestDifficulty.EASY, 100, 500, run, StatTriggers.ScoreTallied),
+                    Quest("quest.score.easy", DailyQuestDifficulty.EASY, 100, 500, best, StatTriggers.ScoreTallied),
                     Quest("quest.coins.medium", DailyQuestDifficulty.MEDIUM, 250, 200, value, StatTriggers.CollectCoin),
                     Quest("quest.games.medium", DailyQuestDifficulty.MEDIUM, 250, 10, single, StatTriggers.GameStart),
                     Quest("quest.stunts.medium", DailyQuestDifficulty.MEDIUM, 250, 20, single, StatTriggers.Stunt),
-                    Quest("quest.score.medium", DailyQuestDifficulty.MEDIUM, 250, 2000, run, StatTriggers.ScoreTallied),
+                    Quest("quest.score.medium", DailyQuestDifficulty.MEDIUM, 250, 2000, best, StatTriggers.ScoreTallied),
                     Quest("quest.stuntrun.hard", DailyQuestDifficulty.HARD, 500, 5, perRun, StatTriggers.Stunt),
                     Quest("quest.dodge.hard", DailyQuestDifficulty.HARD, 500, 3, single, StatTriggers.DodgeShark),
                     Quest("quest.portal.hard", DailyQuestDifficulty.HARD, 500, 2, single, StatTriggers.PortalEntered),
-                    Quest("quest.score.hard", DailyQuestDifficulty.HARD, 500, 5000, run, StatTriggers.ScoreTallied))));
+                    Quest("quest.score.hard", DailyQuestDifficulty.HARD, 500, 5000, best, StatTriggers.ScoreTallied))));
 
             AchievementTallyTrigger coins = Tally("coins", StatTriggers.CollectCoin, value);
             AchievementTallyTrigger games = Tally("games", StatTriggers.GameStart, single);

@@ -52,14 +52,19 @@ namespace NorriZo.Tests
         [Fact]
         public void QuestsAdvanceInARunShowTheirBannerAndPayTheirReward()
         {
-            Player player = Returning(Quest("quest.games.easy", 2, false));
+            // Slot 3 holds a completed score quest, which a shorter run leaves complete.
+            Player player = Returning(Quest("quest.games.easy", 2, false) + (data =>
+            {
+                data.SetSlot3Purchased(true);
+                data.SetDailyQuestAtIndex(2, new RMDailyQuestInfo("quest.score.easy", 500, false, DateTime.Now, 1));
+            }));
             player.Click("QuestsButton");
             player.Wait(1f);
             string screen = player.Screen();
             Assert.Contains("questDescription: Play 3 games\n", screen);
             Assert.Contains("levelText: 2 / 3", screen);
             Assert.Contains("unlockCost: 500", screen);
-            Assert.Contains("unlockCost: 1000", screen);
+            Assert.Contains("levelText: Complete! 500 / 500", screen);
 
             // Slot 2 bought with coins: a quest other than slot 1's.
             player.Click("UnlockButton");
@@ -69,12 +74,15 @@ namespace NorriZo.Tests
             player.Click("BackButton");
             player.Wait(0.5f);
 
+            int events = DDNA.RecordedEvents.Count;
             Run(player);
             screen = player.Screen();
             Assert.Contains("[postgame]", screen);
             Assert.Contains("questTask: Play 3 games", screen);
             Assert.Contains("levelText: Complete! 3 / 3", screen);
             Assert.True(StatManager.Instance.DailyQuest1.Complete);
+            Assert.True(StatManager.Instance.DailyQuest3.Complete);
+            Assert.Equal(new object[] { "quest.games.easy" }, DDNA.RecordedEvents.Skip(events).Where(e => e.Name == "questCompleted").Select(e => e.Parameters["questID"]));
 
             player.Click("HomeButton");
             player.Wait(1f);
@@ -84,7 +92,10 @@ namespace NorriZo.Tests
             Assert.True(player.Click("claimButton"));
             player.Wait(1f);
             Assert.Equal(coins + 100, Coins());
-            Assert.True(StatManager.Instance.DailyQuest1.RewardClaimed);
+            Assert.True(player.Click("claimButton"));
+            player.Wait(1f);
+            Assert.Equal(coins + 200, Coins());
+            Assert.True(StatManager.Instance.DailyQuest1.RewardClaimed && StatManager.Instance.DailyQuest3.RewardClaimed);
             Assert.False(player.Click("claimButton"));
             // The quest's events: slot 2's new quest started, slot 1's quest completed and claimed.
             Assert.Equal(StatManager.Instance.DailyQuest2.Name, DDNA.RecordedEvents.Last(e => e.Name == "questStarted").Parameters["questID"]);
