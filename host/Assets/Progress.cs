@@ -1,3 +1,4 @@
+using System.Linq;
 using Stats;
 
 namespace NorriZo.Host
@@ -22,7 +23,7 @@ namespace NorriZo.Host
                 "_toggleOn", Build.List(StatTriggers.GameStart), "_toggleOff", Build.List(StatTriggers.GameEnd),
                 "resetOnEnd", true);
             StringConditionGroup owned = Build.Asset<AchCharacterGroup>("characters", Build.List<Characters.CharacterData>(),
-                "characterIDs", Build.List("default", "bear", "fox"));
+                "characterIDs", CharacterKeys.Select(c => c.key).ToList());
             StatTracker characters = Build.Asset<TallyStringCondition>("_triggerType", StatTracker.TriggerTypeEnum.UPDATE, "stringGroup", owned);
 
             Add(Build.Asset<DailyQuestList>(

@@ -47,7 +47,7 @@ namespace NorriZo.Tests
         }
 
         // A returning player: at the first start the welcome gift taken (if gift), the save given the keys of the
-        // first tutorials (all by default) and edited by change; then started again.
+        // first tutorials (all by default) and edited by change, saved and synced; then started again.
         protected static Player Returning(Action<PlayerDataManager> change = null, bool gift = false, int tutorials = 3)
         {
             Player player = Boot();
@@ -61,6 +61,7 @@ namespace NorriZo.Tests
             }
             change?.Invoke(PlayerDataManager.Instance);
             PlayerDataManager.Instance.Save();
+            player.Wait(0.2f);
             player.Quit();
             return Boot();
         }

@@ -195,7 +195,10 @@ namespace NorriZo.Tests
             {
                 data.SetAchievementTallyProgress("coins", 100);
                 data.SetAchievementTallyProgress("games", 10);
+                data.UnlockCharacter("otter");
             });
+            // Owning the otter beside the default character: the Collector's "Own 2 characters" is done.
+            Assert.True(StatManager.Instance.Achievements["characters1"].IsDone());
             player.Click("AchievementsButton");
             player.Wait(1f);
             Assert.Contains("Coin Collector", player.Screen());
