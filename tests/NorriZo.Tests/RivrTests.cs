@@ -95,7 +95,7 @@ namespace NorriZo.Tests
             }
             Assert.Equal(0, Data.GetCoins());
             Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { Norri.U.C, Norri.U.S, Norri.U.A, Norri.U.T });
-            Assert.Contains("price: 1000\n  levelText: 1 / 3", player.Screen());
+            Assert.Contains("title: Theme 2\n  description: Theme level 2\n  price: 1000\n  levelText: 1 / 3", player.Screen());
             RecordedEvent bought = DDNA.RecordedEvents.Last(e => e.Name == "rivrUpgradePurchased");
             Assert.Equal("thm", bought.Parameters["upgradeID"]);
             Assert.Equal(1, bought.Parameters["upgradeLevel"]);
