@@ -48,6 +48,7 @@ namespace NorriZo.Host
                 Build.Set(achievementItem, medal, sprite);
             }
             Wire(Build.Get<GameObject>(achievementItem, "claimButton"), achievementItem, "OnClaimPressed");
+            Build.Set(Build.Get<RivrUpgradeProgressBar>(achievementItem, "progressBar"), "localizedKey", "quests.complete");
             Build.Set(achievements, "achievementItemPrefab", achievement);
             Build.Set(achievements, "leaderboardItemPrefab", Item<LeaderboardItem>("LeaderboardItem"));
             Build.Button(achievements.transform, "AchievementsTab", achievements, "DidPressAchievements");

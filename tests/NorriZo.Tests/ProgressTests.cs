@@ -202,6 +202,7 @@ namespace NorriZo.Tests
             player.Click("AchievementsButton");
             player.Wait(1f);
             Assert.Contains("Coin Collector", player.Screen());
+            Assert.Contains("levelText: Complete! 100 / 100", player.Screen());
             Assert.DoesNotContain("Coin Hoarder", player.Screen());
             Assert.False(StatManager.Instance.Achievements["allround"].IsDone());
 
