@@ -52,6 +52,7 @@ namespace NorriZo.Host
             // Yes is live after the countdown; No is the back button.
             ResetDataModal reset = Frame<ResetDataModal>("resetdatamodal");
             Wire(Build.Get<GameObject>(reset, "yesButton"), reset, "DidPressConfirm");
+            Build.Get<Component>(reset, "disabledYesButtonLabel").transform.SetParent(Build.Get<GameObject>(reset, "disabledYesButton").transform, false);
             Build.Button(reset.transform, "NoButton", reset, "DidPressBack");
 
             ConflictResolverFrame conflict = Frame<Lanretor.UI.Frame>("conflictresolver").gameObject.AddComponent<ConflictResolverFrame>();

@@ -76,6 +76,7 @@ namespace NorriZo.Tests
             Assert.Contains("disabledYesButtonLabel: Yes(1)", player.Screen());
             Assert.False(player.Click("yesButton"));
             player.Wait(1.1f);
+            Assert.DoesNotContain("disabledYesButtonLabel", player.Screen());
             Assert.True(player.Click("yesButton"));
             player.Wait(1f);
 
