@@ -22,6 +22,8 @@ namespace NorriZo.Host
         /// <summary>Starts the game (or the scene named, e.g. the demo scene) on a fresh engine.</summary>
         public static Player Start(string scene = GameScene.Name)
         {
+            // The player runs in its install folder: a relative path (the title data's images) is read from there.
+            System.IO.Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             EngineLoop.Reset();
             // A new start of the app: the services' answers to the last one are not delivered.
             StandIns.ServiceStandIns.NewStart();

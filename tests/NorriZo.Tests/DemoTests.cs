@@ -22,6 +22,12 @@ namespace NorriZo.Tests
             player.Wait(0.5f);
             Assert.True(demo.SaveData.IsSynced);
             Assert.True(demo.SaveData.DataVersion > version);
+            // The title data's game icon and image ad are shipped images.
+            player.Click("FetchMoreGames");
+            player.Click("ShowCustomImageAd");
+            player.Wait(0.5f);
+            Assert.NotNull(demo.icon1.sprite);
+            Assert.NotNull(demo.ad.sprite);
             player.Quit();
 
             // The app reinstalled on the same device: no save, no caches, no prefs; the cloud's copy is taken in.
