@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Lanretor.UI;
+using ScheduledNotifications = Assets.SimpleAndroidNotifications.NotificationManager;
 
 namespace NorriZo.Host
 {
@@ -205,7 +206,8 @@ namespace NorriZo.Host
 
         /// <summary>
         /// The analytics events recorded so far, oldest first: DeltaDNA's ("ddna NAME {params}"), then Facebook's
-        /// app events and purchases ("fb ...").
+        /// app events and purchases ("fb ..."); then the notifications scheduled ("notification in SECONDS s: TITLE -
+        /// TEXT").
         /// </summary>
         public static string Events()
         {
@@ -221,6 +223,10 @@ namespace NorriZo.Host
             foreach (Facebook.Unity.RecordedPurchase e in Facebook.Unity.FB.RecordedPurchases)
             {
                 sb.Append("fb purchase ").Append(e.Amount.ToString(CultureInfo.InvariantCulture)).Append(' ').Append(e.Currency).Append(' ').Append(Format(e.Parameters)).Append('\n');
+            }
+            foreach (ScheduledNotifications.Record n in ScheduledNotifications.Scheduled)
+            {
+                sb.Append("notification in ").Append(n.Delay.TotalSeconds.ToString("0", CultureInfo.InvariantCulture)).Append(" s: ").Append(n.Title).Append(" - ").Append(n.Message).Append('\n');
             }
             return sb.ToString();
         }

@@ -54,7 +54,7 @@ namespace NorriZo.Tests
             Assert.Equal(1, Data.SaveData.PlayerInfo.CoinCollectInterval);
             Assert.Matches("collectButtonText: 1[45]:[0-9][0-9]", player.Screen());
             Assert.Equal(notifications + 1, NotificationManager.Scheduled.Count);
-            Assert.InRange(NotificationManager.Scheduled.Last().Delay.TotalSeconds, 890, 900);
+            Assert.Matches("notification in (89[0-9]|900) s: Rivr Earnings Ready! - You have coins ready for collecting on Rivr!\n$", Player.Events());
             // Before the next interval ends a press pays nothing.
             Assert.True(player.Click("collectButton"));
             Assert.Equal(2100, Data.GetCoins());
