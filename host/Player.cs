@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Lanretor.UI;
+using ScheduledNotifications = Assets.SimpleAndroidNotifications.NotificationManager;
 
 namespace NorriZo.Host
 {
@@ -22,6 +23,8 @@ namespace NorriZo.Host
         /// <summary>Starts the game (or the scene named, e.g. the demo scene) on a fresh engine.</summary>
         public static Player Start(string scene = GameScene.Name)
         {
+            // The player runs in its install folder: a relative path (the title data's images) is read from there.
+            System.IO.Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             EngineLoop.Reset();
             // A new start of the app: the services' answers to the last one are not delivered.
             StandIns.ServiceStandIns.NewStart();
@@ -93,7 +96,8 @@ namespace NorriZo.Host
 
         public bool Click(string name)
         {
-            foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
+            // The tap reaches the topmost frame (the last opened) before a covered one.
+            foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>().OrderBy(Depth))
             {
                 if ((button.gameObject.name == name || (button is CalvoniaButton && ((CalvoniaButton)button).buttonKey == name)) && button.Press())
                 {
@@ -102,6 +106,20 @@ namespace NorriZo.Host
                 }
             }
             return false;
+        }
+
+        // The place of the button's frame in the frame stack, from the top; after them, buttons of no open frame.
+        static int Depth(Button button)
+        {
+            Frame frame = button.GetComponentInParent<Frame>();
+            for (int i = 0; RMFrameManager.Instance != null && i < RMFrameManager.Instance.FrameCount(); i++)
+            {
+                if (RMFrameManager.Instance.FrameFromTop(i) == frame)
+                {
+                    return i;
+                }
+            }
+            return int.MaxValue;
         }
 
         public void Tap()
@@ -188,7 +206,8 @@ namespace NorriZo.Host
 
         /// <summary>
         /// The analytics events recorded so far, oldest first: DeltaDNA's ("ddna NAME {params}"), then Facebook's
-        /// app events and purchases ("fb ...").
+        /// app events and purchases ("fb ..."); then the notifications scheduled ("notification in SECONDS s: TITLE -
+        /// TEXT").
         /// </summary>
         public static string Events()
         {
@@ -204,6 +223,10 @@ namespace NorriZo.Host
             foreach (Facebook.Unity.RecordedPurchase e in Facebook.Unity.FB.RecordedPurchases)
             {
                 sb.Append("fb purchase ").Append(e.Amount.ToString(CultureInfo.InvariantCulture)).Append(' ').Append(e.Currency).Append(' ').Append(Format(e.Parameters)).Append('\n');
+            }
+            foreach (ScheduledNotifications.Record n in ScheduledNotifications.Scheduled)
+            {
+                sb.Append("notification in ").Append(n.Delay.TotalSeconds.ToString("0", CultureInfo.InvariantCulture)).Append(" s: ").Append(n.Title).Append(" - ").Append(n.Message).Append('\n');
             }
             return sb.ToString();
         }

@@ -54,7 +54,7 @@ namespace NorriZo.Tests
             Assert.Equal(1, Data.SaveData.PlayerInfo.CoinCollectInterval);
             Assert.Matches("collectButtonText: 1[45]:[0-9][0-9]", player.Screen());
             Assert.Equal(notifications + 1, NotificationManager.Scheduled.Count);
-            Assert.InRange(NotificationManager.Scheduled.Last().Delay.TotalSeconds, 890, 900);
+            Assert.Matches("notification in (89[0-9]|900) s: Rivr Earnings Ready! - You have coins ready for collecting on Rivr!\n$", Player.Events());
             // Before the next interval ends a press pays nothing.
             Assert.True(player.Click("collectButton"));
             Assert.Equal(2100, Data.GetCoins());
@@ -95,7 +95,7 @@ namespace NorriZo.Tests
             }
             Assert.Equal(0, Data.GetCoins());
             Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { Norri.U.C, Norri.U.S, Norri.U.A, Norri.U.T });
-            Assert.Contains("price: 1000\n  levelText: 1 / 3", player.Screen());
+            Assert.Contains("title: Theme 2\n  description: Theme level 2\n  price: 1000\n  levelText: 1 / 3", player.Screen());
             RecordedEvent bought = DDNA.RecordedEvents.Last(e => e.Name == "rivrUpgradePurchased");
             Assert.Equal("thm", bought.Parameters["upgradeID"]);
             Assert.Equal(1, bought.Parameters["upgradeLevel"]);
