@@ -219,12 +219,24 @@ public class ChaserGameManager : GameManager
         cameraRotater.enabled = false;
         // Short wait so the cover is on screen before objects are swapped.
         yield return new WaitForSeconds(0.25f);
+        //if trial skin is selected
+        if (SingletonBehaviour<PlayerDataManager>.Instance.IsRunningTrial())
+        {
+            var skinItem = SingletonBehaviour<PlayerDataManager>.Instance.GetTrialSkinItem();
+            ReloadBoat(skinItem);
+        }//if normal use currently equipped item
+        else
+        {
+            currentCharacter = SingletonBehaviour<PlayerDataManager>.Instance.GetSelectedCharacterKey();
+            ReloadBoat(currentCharacter);
+        }
         yield return null;
-        // ReloadCharacter makes the boat (trial or selected character) and subscribes Died.
         ReloadCharacter();
         boat.transform.position = startPoint.position;
         boat.transform.up = Vector3.up;
 
+        // Died is subscribed again on each reload; the boat was just recreated by ReloadBoat.
+        boat.Died += BoatDiedEventHandler;
         boat.Reload();
         clouds.Stop(true);
         clouds.Clear(true);
@@ -259,10 +271,22 @@ public class ChaserGameManager : GameManager
 
     public override void ResetGame()
     {
+        //if trial skin is selected
+        if (SingletonBehaviour<PlayerDataManager>.Instance.IsRunningTrial())
+        {
+            var skinItem = SingletonBehaviour<PlayerDataManager>.Instance.GetTrialSkinItem();
+            ReloadBoat(skinItem);
+        }//if normal use currently equipped item
+        else
+        {
+            currentCharacter = SingletonBehaviour<PlayerDataManager>.Instance.GetSelectedCharacterKey();
+            ReloadBoat(currentCharacter);
+        }
         ReloadCharacter();
         boat.transform.position = startPoint.position;
         boat.transform.up = Vector3.up;
 
+        boat.Died += BoatDiedEventHandler;
         boat.Reload();
         clouds.Stop(true);
         clouds.Clear(true);
