@@ -92,7 +92,6 @@ namespace NorriZo.Host
             Build.Set(frameManager, "loader", Build.Child<LoadingScreen>(frameManager.transform, "Loader"));
             Build.Set(frameManager, "loadingScreenPrefab", Frames.LoadingScreen);
             LoadingSceneRoot loading = Loading();
-            Build.Set(Build.Scene<CoinBurstSpawner>("CoinBurstSpawner"), "_coinRewardBurst", Build.Child<CoinRewardBurst>(camera.transform, "CoinRewardBurst"));
             Build.Scene<InitialChecker>("InitialChecker");
 
             GameSceneRoot root = Build.Scene<GameSceneRoot>("GameSceneRoot");

@@ -7,9 +7,14 @@ public class CoinBurstSpawner : SingletonBehaviour<CoinBurstSpawner>
     [SerializeField]
     CoinRewardBurst _coinRewardBurst;
 
-    // Read at each burst: the coin bar opens only after the loading screen, and anew with every
-    // menu; needs a CoinFrame in the scene or this throws.
-    Vector3 m_coinFramePosition { get { return FindObjectOfType<CoinFrame>().coinImage.transform.position; } }
+    Vector3 m_coinFramePosition;
+
+    void Start()
+    {
+        // Cached once at Start, so it is the counter's position at that moment; needs a CoinFrame
+        // in the scene or this throws.
+        m_coinFramePosition = FindObjectOfType<CoinFrame>().coinImage.transform.position;
+    }
 
     public float coinBurstDuration
     {

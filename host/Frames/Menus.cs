@@ -17,6 +17,8 @@ namespace NorriZo.Host
             // The post-game count of the run's coins pops this panel's animator.
             Build.Get<GameObject>(coin, "coinsToAddPanel").AddComponent<Animator>();
             Wire(coin.addCoinButton, coin, "DidPressCoins");
+            // The coin bursts come with the coin bar: the spawner reads the bar's coin image at its Start.
+            Build.Child<CoinBurstSpawner>(coin.transform, "CoinBurstSpawner");
 
             TutorialPlayFrame menu = Frame<TutorialPlayFrame>("mainmenu");
             menu.playButton = Build.Button(menu.transform, "PlayButton", menu, "DidPressPlay");

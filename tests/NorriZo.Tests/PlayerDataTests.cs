@@ -123,8 +123,9 @@ namespace NorriZo.Tests
         [Fact]
         public void DailyQuestsAreStoredInTheirSlotsAndClaimedOnce()
         {
-            Player player = Boot();
-            // The day's first quest, given at the start; a second stored in the slot that is still locked.
+            Player player = Returning();
+            // At the main menu, where the quests are claimed (the coin bar holds the coin bursts). The day's first quest, given
+            // at the start; a second stored in the slot that is still locked.
             RMDailyQuestInfo first = Data.GetDailyQuestAtIndex(0);
             Data.SetDailyQuestAtIndex(1, new RMDailyQuestInfo("quest.stunts.easy", 0, false, DateTime.Now, Data.AssignQuestCount()));
             Assert.Equal(1, Data.GetCurrentQuestCount());
