@@ -90,6 +90,7 @@ public class RivrFrame : ScalingFrame, IRivrItemSelect {
 			canCollect = false;
 			if(coinFrame == null)
             {
+				RivrDataManager.Instance.RetrieveCoinsToCollectForKey(collectCoinAmount);
 				revenueText.text = "100";
 			}
 

@@ -13,6 +13,8 @@ namespace NorriZo.Host
         {
             CoinFrame coin = Frame<CoinFrame>("coin");
             coin.gameObject.tag = "CoinFrameRoot";
+            // The coins that fly to the bar fly to its coin image.
+            coin.coinImage.gameObject.tag = "CoinFrame";
             coin.gameObject.AddComponent<Animator>();
             // The post-game count of the run's coins pops this panel's animator.
             Build.Get<GameObject>(coin, "coinsToAddPanel").AddComponent<Animator>();
