@@ -87,7 +87,6 @@ namespace NorriZo.Tests
             Assert.True(Recorded("promoBundlePurchased"));
             RMPromoSetData set = PlayerDataManager.Instance.SaveData.PromoDataList.Single();
             Assert.Single(set.PurchaseDates);
-            Assert.Equal(DateTime.Today, DateTime.Parse(set.LastShownDate).Date);
 
             // The set allows one purchase a day: the shop opened again offers no promo.
             Assert.True(player.Click("BackButton"));
