@@ -27,7 +27,6 @@ public class PostGameFrame : ScalingFrame
 
 		scoreText.text = game.CurrentScore.ToString("n0");
 		bestText.text = ((int)playerData.SaveData.PlayerStats.BestDistance).ToString("n0");
-		UpdateCoinsText();
 
 		// One bonus video per run, only for a run that earned coins and while today's post-game
 		// views last.
@@ -36,6 +35,7 @@ public class PostGameFrame : ScalingFrame
 			DisableWatchAds();
 		}
 		SetVideoButtonActivity(_canWatchAds);
+		UpdateCoinsText();
 
 		rivrCollectButton.gameObject.SetActive(SingletonBehaviour<RivrDataManager>.Instance.TimeRemainingToCollect() <= 0);
 	}
@@ -50,7 +50,8 @@ public class PostGameFrame : ScalingFrame
 
 	/// <summary>
 	/// Shows the coins this run brings: doubled with the multiplier, plus half again once the bonus
-	/// video was watched, as WatchAdCoinsFrame grants it.
+	/// video of these results was watched, as WatchAdCoinsFrame grants it (a continue's video, which
+	/// also sets the flag, turns the bonus video off).
 	/// </summary>
 	public void UpdateCoinsText()
 	{
@@ -59,7 +60,7 @@ public class PostGameFrame : ScalingFrame
 		{
 			coins *= 2;
 		}
-		if (GameDataManager.Instance.didWatchAdsOnPostGame)
+		if (GameDataManager.Instance.didWatchAdsOnPostGame && _canWatchAds)
 		{
 			coins += coins / 2;
 		}

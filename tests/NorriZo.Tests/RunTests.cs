@@ -239,6 +239,7 @@ namespace NorriZo.Tests
             Assert.Contains("[postgame]", screen);
             Assert.Contains("scoreText: " + Game.CurrentScore.ToString("n0"), screen);
             Assert.Equal(coins + 2 * Game.CurrentCoins, data.GetCoins());
+            Assert.Contains("coinsText: " + (2 * Game.CurrentCoins).ToString("n0"), screen);
             Assert.Equal(Game.CurrentScore, (int)data.SaveData.PlayerStats.BestDistance);
             Assert.Equal(piggy + Game.CurrentScore / 100, data.GetPigCoins());
 
@@ -265,6 +266,7 @@ namespace NorriZo.Tests
             Assert.True(player.Click("WatchAdButton"));
             player.Wait(1f);
             Assert.Equal(coins + Game.CurrentCoins, data.GetCoins());
+            Assert.Contains("coinsText: " + (3 * Game.CurrentCoins).ToString("n0"), player.Screen());
             Assert.False(Game.postGameFrame.getCoinsButton.interactable);
         }
 
