@@ -170,7 +170,17 @@ public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
     {
         RMFrameManager.Instance.ShowConflicResolver(Localizer.GetText("sync.conflict.title"), Localizer.GetText("sync.conflict.description"),
             Localizer.GetText("sync.conflict.local"), Localizer.GetText("sync.conflict.cloud"),
-            didConfirm => resolution(didConfirm ? PlayFabSyncResolution.UseLocalData : PlayFabSyncResolution.OverwriteLocalAndKeepCloud));
+            didConfirm => StartCoroutine(PassOnChoice(resolution, didConfirm ? PlayFabSyncResolution.UseLocalData : PlayFabSyncResolution.OverwriteLocalAndKeepCloud)));
+    }
+
+    /// <summary>
+    /// The choice goes on a frame later, once the conflict frame has hidden itself: taking in the cloud copy
+    /// syncs at once, and the first frame that DidSync opens would otherwise be the one that it hides.
+    /// </summary>
+    private IEnumerator PassOnChoice(Action<PlayFabSyncResolution> resolution, PlayFabSyncResolution choice)
+    {
+        yield return null;
+        resolution(choice);
     }
 
     private void ReloadGameScene(UniversalEvents.ReloadGameScene request)

@@ -107,7 +107,10 @@ namespace NorriZo.Tests
                 Assert.Contains("okButtonText: This device\n  cancelButtonText: Cloud", screen);
                 Assert.True(player.Click(choice));
                 player.Wait(1f);
-                Assert.DoesNotContain("[conflictresolver]", player.Screen());
+                screen = player.Screen();
+                Assert.DoesNotContain("[conflictresolver]", screen);
+                // The first frame of the copy kept opens (the cloud's player is still at the tutorial).
+                Assert.Contains(choice == "KeepLocalButton" ? "[mainmenu]" : "[tutorialplay]", screen);
             }
             bool local = choice != "KeepCloudButton";
             Assert.Equal(local ? 2000 : 7777, Data.PlayerInfo.Resources.Coins);
