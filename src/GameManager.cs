@@ -962,8 +962,8 @@ public class GameManager : SingletonBehaviour<GameManager> {
 
 		statePostGame.AddAction (new FsmDelegateAction( statePostGame, owner => {
 			/* ENTRY */
-			DailyQuestNotificationHandler.Instance.PushDailyQuestProgress();
 			DoPostGame();
+			DailyQuestNotificationHandler.Instance.PushDailyQuestProgress();
 		}));
 
 		stateExit.AddAction (new FsmDelegateAction(stateExit, owner => {

@@ -52,14 +52,18 @@ namespace NorriZo.Tests
         [Fact]
         public void QuestsAdvanceInARunShowTheirBannerAndPayTheirReward()
         {
-            Player player = Returning(Quest("quest.games.easy", 2, false));
+            // Slot 3 holds a score quest, which moves only when the results tally the score.
+            Player player = Returning(Quest("quest.games.easy", 2, false) + (data =>
+            {
+                data.SetDailyQuestAtIndex(2, new RMDailyQuestInfo("quest.score.easy", 0, false, DateTime.Now, 2));
+                data.SetSlot3Purchased(true);
+            }));
             player.Click("QuestsButton");
             player.Wait(1f);
             string screen = player.Screen();
             Assert.Contains("questDescription: Play 3 games\n", screen);
             Assert.Contains("levelText: 2 / 3", screen);
             Assert.Contains("unlockCost: 500", screen);
-            Assert.Contains("unlockCost: 1000", screen);
 
             // Slot 2 bought with coins: a quest other than slot 1's.
             player.Click("UnlockButton");
@@ -74,6 +78,7 @@ namespace NorriZo.Tests
             Assert.Contains("[postgame]", screen);
             Assert.Contains("questTask: Play 3 games", screen);
             Assert.Contains("levelText: Complete! 3 / 3", screen);
+            Assert.Contains("questTask: Score 500 in one run", screen);
             Assert.True(StatManager.Instance.DailyQuest1.Complete);
 
             player.Click("HomeButton");
