@@ -118,6 +118,19 @@ namespace NorriZo.Host
                     GameObject shower = new GameObject("CoinShower").AsPrefab();
                     shower.AddComponent<CoinExplosionApplier>().duration = 1f;
                     return shower;
+                case PowerupType.SlowMotion:
+                    GameObject slow = new GameObject("SlowMotion").AsPrefab();
+                    SloMoApplier slowMotion = slow.AddComponent<SloMoApplier>();
+                    slowMotion.duration = 5f;
+                    slowMotion.iconKey = "powerup_icon";
+                    return slow;
+                case PowerupType.ExtraLife:
+                    GameObject life = new GameObject("ExtraLife").AsPrefab();
+                    ExtraLifeApplier extraLife = life.AddComponent<ExtraLifeApplier>();
+                    // Untimed: held until the boat dies.
+                    extraLife.duration = -1f;
+                    extraLife.iconKey = "powerup_icon";
+                    return life;
             }
             return null;
         }

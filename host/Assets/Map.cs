@@ -10,14 +10,14 @@ namespace NorriZo.Host
     public static partial class Assets
     {
         /// <summary>
-        /// The river: the pattern "default" of two areas of 40 m slices. Every slice has coins, a power-up
-        /// ("river1" a speed boost, "river2" a coin magnet), the camera pickup (photo mode), a rock mid-stream,
-        /// a patrolling croc, a swimmer and a log that start moving as the boat nears, and a portal that carries
-        /// the boat 200 m on. Also the pools of what the run spawns by key, and each stunt power-up's item.
+        /// The river: the pattern "default" of two areas of 40 m slices. Every slice has coins, power-ups
+        /// ("river1" a speed boost and an extra life, "river2" a coin magnet), the camera pickup (photo mode), a rock
+        /// mid-stream, a patrolling croc, a swimmer and a log that start moving as the boat nears, and a portal that
+        /// carries the boat 200 m on. Also the pools of what the run spawns by key, and each stunt power-up's item.
         /// </summary>
         static void Map()
         {
-            AreaData first = Add(Build.Asset<AreaData>("availableSlices", Build.List(Slice("river1", "speedboost_powerup")), "sliceCount", 3), "area.river1");
+            AreaData first = Add(Build.Asset<AreaData>("availableSlices", Build.List(Slice("river1", "speedboost_powerup", "extralife_powerup")), "sliceCount", 3), "area.river1");
             AreaData second = Add(Build.Asset<AreaData>("availableSlices", Build.List(Slice("river2", "coinmagnet_powerup")), "sliceCount", 3), "area.river2");
             AreaPattern pattern = Build.Asset<AreaPattern>("key", "default", "transition", first, "fixedData", Build.List(first), "randomData", Build.List(first, second));
             Add(Build.Asset<PatternList>("patterns", Build.List(pattern)));
@@ -32,6 +32,7 @@ namespace NorriZo.Host
                 Coin(),
                 Pickup("speedboost_powerup", Boats.Powerup(PowerupType.SpeedBoost)),
                 Pickup("coinmagnet_powerup", Boats.Powerup(PowerupType.CoinMagnet)),
+                Pickup("extralife_powerup", Boats.Powerup(PowerupType.ExtraLife)),
                 Pool<Transform>("camera_pickup", 1, typeof(BoxCollider), typeof(ScreenshotItem)),
                 Particles("SpeedBoostPowerupEffects", 4),
                 Particles("CoinMagnetPowerupEffects", 1),
@@ -44,7 +45,7 @@ namespace NorriZo.Host
                 Pool<Transform>("Combo6x", 1), Pool<Transform>("Combo7x", 1), Pool<Transform>("Combo8x", 1), Pool<Transform>("Combo9x", 1)));
         }
 
-        static AreaSlice Slice(string key, string powerup)
+        static AreaSlice Slice(string key, params string[] powerups)
         {
             MapSlice slice = Build.Prefab<MapSlice>("Slice_" + key);
             slice.sliceLength = 40f;
@@ -57,7 +58,10 @@ namespace NorriZo.Host
             {
                 Placer(slice, "CoinPlacer", "collectible_coin", 8f + 4f * i);
             }
-            Placer(slice, "PowerupPlacer", powerup, 22f);
+            for (int i = 0; i < powerups.Length; i++)
+            {
+                Placer(slice, "PowerupPlacer", powerups[i], 22f - 4f * i);
+            }
             Hazard(slice.transform, "Rock", new Vector3(0f, 0f, 30f));
             GameObject photo = Build.Object("ScreenshotPlacer", slice.transform);
             photo.transform.localPosition = new Vector3(0f, 0f, 26f);

@@ -69,7 +69,8 @@ namespace NorriZo.Tests
         [Fact]
         public void DragSteersTapJumpsAndStuntsFillTheBarForThePowerup()
         {
-            Play();
+            // The lynx: its power-up is slow motion.
+            Play(data => data.SetSelectedCharacterKey("lynx"));
             player.Drag(-200f);
             player.Wait(0.5f);
             Assert.True(Boat.transform.position.x > 0.1f);
@@ -82,20 +83,25 @@ namespace NorriZo.Tests
             Assert.Equal(score + 50, Game.CurrentStuntScore.Value);
             Assert.True(Game.trickBar.root.activeSelf);
             // Two stunts a jump (12.5 then 25 of 100): the third jump fills the bar.
-            for (int i = 0; i < 4 && Boat.GetComponent<SpeedBoostEffect>() == null; i++)
+            for (int i = 0; i < 4 && Boat.GetComponent<SloMoEffect>() == null; i++)
             {
                 player.Wait(1.5f);
                 player.Tap();
                 player.Tap();
                 player.Wait(0.55f);
-                if (Boat.GetComponent<SpeedBoostEffect>() == null)
+                if (Boat.GetComponent<SloMoEffect>() == null)
                 {
                     player.Tap();
                     player.Wait(0.6f);
                 }
             }
-            Assert.NotNull(Boat.GetComponent<SpeedBoostEffect>());
+            Assert.NotNull(Boat.GetComponent<SloMoEffect>());
             Assert.Equal(0f, Game.trickBar.currentValue);
+            Assert.Equal(0.7f, Time.timeScale);
+            // Its 5 s of game time, slowed.
+            player.Wait(5f / 0.7f + 0.1f);
+            Assert.Null(Boat.GetComponent<SloMoEffect>());
+            Assert.Equal(1f, Time.timeScale);
         }
 
         [Fact]
@@ -115,6 +121,9 @@ namespace NorriZo.Tests
             player.Wait(5.1f);
             Assert.Equal(force, Boat.GetForce());
             Assert.Null(Boat.GetComponent<SpeedBoostEffect>());
+
+            Assert.True(player.Contact("PowerupCollector", "extralife_powerup0"));
+            Assert.NotNull(Boat.GetComponent<ExtraLifeEffect>());
         }
 
         [Fact]
