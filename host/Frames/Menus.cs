@@ -13,10 +13,14 @@ namespace NorriZo.Host
         {
             CoinFrame coin = Frame<CoinFrame>("coin");
             coin.gameObject.tag = "CoinFrameRoot";
+            // The coins that fly to the bar fly to its coin image.
+            coin.coinImage.gameObject.tag = "CoinFrame";
             coin.gameObject.AddComponent<Animator>();
             // The post-game count of the run's coins pops this panel's animator.
             Build.Get<GameObject>(coin, "coinsToAddPanel").AddComponent<Animator>();
             Wire(coin.addCoinButton, coin, "DidPressCoins");
+            // The coin bursts come with the coin bar: the spawner reads the bar's coin image at its Start.
+            Build.Child<CoinBurstSpawner>(coin.transform, "CoinBurstSpawner");
 
             TutorialPlayFrame menu = Frame<TutorialPlayFrame>("mainmenu");
             menu.playButton = Build.Button(menu.transform, "PlayButton", menu, "DidPressPlay");

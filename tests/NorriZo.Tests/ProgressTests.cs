@@ -52,9 +52,12 @@ namespace NorriZo.Tests
         [Fact]
         public void QuestsAdvanceInARunShowTheirBannerAndPayTheirReward()
         {
-            // Slot 3 holds a completed score quest, which a shorter run leaves complete.
+            // Slot 2 holds a score quest, which moves only when the results tally the score; slot 3 a completed
+            // one, which a shorter run leaves complete.
             Player player = Returning(Quest("quest.games.easy", 2, false) + (data =>
             {
+                data.SetSlot2Purchased(true);
+                data.SetDailyQuestAtIndex(1, new RMDailyQuestInfo("quest.score.medium", 0, false, DateTime.Now, 1));
                 data.SetSlot3Purchased(true);
                 data.SetDailyQuestAtIndex(2, new RMDailyQuestInfo("quest.score.easy", 500, false, DateTime.Now, 1));
             }));
@@ -63,14 +66,7 @@ namespace NorriZo.Tests
             string screen = player.Screen();
             Assert.Contains("questDescription: Play 3 games\n", screen);
             Assert.Contains("levelText: 2 / 3", screen);
-            Assert.Contains("unlockCost: 500", screen);
             Assert.Contains("levelText: Complete! 500 / 500", screen);
-
-            // Slot 2 bought with coins: a quest other than slot 1's.
-            player.Click("UnlockButton");
-            Assert.Equal(1500, Coins());
-            Assert.NotEqual("quest.games.easy", StatManager.Instance.DailyQuest2.Name);
-            Assert.DoesNotContain("unlockCost: 500", player.Screen());
             player.Click("BackButton");
             player.Wait(0.5f);
 
@@ -80,6 +76,7 @@ namespace NorriZo.Tests
             Assert.Contains("[postgame]", screen);
             Assert.Contains("questTask: Play 3 games", screen);
             Assert.Contains("levelText: Complete! 3 / 3", screen);
+            Assert.Contains("questTask: Score 2000 in one run", screen);
             Assert.True(StatManager.Instance.DailyQuest1.Complete);
             Assert.True(StatManager.Instance.DailyQuest3.Complete);
             Assert.Equal(new object[] { "quest.games.easy" }, DDNA.RecordedEvents.Skip(events).Where(e => e.Name == "questCompleted").Select(e => e.Parameters["questID"]));
@@ -97,8 +94,7 @@ namespace NorriZo.Tests
             Assert.Equal(coins + 200, Coins());
             Assert.True(StatManager.Instance.DailyQuest1.RewardClaimed && StatManager.Instance.DailyQuest3.RewardClaimed);
             Assert.False(player.Click("claimButton"));
-            // The quest's events: slot 2's new quest started, slot 1's quest completed and claimed.
-            Assert.Equal(StatManager.Instance.DailyQuest2.Name, DDNA.RecordedEvents.Last(e => e.Name == "questStarted").Parameters["questID"]);
+            // The quest's events: slot 1's quest completed and claimed.
             Assert.Equal("quest.games.easy", DDNA.RecordedEvents.Last(e => e.Name == "questCompleted").Parameters["questID"]);
             Assert.Equal(100, DDNA.RecordedEvents.Last(e => e.Name == "questRewardClaimed").Parameters["coinsReceived"]);
         }
@@ -126,9 +122,15 @@ namespace NorriZo.Tests
             int index = PlayerDataManager.Instance.GetDQDifficultyIndex();
             player.Click("QuestsButton");
             player.Wait(1f);
+            Assert.Contains("unlockCost: 500", player.Screen());
+            Assert.Contains("unlockCost: 1000", player.Screen());
+            // Slots 2 and 3 bought with coins, each with a new quest.
             player.Click("UnlockButton");
             player.Click("UnlockButton");
+            Assert.Equal(500, Coins());
+            Assert.DoesNotContain("unlockCost", player.Screen());
             StatManager stats = StatManager.Instance;
+            Assert.Equal(stats.DailyQuest3.Name, DDNA.RecordedEvents.Last(e => e.Name == "questStarted").Parameters["questID"]);
             Assert.Equal(list.DifficultyCurve[index % 4], Difficulty(stats.DailyQuest2));
             Assert.Equal(list.DifficultyCurve[(index + 1) % 4], Difficulty(stats.DailyQuest3));
             string[] held = { stats.DailyQuest1.Name, stats.DailyQuest2.Name, stats.DailyQuest3.Name };
