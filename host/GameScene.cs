@@ -24,17 +24,20 @@ namespace NorriZo.Host
     /// The "Game" scene: its managers and scene objects with their inspector values, in the order they wake (the
     /// script execution order: the camera before the input manager, the managers, then GameSceneRoot, which
     /// registers the game data and loads the save, then the run). The assets and prefabs are made once per
-    /// start, with the first scene.
+    /// start, with the first scene; so are the services (the configuration, the save, PlayFab, Facebook, the store,
+    /// analytics and ads), kept across the scene's reloads under one DontDestroyOnLoad object.
     /// </summary>
     public static class GameScene
     {
         public const string Name = "Game";
 
         static FrameList frameList;
+        static Transform services;
 
         public static void Register()
         {
             frameList = null;
+            services = null;
             SceneManager.RegisterScene(Name, BuildScene);
         }
 
@@ -52,9 +55,15 @@ namespace NorriZo.Host
             }
             frameManager.frameList = frameList;
 
-            Build.Scene<SharedConfiguration>("SharedConfiguration");
-            DataManager dataManager = Build.Scene<DataManager>("DataManager");
-            dataManager.dataFiles = Build.List(new DataFile { fileName = "PlayerData.dat", directory = "Save", type = "PlayerData", version = "1" });
+            bool firstLoad = services == null;
+            if (firstLoad)
+            {
+                services = Build.Object("Services").transform;
+                Object.DontDestroyOnLoad(services.gameObject);
+                Build.Scene<SharedConfiguration>("SharedConfiguration", services);
+                DataManager dataManager = Build.Scene<DataManager>("DataManager", services);
+                dataManager.dataFiles = Build.List(new DataFile { fileName = "PlayerData.dat", directory = "Save", type = "PlayerData", version = "1" });
+            }
             GameDataManager gameDataManager = Build.Scene<GameDataManager>("GameDataManager");
             Build.Scene<RivrDataManager>("RivrDataManager");
             Build.Scene<GachaManager>("GachaManager");
@@ -75,19 +84,23 @@ namespace NorriZo.Host
             // The tap button is hidden until a tutorial's ACTIVATE_TAP shows it.
             tutorialManager.tapButton.gameObject.SetActive(false);
 
-            // GameSceneRoot starts the sync once the game data is registered.
-            Online().initOnStart = false;
+            if (firstLoad)
+            {
+                // GameSceneRoot starts the sync once the game data is registered.
+                Online(services).initOnStart = false;
+                Build.Scene<PlayFabPromoManager>("PlayFabPromoManager", services);
+                Build.Scene<DeltaDNAManager>("DeltaDNAManager", services);
+                Build.Scene<DeltaDNAAdManager>("DeltaDNAAdManager", services);
+                Build.Scene<NetworkManager>("NetworkManager", services);
+            }
+            // The game's side of the services lives in the scene and finds them on use.
             Build.Scene<PurchaseReceiver>("PurchaseReceiver");
-            Build.Scene<PlayFabPromoManager>("PlayFabPromoManager");
-            Build.Scene<DeltaDNAManager>("DeltaDNAManager");
-            Build.Scene<DeltaDNAAdManager>("DeltaDNAAdManager");
             LeaderboardManager leaderboards = Build.Scene<LeaderboardManager>("LeaderboardManager");
             leaderboards.leaderboardListFriends = Build.List<PlayFab.ClientModels.PlayerLeaderboardEntry>();
             leaderboards.leaderboardListGlobal = Build.List<PlayFab.ClientModels.PlayerLeaderboardEntry>();
             Build.Scene<RMGiftManager>("RMGiftManager");
             Build.Scene<RMPromoManager>("RMPromoManager");
             Build.Scene<RMFBManager>("RMFBManager");
-            Build.Scene<NetworkManager>("NetworkManager");
 
             Build.Set(frameManager, "loader", Build.Child<LoadingScreen>(frameManager.transform, "Loader"));
             Build.Set(frameManager, "loadingScreenPrefab", Frames.LoadingScreen);
@@ -105,19 +118,20 @@ namespace NorriZo.Host
 
         /// <summary>
         /// The online managers that the Game scene and the demo scene share: Facebook, the store, PlayFab, its
-        /// save sync and its gifts (each of these two with its reachability check). Returns the sync manager.
+        /// save sync and its gifts (each of these two with its reachability check), under parent if given.
+        /// Returns the sync manager.
         /// </summary>
-        public static PlayFabSyncManager Online()
+        public static PlayFabSyncManager Online(Transform parent = null)
         {
-            FacebookManager facebookManager = Build.Scene<FacebookManager>("FacebookManager");
-            PurchaseManager purchaseManager = Build.Scene<PurchaseManager>("PurchaseManager");
-            PlayFabManager playFabManager = Build.Scene<PlayFabManager>("PlayFabManager");
+            FacebookManager facebookManager = Build.Scene<FacebookManager>("FacebookManager", parent);
+            PurchaseManager purchaseManager = Build.Scene<PurchaseManager>("PurchaseManager", parent);
+            PlayFabManager playFabManager = Build.Scene<PlayFabManager>("PlayFabManager", parent);
             playFabManager.facebookManager = facebookManager;
             playFabManager.purchaseManager = purchaseManager;
-            GameObject sync = Build.Object("PlayFabSyncManager");
+            GameObject sync = Build.Object("PlayFabSyncManager", parent);
             sync.AddComponent<InternetReachabilityVerifier>();
             PlayFabSyncManager syncManager = Build.Add<PlayFabSyncManager>(sync, false);
-            GameObject gifts = Build.Object("PlayFabGiftManager");
+            GameObject gifts = Build.Object("PlayFabGiftManager", parent);
             gifts.AddComponent<InternetReachabilityVerifier>();
             Build.Add<PlayFabGiftManager>(gifts, false);
             return syncManager;

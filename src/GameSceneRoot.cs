@@ -44,11 +44,21 @@ public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
 
         PlayFabSyncManager syncManager = SingletonBehaviour<PlayFabSyncManager>.Instance;
         syncManager.Delegate = this;
+        // The services outlive the scene: a reload keeps their login and sync, unless it resets them
+        // (the account changed), when they log in and sync again as at the first start. Once synced
+        // again, they report Synced instead of Initialized.
+        if (reloadRequest != null && !reloadRequest.resetGameServices)
+        {
+            // The scene's leaderboards, with the last run's score.
+            SingletonBehaviour<LeaderboardManager>.Instance.ReloadAllHighScores();
+            return;
+        }
         syncManager.Initialized += DidSync;
+        syncManager.Synced += DidSync;
         // Init loads the save at once, then logs in (offline it is done at once). The scene sets
         // initOnStart off, so the save is loaded only here.
         syncManager.Init();
-        if (!syncManager.IsInitialized)
+        if (!syncManager.IsInitialized || reloadRequest != null)
         {
             playerInfoBeforeSync = SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PlayerInfo;
         }
@@ -70,6 +80,7 @@ public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
         if (syncManager != null)
         {
             syncManager.Initialized -= DidSync;
+            syncManager.Synced -= DidSync;
         }
     }
 
@@ -154,6 +165,8 @@ public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
 
     private void DidSync(PlayFabSyncManager syncManager)
     {
+        syncManager.Initialized -= DidSync;
+        syncManager.Synced -= DidSync;
         // Taking in the cloud copy (or another account's data) replaces the player's info, and what the
         // managers read at Start is out of date.
         if (playerInfoBeforeSync != null && playerInfoBeforeSync != SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PlayerInfo)

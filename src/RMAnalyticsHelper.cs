@@ -14,7 +14,7 @@ public static class RMAnalyticsHelper
     #region Analytics
 
     /// <summary>
-    /// The singletons are looked up on each use, so the managers of a reloaded scene are found.
+    /// The singletons are looked up on each use, so a manager made after the first use is found.
     /// </summary>
     static DeltaDNAManager _ddnaAnalytics { get { return SingletonBehaviour<DeltaDNAManager>.Instance; } }
     static FacebookManager _facebookAnalytics { get { return SingletonBehaviour<FacebookManager>.Instance; } }

@@ -165,6 +165,7 @@ namespace NorriZo.Tests
             player.Wait(3f);
             Assert.Equal("", PlayFabManager.Instance.FacebookId);
             Assert.NotEqual(account, PlayFabManager.Instance.PlayFabId);
+            Assert.Equal(PlayFabManager.Instance.PlayFabId, DDNA.RecordedEvents.Last().UserID);
             Assert.Contains("[tutorialplay]", player.Screen());
 
             // Logging in again brings the Facebook account's progress back.
@@ -237,6 +238,19 @@ namespace NorriZo.Tests
             Assert.Equal(true, DDNA.RecordedEvents.Last(e => e.Name == "runStarted").Parameters["isTutorial"]);
             Assert.Contains(FB.RecordedAppEvents.Skip(fb), e => e.Name == "run_started");
             Assert.Contains("ddna characterPurchased {", Player.Events());
+
+            // The services outlive the scene's reloads: three runs and returns to the menu, one session.
+            for (int run = 0; run < 3; run++)
+            {
+                Assert.True(player.Contact(GameManager.Instance.boat.name, "Rock"));
+                player.Wait(6f);
+                Assert.True(player.Click("HomeButton"));
+                player.Wait(3f);
+                Assert.True(player.Click("PlayButton"));
+                player.Wait(3f);
+            }
+            Assert.Single(DDNA.RecordedEvents.Skip(ddna), e => e.Name == "gameStarted");
+            Assert.Single(DDNA.RecordedEvents.Skip(ddna), e => e.Name == "clientDevice");
         }
 
         static List<string> Frames(Player player)
