@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One leaderboard row: rank, name, score and a picture. A tap is passed to itemDelegate.
+/// One leaderboard row: rank, name, score and a picture.
 /// </summary>
 public class LeaderboardItem : MonoBehaviour
 {
@@ -38,14 +38,6 @@ public class LeaderboardItem : MonoBehaviour
         {
             Texture2D texture = entry.picture;
             picture.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-        }
-    }
-
-    public void DidPressItem()
-    {
-        if (itemDelegate != null)
-        {
-            itemDelegate.DidClickLeaderboardItem(this);
         }
     }
 

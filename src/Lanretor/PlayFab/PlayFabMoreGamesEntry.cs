@@ -7,21 +7,15 @@ namespace Lanretor.PlayFab
 	/// </summary>
 	public class PlayFabMoreGamesEntry
 	{
-		public string gameID;
 		public string name;
 		public string iconURL;
-		public string storeURL;
 
 		/// <summary>
-		/// Reads "id", "name" (by language code, else "default"), "icon" and "store_url".
+		/// Reads "name" (by language code, else "default") and "icon".
 		/// </summary>
 		public PlayFabMoreGamesEntry(Dictionary<string, object> data)
 		{
 			object value;
-			if (data.TryGetValue("id", out value))
-			{
-				gameID = (string)value;
-			}
 			if (data.TryGetValue("name", out value))
 			{
 				name = PlayFabPromoItem.LocalizedText(value);
@@ -29,10 +23,6 @@ namespace Lanretor.PlayFab
 			if (data.TryGetValue("icon", out value))
 			{
 				iconURL = (string)value;
-			}
-			if (data.TryGetValue("store_url", out value))
-			{
-				storeURL = (string)value;
 			}
 		}
 	}
