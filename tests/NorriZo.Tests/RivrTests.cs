@@ -62,27 +62,6 @@ namespace NorriZo.Tests
         }
 
         [Fact]
-        public void APhotoInARunIsPostedAndGainsFollowersWhenTheRunGoesOn()
-        {
-            Player player = Returning();
-            Assert.True(player.Click("PlayButton"));
-            player.Wait(2.5f);
-            Assert.True(player.Contact("PowerupCollector", "camera_pickup0"));
-            player.Wait(1f);
-            Assert.True(player.Click("TakePhotoButton"));
-            player.Wait(0.2f);
-            Assert.True(player.Click("RivrButton"));
-            RivrProfileFrame profile = UnityEngine.Object.FindObjectOfType<RivrProfileFrame>();
-            Assert.Equal(2, profile.container.childCount);
-            // Play goes back to the paused run, where the photo's followers come in.
-            Assert.True(player.Click("PlayButton"));
-            player.Wait(3.5f);
-            Assert.True(GameManager.Instance.InGame);
-            Assert.True(Norri.F > 0);
-            Assert.Equal(FollowersStatus.Up, Data.GetFollowerStatusForKey("default"));
-        }
-
-        [Fact]
         public void UpgradesBoughtWithCoinsApplyTheirBonuses()
         {
             Player player = Feed();

@@ -87,7 +87,7 @@ namespace NorriZo.Tests
         }
 
         // The main file, its copy before each save (.lss) and the copy of the last good load (.lsl); a damaged
-        // main file is recovered from .lss without spoiling .lsl.
+        // main file is recovered from .lss without spoiling .lsl, then from .lsl, then new data is made.
         [Fact]
         public void DamagedSaveIsRecoveredAndTheLastGoodLoadKept()
         {
@@ -106,6 +106,10 @@ namespace NorriZo.Tests
             File.Delete(backup + ".lss");
             manager = LoadAlone();
             Assert.Contains("TUT_INITIAL", ((PlayerData)manager.GetSaveData(0)).PlayerInfo.TutorialKeys);
+
+            // With the last good load damaged too, the game (offline: no cloud copy) starts on new data.
+            File.WriteAllText(backup + ".lsl", "damaged");
+            Assert.StartsWith("[tutorialplay]", Boot(offline: true).Screen());
         }
 
         // The scene's save file loaded by a data manager with nothing else running (no sync saves it again).

@@ -143,6 +143,12 @@ namespace NorriZo.Tests
             player.Wait(0.2f);
             Assert.Contains("[purchasefailed]", player.Screen());
             Assert.False(PlayerDataManager.Instance.IsCharacterPurchased("fox"));
+
+            // One trial a day: the next start offers none, even with its games played.
+            PlayerDataManager.Instance.SaveData.TrialInfo.GamesUntilTrial = 0;
+            PlayerDataManager.Instance.Save();
+            player.Quit();
+            Assert.DoesNotContain("[trialcharacter]", Boot().Screen());
         }
 
         [Fact]
