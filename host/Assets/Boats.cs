@@ -102,37 +102,31 @@ namespace NorriZo.Host
             switch (type)
             {
                 case PowerupType.SpeedBoost:
-                    GameObject speed = new GameObject("SpeedBoost").AsPrefab();
-                    SpeedBoostApplier boost = speed.AddComponent<SpeedBoostApplier>();
-                    boost.duration = 5f;
+                    SpeedBoostApplier boost = Item<SpeedBoostApplier>("SpeedBoost", 5f);
                     boost.speedBoostValue = 500f;
-                    boost.iconKey = "powerup_icon";
-                    return speed;
+                    return boost.gameObject;
                 case PowerupType.CoinMagnet:
-                    GameObject magnet = new GameObject("CoinMagnet").AsPrefab();
-                    CoinMagnetApplier applier = magnet.AddComponent<CoinMagnetApplier>();
-                    applier.duration = 5f;
-                    applier.iconKey = "powerup_icon";
-                    return magnet;
+                    return Item<CoinMagnetApplier>("CoinMagnet", 5f).gameObject;
                 case PowerupType.CoinShower:
                     GameObject shower = new GameObject("CoinShower").AsPrefab();
                     shower.AddComponent<CoinExplosionApplier>().duration = 1f;
                     return shower;
                 case PowerupType.SlowMotion:
-                    GameObject slow = new GameObject("SlowMotion").AsPrefab();
-                    SloMoApplier slowMotion = slow.AddComponent<SloMoApplier>();
-                    slowMotion.duration = 5f;
-                    slowMotion.iconKey = "powerup_icon";
-                    return slow;
+                    return Item<SloMoApplier>("SlowMotion", 5f).gameObject;
                 case PowerupType.ExtraLife:
-                    GameObject life = new GameObject("ExtraLife").AsPrefab();
-                    ExtraLifeApplier extraLife = life.AddComponent<ExtraLifeApplier>();
                     // Untimed: held until the boat dies.
-                    extraLife.duration = -1f;
-                    extraLife.iconKey = "powerup_icon";
-                    return life;
+                    return Item<ExtraLifeApplier>("ExtraLife", -1f).gameObject;
             }
             return null;
+        }
+
+        // A power-up item template with its duration and the power-up icon.
+        static T Item<T>(string name, float duration) where T : PowerupItem
+        {
+            T item = new GameObject(name).AsPrefab().AddComponent<T>();
+            item.duration = duration;
+            item.iconKey = "powerup_icon";
+            return item;
         }
     }
 }
