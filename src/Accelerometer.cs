@@ -38,8 +38,8 @@ public class Accelerometer : MonoBehaviour {
 	/// Lerp with t = 1/60 from (0,0,0) toward a reading of (0,0,-1) gives (0,0,-0.0167).
 	/// </summary>
 	Vector3 LowPassFilter(Vector3 lowPassValue, float LowPassFilterFactor) {
-		lowPassValue = Vector3.Lerp(lowPassValue,Input.acceleration,LowPassFilterFactor);
+		this.lowPassValue = Vector3.Lerp(this.lowPassValue,Input.acceleration,LowPassFilterFactor);
 		
-		return lowPassValue;
+		return this.lowPassValue;
 	}
 }
