@@ -81,7 +81,7 @@ public class ActiveWake : MonoBehaviour
             {
                 // Each sine term is remapped from -1..1 to 0..1, so a row's height lies between 0
                 // and randomHeight + randomHeight2.
-                float newHeight = randomHeight * (Mathf.Sin((i * randomSpacing + Time.time) * randomScale) * 0.5f + 0.5f) +  randomHeight2 * (Mathf.Sin((i * randomSpacing2 + Time.time) * randomScale) * 0.5f + 0.5f);
+                float newHeight = randomHeight * (Mathf.Sin((i * randomSpacing + Time.time) * randomScale) * 0.5f + 0.5f) +  randomHeight2 * (Mathf.Sin((i * randomSpacing2 + Time.time) * randomScale2) * 0.5f + 0.5f);
                 heights[i] = newHeight;
             }
         }
