@@ -34,7 +34,8 @@ public class CalvoniaItem : MonoBehaviour {
 
 	public void DeregisterButton()
 	{
-		DeregisterButton(itemKey);
+		if(ItemForKey(itemKey) == this)
+			DeregisterButton(itemKey);
 	}
 
 	public static void FlushEmpty()
