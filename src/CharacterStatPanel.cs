@@ -46,8 +46,9 @@ public class CharacterStatPanel : MonoBehaviour
 		_characterName.text = Localizer.GetText(Localizer.GetCharacterTitleKey(data.key));
 		_thumbnail.sprite = data.portrait;
 		var stats = data.CharacterStats();
-		// Rows are added on each call and tracked in statItems so they can be returned to the
-		// recycler.
+		// Rows from a previous call are returned first; new rows are tracked in statItems so
+		// they can be returned to the recycler.
+		HideStatsBase();
 		foreach(var stat in stats)
 		{
 			GameObject go = ObjectRecycler.Instance.Spawn("characterstatitem");
@@ -78,6 +79,7 @@ public class CharacterStatPanel : MonoBehaviour
 		{
 			item.GetComponent<Recyclable>().Return();
 		}
+		statItems.Clear();
 	}
 
 }
