@@ -56,6 +56,9 @@ public class CoinFrame : Frame
     /// </summary>
     bool canOpenInapp = true;
 
+    private Coroutine postGameRoutine;
+    private Coroutine animateCoinsRoutine;
+
     private void OnEnable()
     {
         SingletonBehaviour<EventManager>.Instance.AddListener<UpdateResourceEvent>(RefreshCoinsEvent);
@@ -89,7 +92,7 @@ public class CoinFrame : Frame
 
     public void DoPostGameAnimation(int p_coinsToAdd)
     {
-        StartCoroutine(postGameAnimationCoroutine(p_coinsToAdd));
+        postGameRoutine = StartCoroutine(postGameAnimationCoroutine(p_coinsToAdd));
     }
 
     /// <summary>
@@ -160,6 +163,7 @@ public class CoinFrame : Frame
         coinsToAddPanel.SetActive(false);
 
         isCounting = false;
+        postGameRoutine = null;
 
         yield return null;
     }
@@ -201,6 +205,7 @@ public class CoinFrame : Frame
         _animator.SetTrigger("StopGain");
 
         isCounting = false;
+        animateCoinsRoutine = null;
         yield return null;
     }
 
@@ -259,9 +264,15 @@ public class CoinFrame : Frame
             }
             else
             {
-                // StopCoroutine by name only stops coroutines started by name; this one was
-                // started from an IEnumerator.
-                StopCoroutine("postGameAnimationCoroutine");
+                // The running post-game count is stopped through its stored handle.
+                if (postGameRoutine != null)
+                {
+                    StopCoroutine(postGameRoutine);
+                    postGameRoutine = null;
+                    _animator.SetTrigger("StopGain");
+                    coinsToAddPanel.SetActive(false);
+                    isCounting = false;
+                }
                 SingletonBehaviour<GameManager>.Instance.coinsToAdd = 0;
                 // Coins are cast to int before formatting with group separators, so totals above
                 // int range do not display correctly.
@@ -271,11 +282,17 @@ public class CoinFrame : Frame
         }
         else if (isCounting == false && p_additionalCoins > 0)
         {
-            StartCoroutine(animateCoinsCoroutine((int)p_additionalCoins));          
+            animateCoinsRoutine = StartCoroutine(animateCoinsCoroutine((int)p_additionalCoins));          
         }
         else
         {
-            StopCoroutine("animateCoinsCoroutine");
+            if (animateCoinsRoutine != null)
+            {
+                StopCoroutine(animateCoinsRoutine);
+                animateCoinsRoutine = null;
+                _animator.SetTrigger("StopGain");
+                isCounting = false;
+            }
             coinText.text = ((int)SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PlayerInfo.Resources.Coins).ToString("n0");
             coinText2.text = ((int)SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PlayerInfo.Resources.Coins).ToString("n0");
         }
