@@ -21,8 +21,7 @@ public class CoinSpawner : MonoBehaviour
         newCoin.gameObject.transform.DOScale(new Vector3(0.2f, 0.2f, 0f), 1f).OnComplete(() =>
         {
             SingletonBehaviour<PlayerDataManager>.Instance.AddCoins(coinsGained, 0f);
+            Destroy(newCoin);
         });
-
-        Destroy(newCoin,1f);
     }
 }
