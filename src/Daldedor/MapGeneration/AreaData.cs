@@ -81,8 +81,7 @@ namespace Daldedor.MapGeneration
     public int spawnWeight;
 
     /// <summary>
-    /// Leaves impossiblePrevious null, and ContainsBlocker then throws unless the list is assigned,
-    /// for example by serialization.
+    /// Leaves impossiblePrevious null; ContainsBlocker treats a null list as empty.
     /// </summary>
     public AreaSlice(GameObject prefab)
     {
@@ -93,7 +92,7 @@ namespace Daldedor.MapGeneration
 
     public bool ContainsBlocker(string lastKey)
     {
-      return (impossiblePrevious.Contains(lastKey));
+      return (impossiblePrevious != null && impossiblePrevious.Contains(lastKey));
     }
 
     public void UpdateSliceKey()
