@@ -246,6 +246,8 @@ namespace NorriZo.Tests
             player.Wait(6f);
             string screen = player.Screen();
             Assert.Contains("[postgame]", screen);
+            // The rock's head-on hit is the reason the run ended.
+            Assert.Equal("Stationary Obstacle", DeltaDNA.DDNA.RecordedEvents.Last(e => e.Name == "runEnded").Parameters["failureReason"]);
             Assert.Contains("scoreText: " + Game.CurrentScore.ToString("n0"), screen);
             Assert.Equal(coins + 2 * Game.CurrentCoins, data.GetCoins());
             Assert.Contains("coinsText: " + (2 * Game.CurrentCoins).ToString("n0"), screen);

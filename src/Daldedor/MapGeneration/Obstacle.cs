@@ -113,6 +113,7 @@ namespace Daldedor.MapGeneration
                     var dot = Vector3.Dot(impactDirection, Vector3.left);
                     var abs = Mathf.Abs(dot);
                     if(abs < .8f){
+                        GameDataManager.Instance.currentRunData.SetFailureReasonFromObstacleType(_type);
                         damageable.TakeDamage(damageMultiplier * collision.relativeVelocity.magnitude);
                         return;
                     }
