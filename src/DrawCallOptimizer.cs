@@ -68,7 +68,7 @@ public class DrawCallOptimizer : MonoBehaviour
 			Mesh m = filter.sharedMesh;
 			totalVertCount += m.vertexCount;
 			totalTriCount  += m.triangles.Length;
-			totalUVCount += m.uv.Length;
+			totalUVCount += m.vertexCount;
 		}
 		
 		var vertices = new Vector3 [totalVertCount];
@@ -99,9 +99,13 @@ public class DrawCallOptimizer : MonoBehaviour
 			
 			vertCurrentSize += m.vertexCount;
 			triCurrentSize  += m.triangles.Length;
-			uvCurrentSize += m.uv.Length;
+			uvCurrentSize += m.vertexCount;
 		}
 		
+		if(totalVertCount > 65535)
+		{
+			mesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
+		}
 		mesh.vertices = vertices;
 		mesh.triangles = tris;
 		mesh.uv = uvs;

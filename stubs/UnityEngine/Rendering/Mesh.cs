@@ -69,6 +69,9 @@ namespace UnityEngine
 
         public int subMeshCount { get; set; } = 1;
 
+        /// <summary>Kept only; the arrays here have no 16-bit limit.</summary>
+        public Rendering.IndexFormat indexFormat { get; set; }
+
         /// <summary>Each vertex normal is the normalized sum of its triangles' (area-weighted) normals.</summary>
         public void RecalculateNormals()
         {
@@ -119,5 +122,14 @@ namespace UnityEngine
                 if (!ReferenceEquals(value, null)) value.instanceOwner = this;
             }
         }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum IndexFormat
+    {
+        UInt16,
+        UInt32
     }
 }
