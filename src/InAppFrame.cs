@@ -295,7 +295,7 @@ public class InAppFrame : ScalingFrame, IInAppItemSource
 					{
 						if (promoData.SetID.Equals(promoItemSet.setID))
 						{
-							promoData.LastShownDate = (new DateTime()).ToString();
+							promoData.LastShownDate = DateTime.Now.ToString();
 							promoData.LastShownItemIndex = promoItemSet.lastShownIndex;
 						}
 					}
