@@ -135,6 +135,7 @@ public class LUTMaterial
         catch (Exception ex)
         {
             Debug.LogError("Unable to convert texture to LUT texture, make sure it is read/write. Error: " + ex);
+            return false;
         }
 
         return true;
