@@ -352,8 +352,8 @@ namespace Lanretor.Analytics
         }
 
         /// <summary>
-        /// The values are set inside the load callback, so they only change once the helper reports
-        /// success.
+        /// The values are reset first and set inside the load callback, so a user without a cache
+        /// file starts from 0 and empty.
         /// </summary>
         private void LoadData(string userID)
         {
@@ -364,6 +364,9 @@ namespace Lanretor.Analytics
 
             string path = Application.temporaryCachePath + "/" + cacheDirectory;
             string filePath = path + "/" + userID + ".dat";
+
+            _accountAgeInDays = 0;
+            _accountGender = string.Empty;
 
             if (File.Exists(filePath))
             {
