@@ -2,6 +2,7 @@ using UnityEngine;
 using Lanretor.Util;
 using UnityEngine.Purchasing;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Shared configuration.
@@ -113,9 +114,9 @@ namespace Lanretor.Config
 				// Screen.dpi can be 0 when unknown, so lower rules then match.
 				float compareValue = Screen.dpi;
 				float targetValue;
-				// Parsed with the current culture, so "326.5" may fail where the decimal separator
-				// is a comma.
-				if (float.TryParse (filter.value, out targetValue)) {
+				// Parsed with the invariant culture, so "326.5" reads the same whatever the device
+				// locale's decimal separator is.
+				if (float.TryParse (filter.value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out targetValue)) {
 					if (filter.rule == FilterRule.HigherThanValue) {
 						return compareValue > targetValue;
 					} else if (filter.rule == FilterRule.HigherOrEqualValue) {
