@@ -401,10 +401,10 @@ namespace Lanretor.NorriZo
 			}
 
 			
+			_activeParticleSystems.Remove(system);
 			if (system.isPlaying)
 			{
 
-				_activeParticleSystems.Remove(system);
 				// Stops emission only, letting live particles fade out instead of vanishing at
 				// once.
 				system.Stop(true, ParticleSystemStopBehavior.StopEmitting);
