@@ -52,7 +52,7 @@ namespace Lanretor.NorriZo
             }
             else
             {
-                _isAttached = true;
+                SetBoat(_boat);
             }
 
             _collider = GetComponent<BoxCollider>();
