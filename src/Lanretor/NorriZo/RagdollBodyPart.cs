@@ -74,14 +74,15 @@ namespace Lanretor.NorriZo
             }
             else
             {
-                _isFlailing = false;
+                SetBoat(_boat);
             }
                 _collider = GetComponent<BoxCollider>();
 
-                // Links every ragdoll part above and below this one, so one splash stops the
-                // others from repeating it.
+                // Links every part under the topmost ragdoll part, siblings too, so one splash
+                // stops the others from repeating it.
                 _otherParts = new HashSet<RagdollBodyPart>();
-                RagdollBodyPart[] childParts = GetComponentsInChildren<RagdollBodyPart>();
+                RagdollBodyPart[] ancestorParts = GetComponentsInParent<RagdollBodyPart>();
+                RagdollBodyPart[] childParts = ancestorParts[ancestorParts.Length - 1].GetComponentsInChildren<RagdollBodyPart>();
                 foreach (RagdollBodyPart part in childParts)
                 {
                     if (part == this) continue;
