@@ -563,9 +563,12 @@ namespace Lanretor.PlayFab
 			_isLoggingIn = false;
 
 			// Still initialize if not logged in
-			_isInitialized = true;
-			if (_initialized != null)
-				_initialized(this);
+			if (!_isInitialized)
+			{
+				_isInitialized = true;
+				if (_initialized != null)
+					_initialized(this);
+			}
 
 			// If this was a sync, finilalize it
 			FinalizeSync();
