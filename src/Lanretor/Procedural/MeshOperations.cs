@@ -32,7 +32,7 @@ public class MeshOperations
 		    {
 		        totalVertCount += m.vertexCount;
 		        totalTriCount  += m.triangles.Length;
-		        totalUVCount += m.uv.Length;
+		        totalUVCount += m.vertexCount;
 			}
 			
 		    var vertices = new Vector3 [totalVertCount];
@@ -64,7 +64,7 @@ public class MeshOperations
 		        
 		        vertCurrentSize += m.vertexCount;
 		        triCurrentSize  += m.triangles.Length;
-		        uvCurrentSize += m.uv.Length;
+		        uvCurrentSize += m.vertexCount;
 		    }
 		    
 		    mesh.vertices = vertices;
@@ -97,7 +97,7 @@ public class MeshOperations
 				Mesh m = filter.sharedMesh;
 				totalVertCount += m.vertexCount;
 				totalTriCount  += m.triangles.Length;
-				totalUVCount += m.uv.Length;
+				totalUVCount += m.vertexCount;
 			}
 			
 			var vertices = new Vector3 [totalVertCount];
@@ -128,7 +128,7 @@ public class MeshOperations
 				
 				vertCurrentSize += m.vertexCount;
 				triCurrentSize  += m.triangles.Length;
-				uvCurrentSize += m.uv.Length;
+				uvCurrentSize += m.vertexCount;
 			}
 			
 			mesh.vertices = vertices;
