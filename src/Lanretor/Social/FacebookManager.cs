@@ -239,9 +239,10 @@ namespace Lanretor.Social
             }
             else
             {
-                // Already initialised: reports activation only. The callback stored above does not
-                // fire on this path, only when OnInit runs.
+                // Already initialised: reports activation and runs the supplied callback at once,
+                // since OnInit will not run again.
                 FB.ActivateApp();
+                if (callback != null) callback(this);
             }
         }
 
