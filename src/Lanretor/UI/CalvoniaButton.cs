@@ -44,9 +44,10 @@ namespace Lanretor.UI
 		{
 			base.OnDisable();
 			onClick.RemoveListener(OnButtonClick);
-			// Removes whatever button holds this key, even if a different button registered it
-			// first.
-			DeregisterButton(this.buttonKey);
+			// Removes the key only while this button holds it, so disabling a duplicate keeps the
+			// button that registered first.
+			if(ButtonForKey(this.buttonKey) == this)
+				DeregisterButton(this.buttonKey);
 		}
 
 		protected void OnButtonClick()
@@ -82,9 +83,10 @@ namespace Lanretor.UI
 
 		public void UpdateLockCount( int difference )
 		{
-			// Only the sign of the argument matters: positive disables the button, zero or
-			// negative enables it, and lockCount is not changed.
-			if( difference > 0 )
+			// The argument is added to lockCount: the button stays disabled while lockCount is
+			// positive and is enabled once it drops to zero or below.
+			this.lockCount += difference;
+			if( this.lockCount > 0 )
 			{
 				this.interactable = false;
 			}
