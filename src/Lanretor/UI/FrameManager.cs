@@ -55,15 +55,18 @@ namespace Lanretor.UI {
 			}
             // FrameDidHide reads these flags once the hide finishes, and they decide whether the
             // object is destroyed or only deactivated.
-            currentFrame.needsDestroy = shouldDestroy;
-            currentFrame.needsMinimize = shouldMinimize;
-			currentFrame.Hide(animated);
+			if (currentFrame != null) {
+	            currentFrame.needsDestroy = shouldDestroy;
+	            currentFrame.needsMinimize = shouldMinimize;
+				currentFrame.Hide(animated);
+			}
 
-			// After a minimise the hidden frame is still the top of the stack, so Peek returns
-			// that same frame and it becomes current again.
-			if (FrameStack.Count > 0)
+			// After a minimise the hidden frame is still on the stack, so the frame beneath it
+			// becomes current instead.
+			var nextIndex = shouldMinimize ? Array.IndexOf(FrameStack.ToArray(), currentFrame) + 1 : 0;
+			if (nextIndex < FrameStack.Count)
 			{
-				currentFrame = (Frame)FrameStack.Peek();
+				currentFrame = FrameFromTop(nextIndex);
 
 				// We want to reactivate the frame so we can transition back into it
 				if (!currentFrame.gameObject.activeInHierarchy)
@@ -180,7 +183,7 @@ namespace Lanretor.UI {
 					frame.needsDestroy = false;
 					frame.needsMinimize = true;
 					frame.Hide(animated);
-					frame = FrameFromTop(i);
+					frame = FrameFromTop(i + 1);
 				}
 			}
 		}
