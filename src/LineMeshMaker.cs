@@ -172,10 +172,14 @@ public class LineMeshMaker : MonoBehaviour {
                 // A segment gets its share of the pair's side length, scaled by the pair's share
                 // of the total. Example: a segment of 2 in a side of 4, with lengthScale 0.75,
                 // adds 0.375 to v.
-                float leftPercentage = leftDistance / pair.leftTotalDistance;
-                leftPercentage *= pair.lengthScale;
-                float rightPercentage = rightDistance / pair.rightTotalDistance;
-                rightPercentage *= pair.lengthScale;
+                float leftPercentage = 0f;
+                float rightPercentage = 0f;
+                if (pair != null) {
+                    leftPercentage = leftDistance / pair.leftTotalDistance;
+                    leftPercentage *= pair.lengthScale;
+                    rightPercentage = rightDistance / pair.rightTotalDistance;
+                    rightPercentage *= pair.lengthScale;
+                }
 
                 float newYOffsetLeft = yOffsetLeft + leftPercentage;
                 float newYOffsetRight = yOffsetRight + rightPercentage;
