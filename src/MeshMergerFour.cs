@@ -122,11 +122,10 @@ public class MeshMergerFour : MonoBehaviour
         {
             GameObject newObject = new GameObject();
             newObject.transform.SetParent(root.transform);
-            // World position and rotation are copied, but localScale is copied under a differently
-            // scaled parent.
+            // World position, rotation and scale are copied; the new root is unscaled.
             newObject.transform.position = collider.transform.position;
             newObject.transform.rotation = collider.transform.rotation;
-            newObject.transform.localScale = collider.transform.localScale;
+            newObject.transform.localScale = collider.transform.lossyScale;
             MeshCollider newCollider = newObject.AddComponent<MeshCollider>();
             newCollider.sharedMesh = collider.sharedMesh;
             // Every copied collider is made convex regardless of the source setting.

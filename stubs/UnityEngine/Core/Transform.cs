@@ -62,9 +62,9 @@ namespace UnityEngine
         }
 
         // Product of the scales up the hierarchy (exact without rotated, non-uniformly scaled parents).
-        internal Vector3 LossyScale
+        public Vector3 lossyScale
         {
-            get { return ReferenceEquals(parentTransform, null) ? localScl : Mul(parentTransform.LossyScale, localScl); }
+            get { return ReferenceEquals(parentTransform, null) ? localScl : Mul(parentTransform.lossyScale, localScl); }
         }
 
         public Transform parent
@@ -108,7 +108,7 @@ namespace UnityEngine
             }
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
-            Vector3 worldScale = LossyScale;
+            Vector3 worldScale = lossyScale;
             bool wasActive = gameObject != null && gameObject.activeInHierarchy;
             if (!ReferenceEquals(parentTransform, null))
             {
@@ -127,7 +127,7 @@ namespace UnityEngine
             {
                 position = worldPosition;
                 rotation = worldRotation;
-                localScl = parent == null ? worldScale : Div(worldScale, parent.LossyScale);
+                localScl = parent == null ? worldScale : Div(worldScale, parent.lossyScale);
             }
             if (gameObject != null && wasActive != gameObject.activeInHierarchy)
             {
