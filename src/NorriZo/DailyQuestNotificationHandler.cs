@@ -26,8 +26,8 @@ namespace NorriZo
 		private const string STATE_CLEAR = "Clear";
 
 		/// <summary>
-		/// "On" is handled only in Idle and "Off" only in Tracking; any other event in a state has
-		/// no transition.
+		/// "On" is handled only in Idle and "Off" only in Tracking; "Clear" returns to Idle from
+		/// either state.
 		/// </summary>
 		private void PrepareFsm()
 		{
@@ -82,8 +82,9 @@ namespace NorriZo
 			
 			
 			_idleState.AddTransition(DailyQuestNotificationHandler.STATE_ON, _trackingState);
-			// "Clear" is a transition from Idle to itself, so it has no transition while Tracking.
+			// "Clear" returns to Idle from either state.
 			_idleState.AddTransition(DailyQuestNotificationHandler.STATE_CLEAR, _idleState);
+			_trackingState.AddTransition(DailyQuestNotificationHandler.STATE_CLEAR, _idleState);
 			_trackingState.AddTransition(DailyQuestNotificationHandler.STATE_OFF, _idleState);
 
 			_fsm.Start("Idle");
@@ -112,6 +113,8 @@ namespace NorriZo
 
 		public void StopDailyQuestTracking()
 		{
+			this._trackedQuests.Clear();
+			this._initialProgress.Clear();
 			_fsm.SendEvent(DailyQuestNotificationHandler.STATE_CLEAR);
 		}
 
