@@ -550,6 +550,7 @@ namespace NorriZo {
                 SingletonBehaviour<EventManager>.Instance.TriggerEvent(new ExitSceneEvent());
             }
 
+			_isLoading = true;
 			this.showLoadingDone = false;
 			this.ShowLoading(DidShowLoading);
 			// Polls once per frame until DidShowLoading sets the flag from the loader's callback.
@@ -563,6 +564,10 @@ namespace NorriZo {
 				Debug.Log("Progress:" + operation.progress);
 				yield return null;
 			}
+			if (!string.IsNullOrEmpty(frame)) {
+				PushFrame(frame);
+			}
+			_isLoading = false;
 			this.HideLoading(DidHideLoading);
 		}
 
