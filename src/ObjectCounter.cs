@@ -11,7 +11,9 @@ public class ObjectCounter : MonoBehaviour {
     public List<Transform> newKeys;
 
     public void Awake() {
-        keys = new List<Transform>();
+        if (keys == null) {
+            keys = new List<Transform>();
+        }
         newKeys = new List<Transform>();
     }
 
