@@ -22,9 +22,8 @@ public class PerlinVisualizer : MonoBehaviour
     [ContextMenu("Shake Camera")]
     public void Shake()
     {
-        // Restarting cancels a running shake, so that shake never restores the camera position it
-        // saved.
-        if (routine != null) StopCoroutine(routine);
+        // Restarting cancels a running shake and takes its current offset back off the camera first.
+        if (routine != null) { StopCoroutine(routine); cameraTransform.position -= offset; offset = Vector3.zero; }
         routine = StartCoroutine(ShakeRoutine(shakeDuration));
     }
 
@@ -58,6 +57,7 @@ public class PerlinVisualizer : MonoBehaviour
         }
 
         // Restores the position captured at the start of the shake.
+        offset = Vector3.zero;
         cameraTransform.position = origPos;
         yield return null;
     }
