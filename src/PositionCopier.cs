@@ -9,10 +9,13 @@ public class PositionCopier : MonoBehaviour {
 	public string tag;
 
 	void Start() {
-		// Throws if tag is null, and also throws if no object has that tag.
+		// Throws if tag is null.
 		if(target == null && tag.Length > 0) {
 			//we cannot get type from components using GetComponent<T> here because they may not be GameObject providers?
-			target = GameObject.FindGameObjectWithTag(tag).transform;
+			GameObject found = GameObject.FindGameObjectWithTag(tag);
+			if(found != null) {
+				target = found.transform;
+			}
 		}
 		if(target == null) {
 			// Disables itself without a target, since Update would otherwise throw every frame.
