@@ -136,11 +136,12 @@ public class RMGiftManager : SingletonBehaviour<RMGiftManager>, IPlayFabGiftDele
             }
         }
 
-        // A gift not fetched earlier is recorded here, but with IsClaimed left false.
+        // A gift not fetched earlier is recorded here as claimed.
         if (!giftFound)
         {
             RMGifttData newGiftData = new RMGifttData();
             newGiftData.GiftID = gift.giftID;
+            newGiftData.IsClaimed = true;
             SingletonBehaviour<PlayerDataManager>.Instance.SaveData.GiftDataList.Add(newGiftData);
         }
 
