@@ -69,12 +69,15 @@ public class Ragdoller : Detachable
 		ragdollEnabled = false;
 
 
-		// Unlike Detach, this does not check buoyantGroup for null.
-		buoyantGroup.SetColliders(false);
-		buoyantGroup.SetKinematic(true);
-		buoyantGroup.SetGravity(true);
-		buoyantGroup.SetWeights(0f);
-		buoyantGroup.LoadBuoyantKeys();
+		// Like Detach, this checks buoyantGroup for null.
+		if (buoyantGroup)
+		{
+			buoyantGroup.SetColliders(false);
+			buoyantGroup.SetKinematic(true);
+			buoyantGroup.SetGravity(true);
+			buoyantGroup.SetWeights(0f);
+			buoyantGroup.LoadBuoyantKeys();
+		}
 
         SetLayerRecursively(gameObject, LayerMask.NameToLayer("Default"));
 
