@@ -21,6 +21,28 @@ public class RivrProfileImageItem : RivrProfileItem
     [SerializeField]
     CalvoniaItem topRight, botLeft;
 
+    private Texture2D loadedTexture;
+    private Sprite loadedSprite;
+
+    private void ReleaseLoadedImage()
+    {
+        if (loadedSprite != null)
+        {
+            Destroy(loadedSprite);
+            loadedSprite = null;
+        }
+        if (loadedTexture != null)
+        {
+            Destroy(loadedTexture);
+            loadedTexture = null;
+        }
+    }
+
+    private void OnDestroy()
+    {
+        ReleaseLoadedImage();
+    }
+
     private void Awake()
     {
         emoteList = new List<GameObject>();
@@ -36,13 +58,16 @@ public class RivrProfileImageItem : RivrProfileItem
         GetComponent<RectTransform>().sizeDelta = sizeDelta;
 
         string filePath = RivrDataManager.Instance.GetURLForIMGKey(rivrPost.img);
+        ReleaseLoadedImage();
         Texture2D texture = LoadPNG(filePath);
         // If no image file exists, the character portrait given by SetCharacterName is used
         // instead.
         if (texture != null)
         {
             // A pivot at (0, 0) puts the sprite's origin at its bottom-left corner.
-            SetImage(Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0, 0)));
+            loadedTexture = texture;
+            loadedSprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0, 0));
+            SetImage(loadedSprite);
         }
         else
         {
