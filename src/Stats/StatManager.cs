@@ -318,6 +318,10 @@ namespace Stats
 		/// </summary>
 		public void AddNewQuest ()
 		{
+			if (_dailyQuest1 != null)
+			{
+				_dailyQuest1.OnUpdate -= PlayerDataManager.Instance.UpdateDailyQuest1;
+			}
 			_dailyQuest1 = GenerateDailyQuest(0, questGenerator.GetNextQuest(new DailyQuest[] { _dailyQuest1, _dailyQuest2, _dailyQuest3}));
 		}
 
