@@ -59,9 +59,9 @@ public class StickerSheet : MonoBehaviour
 
     protected virtual void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && stickerPanel.activeSelf)
         {
-            stickerPanel.SetActive(false);
+            ShowStickers(false);
         }
     }
 

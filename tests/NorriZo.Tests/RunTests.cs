@@ -297,6 +297,12 @@ namespace NorriZo.Tests
             Assert.NotEqual(seen, camera.position);
             Assert.InRange(Vector3.Distance(camera.position, Boat.CenterOfMass()), 9f, 10f);
             Assert.True(camera.position.y > Boat.CenterOfMass().y + 1f);
+            // The back button closes the sticker sheet, and a drag orbits the camera again.
+            Assert.True(player.Click("stickerButton"));
+            Assert.True(player.Do("key Escape"));
+            seen = camera.position;
+            player.Drag(200f);
+            Assert.NotEqual(seen, camera.position);
             // A sticker dragged from the sheet onto the photo stays; one dropped off the photo is removed.
             Assert.True(player.Click("stickerButton"));
             player.Drag(200f);
