@@ -153,8 +153,8 @@ public class TestMover : MonoBehaviour
             testAngle = Vector3.SignedAngle(Vector3.forward, boatDirection, Vector3.up);
             clampedAngle = Mathf.Clamp(testAngle, -halfTurnDegrees, halfTurnDegrees);
 
-            // When testAngle is 0 this is 0/0 and gives NaN.
-            ratio = Mathf.Abs(clampedAngle / testAngle);
+            // When testAngle is 0 the heading is already inside the limit, so the ratio is 1.
+            ratio = testAngle == 0f ? 1f : Mathf.Abs(clampedAngle / testAngle);
             var newDirection = Vector3.Slerp(Vector3.forward, boatDirection, ratio);
 
             boatDirection = newDirection;
