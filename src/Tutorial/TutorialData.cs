@@ -4,6 +4,7 @@ using UnityEngine;
 using Lanretor.Util;
 using Lanretor.Events;
 using System;
+using System.Globalization;
 
 namespace Tutorial {
 
@@ -194,7 +195,7 @@ namespace Tutorial {
                     }
                 } else if (entry.type == SerialValueType._float) {
                     float val;
-                    float.TryParse(entry.value, out val);
+                    float.TryParse(entry.value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val);
                     if (!table.ContainsKey(entry.key)) {
                         table.Add(entry.key, val);
                     }
@@ -213,8 +214,8 @@ namespace Tutorial {
                     if (vector2.Length >= 2) {
                         float x;
                         float y;
-                        float.TryParse(vector2[0], out x);
-                        float.TryParse(vector2[1], out y);
+                        float.TryParse(vector2[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out x);
+                        float.TryParse(vector2[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out y);
                         if (!table.ContainsKey(entry.key)) {
                             table.Add(entry.key, new Vector2(x, y));
                         }
@@ -225,9 +226,9 @@ namespace Tutorial {
                         float x;
                         float y;
                         float z;
-                        float.TryParse(vector3[0], out x);
-                        float.TryParse(vector3[1], out y);
-                        float.TryParse(vector3[2], out z);
+                        float.TryParse(vector3[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out x);
+                        float.TryParse(vector3[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out y);
+                        float.TryParse(vector3[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out z);
                         if (!table.ContainsKey(entry.key)) {
                             table.Add(entry.key, new Vector3(x, y, z));
                         }
@@ -239,10 +240,10 @@ namespace Tutorial {
                         float y;
                         float z;
                         float w;
-                        float.TryParse(vector4[0], out x);
-                        float.TryParse(vector4[1], out y);
-                        float.TryParse(vector4[2], out z);
-                        float.TryParse(vector4[3], out w);
+                        float.TryParse(vector4[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out x);
+                        float.TryParse(vector4[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out y);
+                        float.TryParse(vector4[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out z);
+                        float.TryParse(vector4[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out w);
                         if (!table.ContainsKey(entry.key)) {
                             table.Add(entry.key, new Vector4(x, y, z, w));
                         }
