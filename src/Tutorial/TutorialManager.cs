@@ -199,8 +199,9 @@ namespace Tutorial {
                 em.RemoveListener<TutorialActionEvent>(OnTutorialActionReceive);
             }
 
-            // currentData is kept, so OnFrameLoaded and the other handlers can still see it.
+            // currentData is cleared, so OnFrameLoaded and the other handlers ignore later events.
             currentData.OnTutorialComplete -= OnTutorialDataComplete;
+            currentData = null;
 
             RMAnalyticsHelper.OnTutorialCompleted();
         }
