@@ -37,9 +37,11 @@ namespace Lanretor.UI
 		protected override void OnDisable()
 		{
 			base.OnDisable();
-			// Deregisters by key alone, so disabling a duplicate also removes the instance that
-			// registered first.
-			DeregisterScrollRect(scrollKey);
+			// Deregisters only while this instance holds the key, so disabling a duplicate keeps
+			// the instance that registered first.
+			if(ScrollForKey(scrollKey) == this) {
+				DeregisterScrollRect(scrollKey);
+			}
 		}
 
 		public static void RegisterScrollRect(string key, CalvoniaScrollRect button)
@@ -67,9 +69,10 @@ namespace Lanretor.UI
 
 		public void UpdateLockCount(int difference)
 		{
-			// No counter is kept: any positive change disables scrolling and zero or negative
-			// enables it, so the last call decides.
-			if(difference > 0)
+			// The change is added to lockCount: scrolling stays disabled while lockCount is
+			// positive and is enabled once it drops to zero or below.
+			lockCount += difference;
+			if(lockCount > 0)
 				enabled = false;
 			else
 				enabled = true;
