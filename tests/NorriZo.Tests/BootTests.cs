@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // The start (job 1): the loading screen, the save loaded, PlayFab login and sync, the first frame.
+    // The start: the loading screen, the save loaded, PlayFab login and sync, the first frame.
     [Collection("Engine")]
     public class BootTests : EngineTest
     {

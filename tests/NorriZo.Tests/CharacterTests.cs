@@ -11,7 +11,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // Characters, skins and the gachapon (jobs 15 to 18).
+    // Characters, skins and the gachapon.
     [Collection("Engine")]
     public class CharacterTests : EngineTest
     {

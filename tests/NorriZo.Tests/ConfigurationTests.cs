@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // The store, the asset size and the language code of the device (job 30); the device is the
+    // The store, the asset size and the language code of the device; the device is the
     // engine stand-in's phone: 1080 x 1920, 420 dpi, 4096 MB, Handheld, "NorriZo Phone".
     [Collection("Engine")]
     public class ConfigurationTests : EngineTest

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // The demo scene (job 31): its buttons run the save and the cloud sync against the PlayFab stand-in.
+    // The demo scene: its buttons run the save and the cloud sync against the PlayFab stand-in.
     [Collection("Engine")]
     public class DemoTests : EngineTest
     {

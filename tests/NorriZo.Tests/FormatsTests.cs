@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // The signature of user data, the screen's aspect ratio and the price format (jobs 24 and 30).
+    // The signature of user data, the screen's aspect ratio and the price format.
     public class FormatsTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Input = UnityEngine.Input;
 
 namespace NorriZo.Tests
 {
-    // Touches reach the game as GameManager takes them: moves steer, a tap jumps (job 5).
+    // Touches reach the game as GameManager takes them: moves steer, a tap jumps.
     [Collection("Engine")]
     public class InputTests : EngineTest
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // Localized texts from the language file (job 30).
+    // Localized texts from the language file.
     [Collection("Engine")]
     public class LocalizerTests : EngineTest
     {

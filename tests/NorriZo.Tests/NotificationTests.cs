@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // The in-game banners: up to three at a time, shown 4 s, then the rest of the queue (jobs 21-22).
+    // The in-game banners: up to three at a time, shown 4 s, then the rest of the queue.
     [Collection("Engine")]
     public class NotificationTests : EngineTest
     {

@@ -18,7 +18,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // PlayFab sign-in, check-in and the cloud save, Facebook, the gifts of the title data and analytics (jobs 24 to 27).
+    // PlayFab sign-in, check-in and the cloud save, Facebook, the gifts of the title data and analytics.
     [Collection("Engine")]
     public class OnlineTests : EngineTest
     {
@@ -182,7 +182,7 @@ namespace NorriZo.Tests
             Assert.Equal(account, PlayFabManager.Instance.PlayFabId);
         }
 
-        // Issue 8: a gift from the title data passes its filters and is redeemed once; the next fetch reads the
+        // A gift from the title data passes its filters and is redeemed once; the next fetch reads the
         // cached title data.
         [Fact]
         public void GiftFromTitleDataPassesItsFiltersAndIsRedeemedOnce()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // Daily quests and achievements with the leaderboards (jobs 21 and 22), from the start through the host's scene.
+    // Daily quests and achievements with the leaderboards, from the start through the host's scene.
     [Collection("Engine")]
     public class ProgressTests : EngineTest
     {

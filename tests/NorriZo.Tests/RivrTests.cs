@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // Rivr, the in-game social feed (jobs 19 and 20): the feed with its followers and coin income, the upgrades,
+    // Rivr, the in-game social feed: the feed with its followers and coin income, the upgrades,
     // the profile with its posts and boost, and the earnings collected from the results of a run.
     [Collection("Engine")]
     public class RivrTests : EngineTest

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // A run (jobs 4 to 11), played from the menu as the player does: touches, and contacts as the physics
+    // A run, played from the menu as the player does: touches, and contacts as the physics
     // engine reports them (the host's river: banks, rocks, coins, pickups, portals, the camera pickup, the shark).
     [Collection("Engine")]
     public class RunTests : EngineTest

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // The settings screen (job 3) and the save with its backups and the PlayerPrefs flags (job 29).
+    // The settings screen and the save with its backups and the PlayerPrefs flags.
     [Collection("Engine")]
     public class SettingsTests : EngineTest
     {

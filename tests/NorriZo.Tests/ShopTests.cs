@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // The shop, purchases and offers (jobs 12 to 14), for a player who took the welcome gift (2,500 coins): the
+    // The shop, purchases and offers, for a player who took the welcome gift (2,500 coins): the
     // billing stand-in answers unpaid unless a test pays.
     [Collection("Engine")]
     public class ShopTests : EngineTest

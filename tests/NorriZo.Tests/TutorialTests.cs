@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NorriZo.Tests
 {
-    // The tutorials (job 23): the first run's, then the gachapon one with the menu slideshow, then Rivr's.
+    // The tutorials: the first run's, then the gachapon one with the menu slideshow, then Rivr's.
     [Collection("Engine")]
     public class TutorialTests : EngineTest
     {
