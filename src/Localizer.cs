@@ -47,14 +47,11 @@ public static class Localizer
         return GetUnifiedKey("characters", key, "title");
     }
 
-    /// <summary>
-    /// Returns the "title" key despite the method name; GetUpgradesTitleKey returns "description".
-    /// </summary>
-    public static string GetUpgradesDescriptionKey(string key)
+    public static string GetUpgradesTitleKey(string key)
     {
         return GetUnifiedKey("upgrades", key, "title");
     }
-    public static string GetUpgradesTitleKey(string key)
+    public static string GetUpgradesDescriptionKey(string key)
     {
         return GetUnifiedKey("upgrades", key, "description");
     }

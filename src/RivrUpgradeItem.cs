@@ -227,8 +227,8 @@ public class RivrUpgradeItem : MonoBehaviour
         }
 
 
-        title.text = Localizer.GetText(Localizer.GetUpgradesDescriptionKey(key));
-        description.text = Localizer.GetText(Localizer.GetUpgradesTitleKey(key));
+        title.text = Localizer.GetText(Localizer.GetUpgradesTitleKey(key));
+        description.text = Localizer.GetText(Localizer.GetUpgradesDescriptionKey(key));
 		price.text = levelData.price.ToString();
 	}
 
