@@ -24,16 +24,16 @@ public class AccelerometerJump : MonoBehaviour
 	/// </summary>
 	void LateUpdate()
 	{
-		float delta = accelerometer.filteredAccel.z;
-		if(delta > previous)
+		float currentZ = accelerometer.filteredAccel.z;
+		if(currentZ > previous)
 		{
-			if(Mathf.Abs(delta-previous) > threshold)
+			if(Mathf.Abs(currentZ-previous) > threshold)
 			{
 				DidPressJump.Invoke();
 			}
 		}
 		// Previous is stored on every frame, so a rise is measured against the last frame only,
 		// not as a sum over several frames.
-		previous = delta;
+		previous = currentZ;
 	}
 }

@@ -138,8 +138,8 @@ public class AccessorySelectFrame : RMScrollableFrame<Characters.CharacterSkin>
         base.SelectItem(item);
 
         var selected = item as RMScrollableItem<Characters.CharacterSkin>;
-        SetTextData(selectedType);
-        UpdateButtonPrice(selectedType);
+        SetTextData(selectedData);
+        UpdateButtonPrice(selectedData);
 
         UpdateButtonStatus(selected as AccessorySelectItem);
         UpdateCountText(selected.GetData());
@@ -155,7 +155,7 @@ public class AccessorySelectFrame : RMScrollableFrame<Characters.CharacterSkin>
         }
         else
         {
-            priceText.text = defaultValues.GetPriceString(selectedType.rarity).Price;
+            priceText.text = defaultValues.GetPriceString(selectedData.rarity).Price;
         }
 
         //if no localized price is set for this, ask the default price setup instead
@@ -229,14 +229,14 @@ public class AccessorySelectFrame : RMScrollableFrame<Characters.CharacterSkin>
 
     public void BuyCharacter()
     {
-        if (selectedType == null)
+        if (selectedData == null)
             return;
         var purchased = SingletonBehaviour<PlayerDataManager>.Instance.IsCharacterPurchased(loadedData.key);
         var skinPurchased =
-            SingletonBehaviour<PlayerDataManager>.Instance.CharacterSkinUnlocked(loadedData.key, selectedType.skinKey);
+            SingletonBehaviour<PlayerDataManager>.Instance.CharacterSkinUnlocked(loadedData.key, selectedData.skinKey);
         // A non-default skin on an unowned character asks for confirmation first; the default
         // skin, or any skin on an owned character, goes straight to purchase.
-        if (!purchased && selectedType.skinKey != "default")
+        if (!purchased && selectedData.skinKey != "default")
         {
             RMFrameManager.Instance.ShowTwoButtonFrame(Localizer.GetText("modal.title.mustbuycharacter"),
                 Localizer.GetText("button.yes"), Localizer.GetText("button.no"),
@@ -253,7 +253,7 @@ public class AccessorySelectFrame : RMScrollableFrame<Characters.CharacterSkin>
 
     private void ActualPurchase()
     {
-        var productId = loadedData.GetProductID(selectedType.skinKey);
+        var productId = loadedData.GetProductID(selectedData.skinKey);
         SingletonBehaviour<PurchaseManager>.Instance.Purchase(productId);
     }
 
@@ -267,7 +267,7 @@ public class AccessorySelectFrame : RMScrollableFrame<Characters.CharacterSkin>
     {
         if (scrollCentered == null)
             return;
-        // Uses the centered item rather than selectedType, so play equips whatever skin is in the
+        // Uses the centered item rather than selectedData, so play equips whatever skin is in the
         // middle of the scroller.
         var charKey = loadedData.key;
         var equippedAccessoryKey = scrollCentered.GetData().skinKey;
@@ -294,7 +294,7 @@ public class AccessorySelectFrame : RMScrollableFrame<Characters.CharacterSkin>
     {
         base.SetCentered(item);
         var skin = item.GetData();
-        selectedType = skin;
+        selectedData = skin;
         UpdateButtonPrice(skin);
         UpdateButtonStatus(item as AccessorySelectItem);
         UpdateCountText(skin);

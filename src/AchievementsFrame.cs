@@ -339,18 +339,18 @@ public class AchievementsFrame : ScalingFrame, ILeaderboardSource, IAchievementS
         // 65+66+67=198, then 198 modulo the character count.
         if (isPlayfabId) {
             var playfabChars = name.ToCharArray();
-            var randomInt = 0;
+            var charCodeSum = 0;
             // IDs shorter than three characters keep a sum of 0 and always get the first
             // character.
             if (playfabChars.Length >= 3) {
                 for (int i = 0; i < 3; i++) {
-                    randomInt = randomInt + (int)playfabChars[i];
+                    charCodeSum = charCodeSum + (int)playfabChars[i];
                 }
             }
 
             var allCharacters = characterList.GetAll();
             // Throws if the character list is empty.
-            var characterChosen = allCharacters[randomInt % allCharacters.Length];
+            var characterChosen = allCharacters[charCodeSum % allCharacters.Length];
 
             item.InitializeWithPlayfabId(name, score, rank, characterChosen);
         } else {

@@ -17,7 +17,7 @@ public class ButtonAnimator : MonoBehaviour, IEventSystemHandler, IPointerDownHa
     float defaultDelay = 0.5f;
 
     Button.ButtonClickedEvent btnEvent;
-    bool onHold;
+    bool isRaised;
     Vector2 originalPos;
 
     public voidDelegate onDownDelegate;
@@ -29,8 +29,8 @@ public class ButtonAnimator : MonoBehaviour, IEventSystemHandler, IPointerDownHa
 
     void Start()
     {
-        // onHold being true means the sprite is up and may be pressed down.
-        onHold = true;
+        // isRaised being true means the sprite is up and may be pressed down.
+        isRaised = true;
 
         button = gameObject.GetComponent<Button>();
         btnEvent = button.onClick;
@@ -42,17 +42,17 @@ public class ButtonAnimator : MonoBehaviour, IEventSystemHandler, IPointerDownHa
 
     public void OnTouchStay()
     {
-        if (onHold)
+        if (isRaised)
         {
             StartCoroutine(ObjectDoLocalMove(topSprite, new Vector2(originalPos.x, originalPos.y - depth), defaultDelay));
-            onHold = false;
+            isRaised = false;
         }
     }
 
     public void DidClick()
     {
         btnEvent.Invoke();
-        onHold = true;
+        isRaised = true;
     }
 
     public void OnPointerDown(PointerEventData eventData)
@@ -70,10 +70,10 @@ public class ButtonAnimator : MonoBehaviour, IEventSystemHandler, IPointerDownHa
             onDownDelegate();
         }
 
-        if (onHold)
+        if (isRaised)
         {
             StartCoroutine(ObjectDoLocalMove(topSprite, new Vector2(originalPos.x, originalPos.y - depth), defaultDelay));
-            onHold = false;
+            isRaised = false;
         }
     }
 
@@ -88,7 +88,7 @@ public class ButtonAnimator : MonoBehaviour, IEventSystemHandler, IPointerDownHa
             onUpDelegate();
         }
 
-        onHold = true;
+        isRaised = true;
         StartCoroutine(ObjectDoLocalMove(topSprite, new Vector2(originalPos.x, originalPos.y), defaultDelay));
     }
 

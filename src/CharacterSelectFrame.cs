@@ -134,8 +134,8 @@ public class CharacterSelectFrame : RMScrollableFrame<CharacterData>
 		base.SelectItem(item);
 		// sorted is unused.
 		RMScrollableItem<CharacterData> sorted = item as RMScrollableItem<CharacterData>;
-		SetTextData(selectedType);
-		UpdateButtonPrice(selectedType);
+		SetTextData(selectedData);
+		UpdateButtonPrice(selectedData);
 		RefreshCharacterStatus(item as CharacterSelectItem);
 		CheckForNewAccessories((item as CharacterSelectItem).data.key);
 	}
@@ -231,9 +231,9 @@ public class CharacterSelectFrame : RMScrollableFrame<CharacterData>
 
 	public void ShowCharacterInfo()
 	{
-		if(scrollCentered != null && selectedType != null)
+		if(scrollCentered != null && selectedData != null)
 		{
-			RMFrameManager.Instance.ShowCharacterStats(selectedType);
+			RMFrameManager.Instance.ShowCharacterStats(selectedData);
 		}
 	}
 
@@ -297,11 +297,11 @@ public class CharacterSelectFrame : RMScrollableFrame<CharacterData>
 
 	private void UpdateRarityParticle(CharacterSelectItem item)
 	{
-		var newKey = PlayerDataManager.Instance.GetEquippedAccessoryForCharacterKey(item.data.key);
+		var equippedSkinKey = PlayerDataManager.Instance.GetEquippedAccessoryForCharacterKey(item.data.key);
 		// Colors come from the rarity of the equipped skin, not of the character.
-		RarityData newData = rarityList.DataForRarity((item.data.ShopSkinForKey(newKey).rarity)); 
-		item.SetGradientColor(newData.backgroundColor);
-		item.SetInactiveColor(newData.inactiveBackgroundColor);
+		RarityData skinRarityData = rarityList.DataForRarity((item.data.ShopSkinForKey(equippedSkinKey).rarity)); 
+		item.SetGradientColor(skinRarityData.backgroundColor);
+		item.SetInactiveColor(skinRarityData.inactiveBackgroundColor);
 
 	}
 
@@ -312,7 +312,7 @@ public class CharacterSelectFrame : RMScrollableFrame<CharacterData>
 		SetTextData(data);
 		UpdateButtonPrice(data);
 		RefreshCharacterStatus(item as CharacterSelectItem);
-		selectedType = item.GetData();
+		selectedData = item.GetData();
 		CheckForNewAccessories(data.key);
 	}
 
@@ -376,7 +376,7 @@ public class CharacterSelectFrame : RMScrollableFrame<CharacterData>
 			CharacterSelectItem item = scrollCentered as CharacterSelectItem;
 			// Equipment may have changed in another frame, so the text, model, particles and
 			// centering are rebuilt on return.
-			SetTextData(selectedType);
+			SetTextData(selectedData);
 			item.ReloadItem();
 			UpdateRarityParticle(item);
 			item.UpdateCentered(true);

@@ -39,12 +39,12 @@ public class CoinCollector : MonoBehaviour
             // origin.
             collectable.transform.SetParent(collectorRoot);
 
-            var tgo = ObjectRecycler.Instance.Spawn(collectable.trailKey);
+            var trail = ObjectRecycler.Instance.Spawn(collectable.trailKey);
 
             // The trail is moved to the scene root, and the coin's position copier then drives it.
-            tgo.transform.SetParent(null);
+            trail.transform.SetParent(null);
 
-            collectable.PositionCopier.target = tgo.transform;
+            collectable.PositionCopier.target = trail.transform;
             collectable.PositionCopier.StartCopy();
         }
     }

@@ -133,7 +133,7 @@ public class CoinFrame : Frame
         float coinDuration = 1f;
         float coinProgress = 0f;
         float initialCoins = currentCoins;
-        float displayCoinsGained = coinsToAdd;
+        float coinsRemaining = coinsToAdd;
 
         // Progress is clamped to 1 so the last frame lands exactly on the final value, e.g. 200
         // coins plus a 50 gain ends on 250 and the remaining counter on 0.
@@ -148,8 +148,8 @@ public class CoinFrame : Frame
             currentCoins = (int)(initialCoins + (coinsToAdd * (coinProgress / coinDuration)));
             coinText2.text = currentCoins.ToString();
 
-            displayCoinsGained = (int)(coinsToAdd - ((coinProgress / coinDuration) * coinsToAdd));
-            coinsToAddText.text = displayCoinsGained.ToString();
+            coinsRemaining = (int)(coinsToAdd - ((coinProgress / coinDuration) * coinsToAdd));
+            coinsToAddText.text = coinsRemaining.ToString();
 
             yield return new WaitForEndOfFrame();
         }

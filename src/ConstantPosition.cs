@@ -19,39 +19,39 @@ public class ConstantPosition : MonoBehaviour {
 		if(mode == ConstantPositionMode.World)
 		{
 			// Transform.position returns a copy, so the edited vector has to be assigned back.
-			Vector3 st = transform.position;
+			Vector3 position = transform.position;
 			if(useX)
 			{
-				st.x = lockVector.x;
+				position.x = lockVector.x;
 			}
 			if(useY)
 			{
-				st.y = lockVector.y;
+				position.y = lockVector.y;
 			}
 			if(useZ)
 			{
-				st.z = lockVector.z;
+				position.z = lockVector.z;
 			}
 
-			transform.position = st;
+			transform.position = position;
 		}
 		else if(mode == ConstantPositionMode.Local)
 		{
-			Vector3 st = transform.localPosition;
+			Vector3 position = transform.localPosition;
 			if(useX)
 			{
-				st.x = lockVector.x;
+				position.x = lockVector.x;
 			}
 			if(useY)
 			{
-				st.y = lockVector.y;
+				position.y = lockVector.y;
 			}
 			if(useZ)
 			{
-				st.z = lockVector.z;
+				position.z = lockVector.z;
 			}
 			
-			transform.localPosition = st;
+			transform.localPosition = position;
 		}
 	}
 }

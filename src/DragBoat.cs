@@ -444,10 +444,10 @@ public class DragBoat : Boat
     {
 		if (isAlive && canRow)
 		{
-			float f = Vector3.Dot(transform.forward, Vector3.forward);
+			float forwardAlignment = Vector3.Dot(transform.forward, Vector3.forward);
 			// Thrust is applied only while the nose points roughly downstream (cosine to world
 			// forward above 0.1), so a boat turned sideways or backwards stops being pushed.
-			if (f > 0.1f)
+			if (forwardAlignment > 0.1f)
 			{
 				rigidBody.AddForce(transform.forward * GetForce() * Time.fixedDeltaTime, ForceMode.Acceleration);
 			}
@@ -533,11 +533,11 @@ public class DragBoat : Boat
 
 	IEnumerator FollowTarget(Transform follower, Transform target, float duration)
 	{
-		float i = 0;
-		while(i < duration)
+		float elapsed = 0;
+		while(elapsed < duration)
 		{
 			follower.position = target.position;
-			i += Time.deltaTime;
+			elapsed += Time.deltaTime;
 			yield return null;
 		}
 	}

@@ -31,13 +31,13 @@ public class DrawCallOptimizer : MonoBehaviour
 		{
 			// Every MeshFilter, including those on inactive children, needs a MeshRenderer with a
 			// material; otherwise this throws.
-			string mType  = filter.GetComponent<MeshRenderer>().sharedMaterial.name;
-			if(!meshFilterLists.ContainsKey(mType))
+			string materialName  = filter.GetComponent<MeshRenderer>().sharedMaterial.name;
+			if(!meshFilterLists.ContainsKey(materialName))
 			{
-				meshFilterLists[mType] = new List<MeshFilter>();
+				meshFilterLists[materialName] = new List<MeshFilter>();
 			}
 
-			((List<MeshFilter>)meshFilterLists[mType]).Add(filter);
+			((List<MeshFilter>)meshFilterLists[materialName]).Add(filter);
 			
 		}
 

@@ -26,8 +26,8 @@ public class EdgeBouncer : MonoBehaviour
 		if (forwarder && boat.isAlive)
 		{
 			Vector3 origin = collision.contacts[0].point;
-			Vector3 direction = collision.contacts[0].normal;
-			Debug.DrawRay(collision.contacts[0].point, direction * 5.0f, Color.red, 2.0f);
+			Vector3 contactNormal = collision.contacts[0].normal;
+			Debug.DrawRay(collision.contacts[0].point, contactNormal * 5.0f, Color.red, 2.0f);
 			Bump(force, collision);
 		}
 	}

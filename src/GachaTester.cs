@@ -64,13 +64,13 @@ public class GachaTester : MonoBehaviour
     private void DrawText()
     {
         // Right-aligns columns: label in 6 characters, the two counts in 4 each.
-        var bigString = "{0,6} {1,4} {2,4}\n";
+        var rowFormat = "{0,6} {1,4} {2,4}\n";
         text.text = "Rolls:\n";
 
-        text.text += string.Format(bigString, string.Empty, "char", "skin");
-        text.text += string.Format(bigString, "Common", characterCommon, skinCommon);
-        text.text += string.Format(bigString, "Rare", characterRare, skinRare);
-        text.text += string.Format(bigString, "Epic", characterEpic, skinEpic);
+        text.text += string.Format(rowFormat, string.Empty, "char", "skin");
+        text.text += string.Format(rowFormat, "Common", characterCommon, skinCommon);
+        text.text += string.Format(rowFormat, "Rare", characterRare, skinRare);
+        text.text += string.Format(rowFormat, "Epic", characterEpic, skinEpic);
 
         var odds = PlayerDataManager.Instance.GetOdds();
 
@@ -80,10 +80,10 @@ public class GachaTester : MonoBehaviour
         
         text2.text = "GACHA ODDS:\n";
 
-        text2.text += string.Format(bigString, string.Empty, "char", "skin");
-        text2.text += string.Format(bigString, "Common", odds.CommonCharOdds, odds.CommonAccOdds);
-        text2.text += string.Format(bigString, "Rare", odds.RareCharOdds, odds.RareAccOdds);
-        text2.text += string.Format(bigString, "Epic", odds.EpicCharOdds, odds.EpicAccOdds);
+        text2.text += string.Format(rowFormat, string.Empty, "char", "skin");
+        text2.text += string.Format(rowFormat, "Common", odds.CommonCharOdds, odds.CommonAccOdds);
+        text2.text += string.Format(rowFormat, "Rare", odds.RareCharOdds, odds.RareAccOdds);
+        text2.text += string.Format(rowFormat, "Epic", odds.EpicCharOdds, odds.EpicAccOdds);
     }
 
     private void UnlockItem()

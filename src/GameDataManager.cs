@@ -193,13 +193,13 @@ public class GameDataManager : MonoBehaviour
     {
         // Uses the longer screen side, not a true diagonal, so orientation does not matter.
         // Example: 1920x1080 gives 1920, which is X4; 1280x720 gives 1280, which is X2.
-        float screenDiagnonal = Mathf.Max(Screen.width, Screen.height);
+        float longestScreenSide = Mathf.Max(Screen.width, Screen.height);
 
-        if (screenDiagnonal >= 1300)
+        if (longestScreenSide >= 1300)
         {
             _assetSizeSuffix = AssetSize.X4;
         }
-        else if(screenDiagnonal >= 920)
+        else if(longestScreenSide >= 920)
         {
             _assetSizeSuffix = AssetSize.X2;
         }

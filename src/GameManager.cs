@@ -663,11 +663,11 @@ public class GameManager : SingletonBehaviour<GameManager> {
 			float degreesX = GetDegreesFromXDistance(deltaX);
 			float degreesY = GetDegreesFromYDistance(deltaY);
 
-			float deltaXAbs = Mathf.Abs(degreesX);
-			float deltaYAbs = Mathf.Abs(degreesY);
+			float degreesXAbs = Mathf.Abs(degreesX);
+			float degreesYAbs = Mathf.Abs(degreesY);
 			// When the horizontal and vertical parts point opposite ways and the horizontal one is
 			// larger, only the horizontal part steers. Otherwise the two add up.
-			if (((degreesX > 0 && degreesY < 0) || (degreesX < 0 && degreesY > 0)) && deltaXAbs > deltaYAbs)
+			if (((degreesX > 0 && degreesY < 0) || (degreesX < 0 && degreesY > 0)) && degreesXAbs > degreesYAbs)
 			{
 				boat.TurnBy(-degreesX);
 			}

@@ -131,7 +131,7 @@ public class GameSceneRoot : MonoBehaviour, IPlayFabSyncDelegate
     /// </summary>
     private void OfferGifts()
     {
-        SingletonBehaviour<RMGiftManager>.Instance.ClaimGiftTest((giftManager, gifts) =>
+        SingletonBehaviour<RMGiftManager>.Instance.FetchClaimableGifts((giftManager, gifts) =>
         {
             foreach (PlayFabGift gift in gifts)
             {

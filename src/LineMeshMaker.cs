@@ -278,19 +278,19 @@ public class LineMeshMaker : MonoBehaviour {
         } else {
             // Appending repeats the last step, e.g. points at z 2 and 3 add one at z 4. With a
             // single point it adds (0,0,0) and (1,0,0); with none it adds two zero points.
-            Vector3 previousMatch = Vector3.zero;
-            Vector3 previousMirror = Vector3.zero;
+            Vector3 newLeft = Vector3.zero;
+            Vector3 newRight = Vector3.zero;
             if (leftPoints.Count > 1) {
-                previousMatch = leftPoints[leftPoints.Count-1] - leftPoints[leftPoints.Count-2];
-                previousMatch += leftPoints[leftPoints.Count-1];
-                previousMirror = rightPoints[rightPoints.Count-1] - rightPoints[rightPoints.Count-2];
-                previousMirror += rightPoints[rightPoints.Count-1];
+                newLeft = leftPoints[leftPoints.Count-1] - leftPoints[leftPoints.Count-2];
+                newLeft += leftPoints[leftPoints.Count-1];
+                newRight = rightPoints[rightPoints.Count-1] - rightPoints[rightPoints.Count-2];
+                newRight += rightPoints[rightPoints.Count-1];
             } else if (leftPoints.Count == 1) {
-                previousMatch = new Vector3(0f, 0f, 0f);
-                previousMirror = new Vector3(1f, 0f, 0f);
+                newLeft = new Vector3(0f, 0f, 0f);
+                newRight = new Vector3(1f, 0f, 0f);
             }
-            leftPoints.Add(previousMatch);
-            rightPoints.Add(previousMirror);
+            leftPoints.Add(newLeft);
+            rightPoints.Add(newRight);
         }
     }
 }

@@ -37,7 +37,7 @@ public static class Localizer
         return GetUnifiedKey("characters", key, "description");
     }
 
-    public static string GetCharacterNickname(string key)
+    public static string GetCharacterNicknameKey(string key)
     {
         return GetUnifiedKey("characters", key, "nickname");
     }

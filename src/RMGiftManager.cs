@@ -44,7 +44,7 @@ public class RMGiftManager : SingletonBehaviour<RMGiftManager>, IPlayFabGiftDele
     /// Stores the callback for the fetch result, so a second call before the first completes makes
     /// both results go to the newest callback.
     /// </summary>
-    public void ClaimGiftTest(Action<RMGiftManager, List<PlayFabGift>> resultCallback)
+    public void FetchClaimableGifts(Action<RMGiftManager, List<PlayFabGift>> resultCallback)
     {
         tempCallback = resultCallback;
 

@@ -21,7 +21,7 @@ public class RMScrollableFrame<T> : ScrollableFrame<T> where T : UnityEngine.Obj
 
 	protected RMScrollableItem<T> scrollCentered;
 
-	protected T selectedType;
+	protected T selectedData;
 
 	protected override void OnEnable()
 	{
@@ -147,7 +147,7 @@ public class RMScrollableFrame<T> : ScrollableFrame<T> where T : UnityEngine.Obj
 	{
 		base.SelectItem(item);
 		RMScrollableItem<T> clickedItem = item as RMScrollableItem<T>;
-		selectedType = clickedItem.GetData();
+		selectedData = clickedItem.GetData();
 
 	}
 

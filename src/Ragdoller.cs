@@ -83,7 +83,7 @@ public class Ragdoller : Detachable
 
 		// Reattaching rebuilds the parent-remover and splasher lists, so parts added since the
 		// last detach are included.
-		GetRagdoller();
+		GetParentRemovers();
         attSplashers = GetComponentsInChildren<AttachmentSplasher>(true);
 
         ToggleAttachmentLoop(false);
@@ -112,7 +112,7 @@ public class Ragdoller : Detachable
 	}
 
 	[ContextMenu("Get Remove From Parents in Children")]
-    public void GetRagdoller()
+    public void GetParentRemovers()
     {
         removeFromParents = new List<ParentRemover>(GetComponentsInChildren<ParentRemover>(true));
 	}

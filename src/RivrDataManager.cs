@@ -244,9 +244,9 @@ public class RivrDataManager : SingletonBehaviour<RivrDataManager>{
 				// within one post.
 				string user = rivrUserList.RandomCommenter(users);
 				users.Add(user);
-				// commentAgo falls in 1..4 because the int upper bound is exclusive.
-				int commentAgo = UnityEngine.Random.Range(1,5);
-				post.AddComment(user,commentAgo);
+				// commentMessageKey falls in 1..4 because the int upper bound is exclusive.
+				int commentMessageKey = UnityEngine.Random.Range(1,5);
+				post.AddComment(user,commentMessageKey);
 			}
 		}
 		return post;
@@ -351,14 +351,14 @@ public class RivrDataManager : SingletonBehaviour<RivrDataManager>{
 				TimeSpan t  = endTime - startTime;
 
 				int fans = savedData.F; 
-				double upgradeRate = Lanretor.Util.SingletonBehaviour<RivrDataManager>.Instance.rivrUpgradeList.baseCoinRatePerFollower;
-				double coinsPerFan = upgradeRate * fans; 
-				double coinsPerFanPerSecond = coinsPerFan / 60;
+				double baseRate = Lanretor.Util.SingletonBehaviour<RivrDataManager>.Instance.rivrUpgradeList.baseCoinRatePerFollower;
+				double coinsForAllFans = baseRate * fans; 
+				double coinsPerMinute = coinsForAllFans / 60;
 				int totalMinutes = (int) t.TotalMinutes;
 				// Only whole elapsed minutes count, each paying followers * rate / 60. For
 				// example, rate 0.6, 200 followers and 10.5 minutes give 10 * 2 = 20 before the
 				// bonus.
-				double amount = totalMinutes * coinsPerFanPerSecond;
+				double amount = totalMinutes * coinsPerMinute;
 				double secondsOver = (int) (t.TotalSeconds % 60);
 				endTime = endTime.AddSeconds(-secondsOver);
 				

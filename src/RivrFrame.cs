@@ -175,10 +175,10 @@ public class RivrFrame : ScalingFrame, IRivrItemSelect {
 				int currentFollowers = rivrData.F;
 
 				// Each whole day away counts: 50 elapsed hours give 50 / 24 = 2.
-				int remainder = (int)(ts.TotalHours / timeIntervalToDecay);
+				int elapsedDecayPeriods = (int)(ts.TotalHours / timeIntervalToDecay);
 				// Integer divisions truncate before the multiply: max 5000 and current 2999 give
 				// (5 + 2) * 2 = 14 followers, before the decay reduction.
-				double followersToDecay = (double)(maxFollowers / 1000 + currentFollowers / 1000) * remainder;
+				double followersToDecay = (double)(maxFollowers / 1000 + currentFollowers / 1000) * elapsedDecayPeriods;
 
 				// A reduction bonus of 0.25 leaves 75% of the decay; a bonus of 1 removes it.
 				double multiplier = (1d - RivrDataManager.Instance.GetBonusPercentReduceDecay(data.key));
@@ -206,7 +206,7 @@ public class RivrFrame : ScalingFrame, IRivrItemSelect {
 
             item.itemDelegate = this;
             item.key = data.key;
-            item.nameText.text = Localizer.GetText(Localizer.GetCharacterNickname(data.key + ".default"));
+            item.nameText.text = Localizer.GetText(Localizer.GetCharacterNicknameKey(data.key + ".default"));
             item.followerCountText.text = "" + rivrData.F.ToString("n0");
 
 			bool isLocked = !PlayerDataManager.Instance.IsCharacterPurchased(data.key);

@@ -54,12 +54,12 @@ public class RotateCamera3D : RoutineAction
 
     public void Move(Vector2 rotate)
     {
-        // With ms 4, one unit of input moves the direction by 4/360, about 0.011, times the scale.
+        // With moveSpeed 4, one unit of input moves the direction by 4/360, about 0.011, times the scale.
         const float tick = 1 / 360.0f;
 
-        float ms = 4.0f;
-        currentDirection += (ms * tick * transform.up * rotate.y * rotateScale.y);
-        currentDirection += (ms * tick * transform.right * rotate.x * rotateScale.x);
+        float moveSpeed = 4.0f;
+        currentDirection += (moveSpeed * tick * transform.up * rotate.y * rotateScale.y);
+        currentDirection += (moveSpeed * tick * transform.right * rotate.x * rotateScale.x);
         // Clamping the vertical part before normalizing keeps the camera from reaching straight
         // above or below. After normalizing, y can still move a little.
         currentDirection.y = Mathf.Clamp(currentDirection.y, roofClamp.x, roofClamp.y);

@@ -189,8 +189,8 @@ public class SaveDataDemo : PlayFabData
 		
 		Dictionary<string, object> dict = MiniJSON.Json.Deserialize (jsonString) as Dictionary<string, object>;
 		
-		foreach (KeyValuePair<string, object> power in dict) {
-			Debug.Log ("the key: " + power.Key + " qty: " + power.Value);
+		foreach (KeyValuePair<string, object> setting in dict) {
+			Debug.Log ("the key: " + setting.Key + " qty: " + setting.Value);
 		}
 		
 		// Both keys are required; a missing key throws KeyNotFoundException.

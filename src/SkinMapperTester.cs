@@ -21,7 +21,7 @@ public class SkinMapperTester : MonoBehaviour
     }
 
     [ContextMenu("Index To Key")]
-    public void TextIndexToKey()
+    public void TestIndexToKey()
     {
         var result = mapper.GetSkinKeyForSkinIndex(characterKey, _index);
         Debug.Log("TRIED FINDING: " + characterKey + " WITH INDEX: " + _index + " RESULT IS: " + result);

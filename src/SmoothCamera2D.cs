@@ -28,14 +28,14 @@ public class SmoothCamera2D : MonoBehaviour
     public AnimationCurve curve;
 
     // Functions
-    public void TransformLookAt(Transform target, float lookSpeed, Vector3 lookPosition, float positionDuration, float duration = -1f)
+    public void TransformLookAt(Transform target, float lookSpeed, Vector3 lookPosition, float positionDamp, float duration = -1f)
     {
-        cameraQueue.Add(new TransformLook(target, lookSpeed, lookPosition, positionDuration, duration));
+        cameraQueue.Add(new TransformLook(target, lookSpeed, lookPosition, positionDamp, duration));
     }
 
-    public void RotationLookAt(Quaternion rotation, float lookSpeed, Vector3 lookPosition, float positionDuration, float duration = -1f)
+    public void RotationLookAt(Quaternion rotation, float lookSpeed, Vector3 lookPosition, float positionDamp, float duration = -1f)
     {
-        cameraQueue.Add(new RotationLook(rotation, lookSpeed, lookPosition, positionDuration, duration));
+        cameraQueue.Add(new RotationLook(rotation, lookSpeed, lookPosition, positionDamp, duration));
     }
 
     public void RemoveAllLooks()
@@ -196,7 +196,7 @@ public class LookQueue
 {
     List<CameraLook> queue;
 
-    CameraLook topQueue;
+    CameraLook topLook;
 
     public LookQueue()
     {
@@ -235,11 +235,11 @@ public class LookQueue
     {
         if (queue.Count > 0)
         {
-            topQueue = queue[0];
+            topLook = queue[0];
 
             // Only exactly zero removes a look. The base class clamps its countdown to 0, and
             // looks set to -1 never reach it.
-            if (topQueue.duration == 0)
+            if (topLook.duration == 0)
             {
                 Remove();
             }
@@ -291,8 +291,8 @@ public class RotationLook : CameraLook
     public float rotationDamp;
 
     public RotationLook(Quaternion rotation, float rotationDamp,
-        Vector3 position, float moveSpeed,
-        float duration = -1) : base(position, moveSpeed, duration)
+        Vector3 position, float positionDamp,
+        float duration = -1) : base(position, positionDamp, duration)
     {
         this.rotation = rotation;
         this.rotationDamp = rotationDamp;
@@ -320,8 +320,8 @@ public class TransformLook : CameraLook
     public float lookDamp;
 
     public TransformLook(Transform target, float lookDamp,
-        Vector3 position, float moveSpeed,
-        float duration = -1) : base(position, moveSpeed, duration)
+        Vector3 position, float positionDamp,
+        float duration = -1) : base(position, positionDamp, duration)
     {
         this.target = target;
         this.lookDamp = lookDamp;

@@ -95,19 +95,19 @@ public class StickerSheet : MonoBehaviour
     {
         GameObject _go = ObjectRecycler.Instance.Spawn("stickerinstance");
         
-        StickerInstance _li = _go.GetComponent<StickerInstance>();
+        StickerInstance _sticker = _go.GetComponent<StickerInstance>();
 
         _go.transform.SetParent(stickerRoot);
         _go.transform.localScale = Vector3.one;
 
-        _li.canvas = canvas;
+        _sticker.canvas = canvas;
 
         Image _image = _go.GetComponent<Image>();
 
         _image.sprite = sprite;
         _image.SetNativeSize();
 
-        return _li;
+        return _sticker;
     }
 
     public void DisableGameRotation(bool disabled)

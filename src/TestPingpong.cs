@@ -18,11 +18,11 @@ public class TestPingpong : MonoBehaviour
 	{
 		if(update)
 		{
-			var axis = transform.position + new Vector3(0f, 0f, 1f) * speed * Time.deltaTime;
+			var newPosition = transform.position + new Vector3(0f, 0f, 1f) * speed * Time.deltaTime;
 			// Repeat keeps z in 0..zRange, e.g. 5.2 with a range of 5 becomes 0.2.
-			axis.z = Mathf.Repeat(axis.z, zRange);
-			axis.x = Mathf.Sin(Time.fixedTime) * sideSpeed;
-			transform.position = axis;
+			newPosition.z = Mathf.Repeat(newPosition.z, zRange);
+			newPosition.x = Mathf.Sin(Time.fixedTime) * sideSpeed;
+			transform.position = newPosition;
 		}
 	}
 
@@ -30,10 +30,10 @@ public class TestPingpong : MonoBehaviour
 	{
 		if(fixedUpdate)
 		{
-			var axis = transform.position + new Vector3(0f, 0f, 1f) * speed * Time.fixedDeltaTime;
-			axis.z = Mathf.Repeat(axis.z, zRange);
-			axis.x = Mathf.Sin(Time.fixedTime) * sideSpeed;
-			transform.position = axis;
+			var newPosition = transform.position + new Vector3(0f, 0f, 1f) * speed * Time.fixedDeltaTime;
+			newPosition.z = Mathf.Repeat(newPosition.z, zRange);
+			newPosition.x = Mathf.Sin(Time.fixedTime) * sideSpeed;
+			transform.position = newPosition;
 		}
 	}
 }

@@ -9,7 +9,7 @@ public class Trick : MonoBehaviour
 
     public string[] trickKeys;
 
-    private float[] indices = new float[] { 0.125f, 0.25f, 0.375f, 0.5f, 0.625f, 0.75f, 0.875f, 1f };
+    private float[] comboFillFractions = new float[] { 0.125f, 0.25f, 0.375f, 0.5f, 0.625f, 0.75f, 0.875f, 1f };
 
     /// <summary>
     /// Counts below 1 are treated as 1. Each combo adds 12.5 and the value caps at 100 from the
@@ -19,7 +19,7 @@ public class Trick : MonoBehaviour
     {
         comboCount = Mathf.Max(comboCount, 1);
 
-        float result = indices[comboCount - 1 < indices.Length ? comboCount - 1: indices.Length - 1];
+        float result = comboFillFractions[comboCount - 1 < comboFillFractions.Length ? comboCount - 1: comboFillFractions.Length - 1];
 
         return result * 100f;
     }

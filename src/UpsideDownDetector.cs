@@ -12,9 +12,9 @@ public class UpsideDownDetector : MonoBehaviour
     {
         // This is a cosine, not degrees: -1 when upright, 0 on its side and 1 fully inverted.
         // delta is the threshold on that scale.
-        var degrees = Vector3.Dot(Vector3.down, transform.up);
-        debug = degrees;
-        if (boat.isAlive && boat.isGrounded && degrees > delta)
+        var downDot = Vector3.Dot(Vector3.down, transform.up);
+        debug = downDot;
+        if (boat.isAlive && boat.isGrounded && downDot > delta)
         {
             Debug.LogError("UPSIDE DOWN!");
             boat.Die();

@@ -8,7 +8,7 @@ public class WaterCollision : MonoBehaviour
 
     Collider collider;
 
-    float minimumHeight = 0.05f;
+    float splashHeight = 0.05f;
 
     void Start()
     {
@@ -21,7 +21,7 @@ public class WaterCollision : MonoBehaviour
         GameObject newSplash = Instantiate(smallSplashPrefab);
         Vector3 point = collider.ClosestPointOnBounds(otherCollider.transform.position);
         // Puts the splash on a fixed water height near the contact point.
-        point.y = minimumHeight;
+        point.y = splashHeight;
         newSplash.transform.position = point;
     }
 }

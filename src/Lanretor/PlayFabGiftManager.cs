@@ -313,31 +313,31 @@ namespace Lanretor
 				{
 					if (_delegate != null)
 					{
-						var value = _delegate.GetFirstLoginDate();
+						var firstLoginDate = _delegate.GetFirstLoginDate();
 						var filterDate = new System.DateTime();
 						if (System.DateTime.TryParse(filter.value, out filterDate))
 						{
 							if (filter.rule == FilterRule.HigherThanValue)
 							{
-								return value > filterDate;
+								return firstLoginDate > filterDate;
 							}
 							else if (filter.rule == FilterRule.HigherOrEqualValue)
 							{
-								return value >= filterDate;
+								return firstLoginDate >= filterDate;
 							}
 							else if (filter.rule == FilterRule.LowerThanValue)
 							{
-								return value < filterDate;
+								return firstLoginDate < filterDate;
 							}
 							else if (filter.rule == FilterRule.LowerOrEqualValue)
 							{
-								return value <= filterDate;
+								return firstLoginDate <= filterDate;
 							}
 							else
 							{
 								// Any rule other than the four ordering rules is treated as an
 								// exact match.
-								return value.Equals(filterDate);
+								return firstLoginDate.Equals(filterDate);
 							}
 						}
 					}

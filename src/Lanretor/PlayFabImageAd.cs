@@ -44,8 +44,8 @@ namespace Lanretor
 					// size of 2 looks up "2x". With no such key, imagePath stays null.
 					var key = assetSize.ToString() + "x";
 
-					var l10nImageData = value as Dictionary<string, object>;
-					if (l10nImageData.TryGetValue(key, out value))
+					var imagePathsBySize = value as Dictionary<string, object>;
+					if (imagePathsBySize.TryGetValue(key, out value))
 					{
 						imagePath = (string)value;
 					}

@@ -190,8 +190,8 @@ namespace NorriZo {
 		{
 			HideAll();
 
-			Frame characterFrame = PrefabInstanceForKey<Frame>("tutorialplay");
-			Show(characterFrame);
+			Frame tutorialFrame = PrefabInstanceForKey<Frame>("tutorialplay");
+			Show(tutorialFrame);
 		}
 
 		/// <summary>
@@ -204,8 +204,8 @@ namespace NorriZo {
 
 			Frame coinFrame = PrefabInstanceForKey<Frame>("coin");
 			Show(coinFrame);
-			Frame characterFrame = PrefabInstanceForKey<Frame>("mainmenu");
-			Show(characterFrame);
+			Frame mainMenuFrame = PrefabInstanceForKey<Frame>("mainmenu");
+			Show(mainMenuFrame);
 
 			SingletonBehaviour<EventManager>.Instance.TriggerEvent(new UniversalEvents.DidLoadMainMenu());
 		}
@@ -249,8 +249,8 @@ namespace NorriZo {
 
 			Frame coinFrame = PrefabInstanceForKey<Frame>("coin");
 			Show(coinFrame);
-			Frame characterFrame = PrefabInstanceForKey<Frame>("postgame");
-			Show(characterFrame);
+			Frame postGameFrame = PrefabInstanceForKey<Frame>("postgame");
+			Show(postGameFrame);
 		}
 
 		public void ShowConfirmPostGameRivrCollect()
@@ -495,30 +495,30 @@ namespace NorriZo {
 
 		public void ShowBundleFrame(CharacterSkinItem left, CharacterSkinItem right)
 		{
-			Frame rivrFrame = PrefabInstanceForKey<Frame>("characterbundle");
+			Frame frame = PrefabInstanceForKey<Frame>("characterbundle");
 			// The 'as' cast gives null when the prefab's root frame is another type, and then
 			// LoadCharacter throws.
-			CharacterBundleFrame mainMenuFrame = rivrFrame as CharacterBundleFrame;
-			mainMenuFrame.LoadCharacter(left, right);
-			Show(rivrFrame);
+			CharacterBundleFrame bundleFrame = frame as CharacterBundleFrame;
+			bundleFrame.LoadCharacter(left, right);
+			Show(frame);
 		}
 
 		public void ShowTrialFrame(CharacterSkinItem item)
 		{
-			Frame rivrFrame = PrefabInstanceForKey<Frame>("trialcharacter");
-			TrialFrame mainMenuFrame = rivrFrame as TrialFrame;
-			mainMenuFrame.ShowTrialCharacter(item);
-			Show(rivrFrame);
+			Frame frame = PrefabInstanceForKey<Frame>("trialcharacter");
+			TrialFrame trialFrame = frame as TrialFrame;
+			trialFrame.ShowTrialCharacter(item);
+			Show(frame);
 		}
 
 		public void ShowCharacterStats(Characters.CharacterData data)
 		{
 			CurrentFrame.needsMinimize = false;
-			Frame characterFrame = PrefabInstanceForKey<Frame>("characterstats");
-			CharacterStatsFrame CharacterFrame = characterFrame as CharacterStatsFrame;
-			CharacterFrame.SetData(data);
+			Frame frame = PrefabInstanceForKey<Frame>("characterstats");
+			CharacterStatsFrame statsFrame = frame as CharacterStatsFrame;
+			statsFrame.SetData(data);
 
-			Show(characterFrame);
+			Show(frame);
 		}
 
 		#endregion

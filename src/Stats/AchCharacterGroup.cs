@@ -21,11 +21,11 @@ namespace Stats
         {
             int _count = 0;
 
-            var allMonsters = Lanretor.Util.SingletonBehaviour<PlayerDataManager>.Instance.SaveData.CharInfoList;
+            var characterInfos = Lanretor.Util.SingletonBehaviour<PlayerDataManager>.Instance.SaveData.CharInfoList;
 
-            foreach (var monster in allMonsters)
+            foreach (var characterInfo in characterInfos)
             {
-                if (monster.Ow && this.characterIDs.Contains(monster.Id))
+                if (characterInfo.Ow && this.characterIDs.Contains(characterInfo.Id))
                 {
                     _count++;    
                 }

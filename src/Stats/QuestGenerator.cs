@@ -57,12 +57,12 @@ namespace Stats
         
             // Random shuffle by ordering on random keys.
             var rand = new System.Random();
-            var nextIndex = _questDifficulty[targetDifficulty]
+            var nextQuestName = _questDifficulty[targetDifficulty]
                 .Where(i => !exclude.Contains(i))
                 .OrderBy(x => rand.Next())
                 .First();
 
-            DailyQuestListItem nextQuest = _questMasterlist[nextIndex];
+            DailyQuestListItem nextQuest = _questMasterlist[nextQuestName];
             return nextQuest;
         }
     }

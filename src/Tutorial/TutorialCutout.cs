@@ -33,8 +33,8 @@ namespace Tutorial {
             material.SetFloat("_CircleScaleY", screenScale.y);
         }
 
-        public void SetCutout (float width) {
-            material.SetFloat("_CircleCutoutRadius", width);
+        public void SetCutout (float radius) {
+            material.SetFloat("_CircleCutoutRadius", radius);
         }
 
         /// <summary>

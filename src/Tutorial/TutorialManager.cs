@@ -61,7 +61,7 @@ namespace Tutorial {
             if (!IsTutorialFinished ()){
                 SingletonBehaviour<TutorialManager>.Instance.TryLoadGachaTutorial();
                 if (GameDataManager.Instance.ShouldShowRivrTutorial){
-                    SingletonBehaviour<TutorialManager>.Instance.TryLoadRivrTutorialWithDays();
+                    SingletonBehaviour<TutorialManager>.Instance.TryLoadRivrTutorialWithGamesPlayed();
 
                     // The flag is cleared even when the games-played threshold keeps the rivr
                     // tutorial from loading.
@@ -77,7 +77,7 @@ namespace Tutorial {
         /// <summary>
         /// Order is ingame, then gacha, then rivr, each unlocking once the earlier key is saved.
         /// </summary>
-        public bool ShouldShowRivrTutorialWithDaysPlayed () {
+        public bool ShouldShowRivrTutorialWithGamesPlayed () {
             return ShouldShowRivrTutorial() && SingletonBehaviour<PlayerDataManager>.Instance.GetTotalGamesPlayedCount() >= Balance.TUTORIAL_RIVR_GAMES_UNTIL;
         }
 
@@ -140,7 +140,7 @@ namespace Tutorial {
             }
         }
 
-        public bool TryLoadRivrTutorialWithDays () {
+        public bool TryLoadRivrTutorialWithGamesPlayed () {
             if (testMode) {
                 return false;
             }
@@ -150,7 +150,7 @@ namespace Tutorial {
                 return false;
             }
 
-            if (ShouldShowRivrTutorialWithDaysPlayed()) {
+            if (ShouldShowRivrTutorialWithGamesPlayed()) {
                 LoadTutorialData(rivrTutorial);
                 return true;
             } else {

@@ -133,7 +133,7 @@ namespace Daldedor.MapGeneration
             // Add the next zone in front
             if (boatZPosition + spawnAheadDistance > frontDistance)
             {
-                GetNextSlice();
+                SpawnNextSlice();
             }
 
             // At most one slice is culled per frame; the nested check adds rearCullDelta of slack
@@ -150,13 +150,13 @@ namespace Daldedor.MapGeneration
             animator.SetPosition(boatZPosition);
         }
 
-        public void GetNextSlice()
+        public void SpawnNextSlice()
         {
             // The first call after a reset has remainingSlices at 0, so it always pulls the first
             // queued area.
             if (remainingSlices <= 0)
             {
-                GetNextArea();
+                AdvanceToNextArea();
             }
 
             // The count passed is the count before decrementing, so 1 means this is the area's
@@ -263,7 +263,7 @@ namespace Daldedor.MapGeneration
             }
         }
 
-        public void GetNextArea()
+        public void AdvanceToNextArea()
         {
             currentArea = areaQueue[0];
             areaQueue.RemoveAt(0);

@@ -30,9 +30,9 @@ namespace Daldedor.Powerups
             Lanretor.Events.EventManager.Instance.TriggerEvent(new GameAddCurrentCoins(coinValue));
             // The burst is taken from the recycler by key and parented to boatRoot at its origin
             // so it follows the boat.
-            var ps = Lanretor.Recycler.ObjectRecycler.Instance.Spawn(this.trickBurstString);
-            ps.transform.SetParent(boat.boatRoot);
-            ps.transform.localPosition = Vector3.zero;
+            var burst = Lanretor.Recycler.ObjectRecycler.Instance.Spawn(this.trickBurstString);
+            burst.transform.SetParent(boat.boatRoot);
+            burst.transform.localPosition = Vector3.zero;
         }
 
     }

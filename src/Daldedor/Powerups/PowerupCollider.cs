@@ -9,14 +9,14 @@ namespace Daldedor.Powerups
 
         protected virtual void OnTriggerEnter(Collider collider)
         {
-            PowerupCollector boat = collider.GetComponent<PowerupCollector>();
-            if (boat != null)
+            PowerupCollector collector = collider.GetComponent<PowerupCollector>();
+            if (collector != null)
             {
                 // A fresh prefab is created on each contact, and its PowerupItem applies the
                 // effect to the collecting boat's Boat.
                 GameObject item = Instantiate(powerupPrefab);
                 PowerupItem power = item.GetComponent<PowerupItem>();
-                power.ApplyPowerup(boat.boat);
+                power.ApplyPowerup(collector.boat);
 
                 // When this is false the pickup stays, so every later contact grants the powerup
                 // again.

@@ -1153,17 +1153,17 @@ namespace Lanretor.PlayFab
 		/// </summary>
 		public void FetchProfilePicture(PlayFabFacebookScore socialScore, int width, int height, Action<PlayFabManager, Texture2D> resultCallback = null, Action<PlayFabManager, string> errorCallback = null)
 		{
-			string paperDirectoryPath = Application.temporaryCachePath + "/ProfilePictures";
+			string pictureDirectoryPath = Application.temporaryCachePath + "/ProfilePictures";
 			
 			//Create file image directory if it doesn't exist
-			if (!Directory.Exists(paperDirectoryPath))
+			if (!Directory.Exists(pictureDirectoryPath))
 			{
-				Directory.CreateDirectory(paperDirectoryPath);
+				Directory.CreateDirectory(pictureDirectoryPath);
 			}
 			
 			// The cache key includes the size, so each requested width and height is stored as its
 			// own file.
-			string filePath = paperDirectoryPath + "/" + socialScore.playFabId + "_" + width + "x" + height + ".png";
+			string filePath = pictureDirectoryPath + "/" + socialScore.playFabId + "_" + width + "x" + height + ".png";
 			
 			//If the profile picture file exists, check its creation date to see if it needs refreshing
 			if (File.Exists(filePath))
@@ -1207,15 +1207,15 @@ namespace Lanretor.PlayFab
 		/// </summary>
 		public void FetchProfilePicture(string playFabId, int width, int height, Action<PlayFabManager, Texture2D> resultCallback = null, Action<PlayFabManager, string> errorCallback = null)
 		{
-			string paperDirectoryPath = Application.temporaryCachePath + "/ProfilePictures";
+			string pictureDirectoryPath = Application.temporaryCachePath + "/ProfilePictures";
 
 			//Create file image directory if it doesn't exist
-			if (!Directory.Exists(paperDirectoryPath))
+			if (!Directory.Exists(pictureDirectoryPath))
 			{
-				Directory.CreateDirectory(paperDirectoryPath);
+				Directory.CreateDirectory(pictureDirectoryPath);
 			}
 
-			string filePath = paperDirectoryPath + "/" + playFabId + "_" + width + "x" + height + ".png";
+			string filePath = pictureDirectoryPath + "/" + playFabId + "_" + width + "x" + height + ".png";
 
 			//If the profile picture file exists, check its creation date to see if it needs refreshing
 			if (File.Exists(filePath))

@@ -58,8 +58,8 @@ public class MeshOperations
 		        Copy(ref uvs, m.uv, uvCurrentSize, m.uv.Length,
 		            k => 
 					{ 
-                       Vector2 re = k * scale + offset;
-						return new Vector2(Mathf.Clamp01(re.x), Mathf.Clamp01(re.y)); 
+                       Vector2 scaledUv = k * scale + offset;
+						return new Vector2(Mathf.Clamp01(scaledUv.x), Mathf.Clamp01(scaledUv.y)); 
 					});
 		        
 		        vertCurrentSize += m.vertexCount;
@@ -122,8 +122,8 @@ public class MeshOperations
 				Copy(ref uvs, m.uv, uvCurrentSize, m.uv.Length,
 				     k => 
 					{ 
-						Vector2 re = (k * scale) + offset;
-						return new Vector2(Mathf.Clamp01(re.x), Mathf.Clamp01(re.y)); 
+						Vector2 scaledUv = (k * scale) + offset;
+						return new Vector2(Mathf.Clamp01(scaledUv.x), Mathf.Clamp01(scaledUv.y)); 
 					});
 				
 				vertCurrentSize += m.vertexCount;

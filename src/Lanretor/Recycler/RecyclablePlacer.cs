@@ -82,8 +82,8 @@ namespace Lanretor.Recycler
             if (instance != null)
             {
                 // Returns the spawned object to its pool when the placer goes away.
-                Recyclable recycler = instance.GetComponent<Recyclable>();
-                recycler.Return();
+                Recyclable recyclable = instance.GetComponent<Recyclable>();
+                recyclable.Return();
             }
         }
 

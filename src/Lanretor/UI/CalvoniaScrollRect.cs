@@ -44,11 +44,11 @@ namespace Lanretor.UI
 			}
 		}
 
-		public static void RegisterScrollRect(string key, CalvoniaScrollRect button)
+		public static void RegisterScrollRect(string key, CalvoniaScrollRect scrollRect)
 		{
 			// Only the first scroll rect under a key is kept.
 			if(!activeScrollList.ContainsKey(key)) {
-				activeScrollList.Add(key, button);
+				activeScrollList.Add(key, scrollRect);
 			}
 		}
 

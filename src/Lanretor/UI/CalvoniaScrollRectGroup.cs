@@ -57,11 +57,11 @@ namespace Lanretor.UI
 			return null;
 		}
 
-		public void ChangeAllButtonValues(int change)
+		public void ChangeAllLockCounts(int change)
 		{
 			for (int i = 0; i < scrollRects.Length; i++) {
-				CalvoniaScrollRect btn = scrollRects[i];
-				btn.UpdateLockCount(change);
+				CalvoniaScrollRect scrollRect = scrollRects[i];
+				scrollRect.UpdateLockCount(change);
 			}
 		}
 
@@ -79,7 +79,7 @@ namespace Lanretor.UI
 				if(table.ContainsKey("ALL")) {
 					var isActive = (bool)table["ALL"];
 					int change = isActive ? -1 : 1;
-					ChangeAllButtonValues(change);
+					ChangeAllLockCounts(change);
 				}
 				foreach(string key in table.Keys) {
 					if(key == "ALL") {
@@ -88,9 +88,9 @@ namespace Lanretor.UI
 					// Each value must be a boxed bool.
 					var isActive = (bool)table[key];
 					int change = isActive ? -1 : 1;
-					var btn = ScrollRectForKey(key);
-					if(btn != null) {
-						btn.UpdateLockCount(change);
+					var scrollRect = ScrollRectForKey(key);
+					if(scrollRect != null) {
+						scrollRect.UpdateLockCount(change);
 					}
 				}
 			}

@@ -40,14 +40,14 @@ namespace Lanretor.Util {
 		/// <param name="name">Name.</param>
         public GameObject CreateChildIfNotExists(string name)
         {
-            Transform mapNode = transform.Find(name);
-            if(mapNode == null)
+            Transform existingChild = transform.Find(name);
+            if(existingChild == null)
             {
                 // The new child is created under this transform. Only a direct child name or a
                 // path is matched by Find.
                 return new GameObject(name){ transform = { parent = transform} };
             }
-            return mapNode.gameObject;
+            return existingChild.gameObject;
         }
         #endregion
         #region INPUT
