@@ -46,7 +46,7 @@ public class CharacterSelectItem : RMScrollableItem<CharacterData>
 		{
 			Destroy(characterModel);
 		}
-		characterModel = Instantiate(data.shopPrefab, transform) as GameObject;
+		characterModel = Instantiate(data.shopPrefab, transform);
 		characterModel.transform.localScale = modelScaleUnselected;
 		// Per-character offsets are added to the shared positions for the selected and unselected
 		// states.

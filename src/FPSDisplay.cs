@@ -34,7 +34,6 @@ public class FPSDisplay : MonoBehaviour
     {
         // At a smoothed 0.0167 s per frame this shows 60.
         int fps = Mathf.RoundToInt(1.0f / deltaTime);
-       string text = fps.ToString();
-       GUI.Label(rect, text, style);
+       GUI.Label(rect, fps.ToString(), style);
     }
 }

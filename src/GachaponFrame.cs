@@ -665,7 +665,7 @@ public class GachaponFrame : ScalingFrame {
 
 				// Snapshot taken before the roll is recorded, so PiggyCoinGain counts up from the
 				// pre-prize value.
-				SingletonBehaviour<GameManager>.Instance.piggyCoinsBeforeGain = (int)SingletonBehaviour<PlayerDataManager>.Instance.GetPigCoins();
+				SingletonBehaviour<GameManager>.Instance.piggyCoinsBeforeGain = SingletonBehaviour<PlayerDataManager>.Instance.GetPigCoins();
 				piggyCoinText.text = SingletonBehaviour<GameManager>.Instance.piggyCoinsBeforeGain.ToString();
 
 				CharacterSkinRarityItem prize;

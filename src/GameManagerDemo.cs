@@ -203,8 +203,7 @@ public class GameManagerDemo : BaseBehaviour, IPlayFabGiftDelegate, IPlayFabSync
 
 	public void ShowCustomImageAd ()
 	{
-		PlayFabAdManager playFabAdManager = PlayFabAdManager.Instance;
-		playFabAdManager.FetchImageAd ((m_lambda, imageAd) => {
+		PlayFabAdManager.Instance.FetchImageAd ((m_lambda, imageAd) => {
 			Texture2D texture = imageAd.image;
 			ad.sprite = Sprite.Create(texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0, 0));
 		}, null);
@@ -342,9 +341,8 @@ public class GameManagerDemo : BaseBehaviour, IPlayFabGiftDelegate, IPlayFabSync
 			duration = 1000
 		});
 
-		DeltaDNAManager deltaDNAManager = DeltaDNAManager.Instance;
 		// Sends the five events queued above at once rather than waiting for the regular upload.
-		deltaDNAManager.UploadQueuedEvents ();
+		DeltaDNAManager.Instance.UploadQueuedEvents ();
 	}
 
 	public void PurchaseTest ()

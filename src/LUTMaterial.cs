@@ -68,8 +68,7 @@ public class LUTMaterial
     public bool ValidDimensions(Texture2D tex2d)
     {
         if (!tex2d) return false;
-        int h = tex2d.height;
-        if (h != Mathf.FloorToInt(Mathf.Sqrt(tex2d.width)))
+        if (tex2d.height != Mathf.FloorToInt(Mathf.Sqrt(tex2d.width)))
         {
             return false;
         }

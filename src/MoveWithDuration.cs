@@ -27,8 +27,7 @@ public class MoveWithDuration : MonoBehaviour {
 			delay -= Time.deltaTime;
 			return;
 		}
-		float deltaTime = Time.fixedDeltaTime;
-		currentTime += deltaTime;
+		currentTime += Time.fixedDeltaTime;
 		// For example, 0.5 s elapsed with a 2 s duration gives 0.25 of the way; a zero duration
 		// jumps straight to the end.
 		float lerpTime = Mathf.Clamp01(currentTime / duration);

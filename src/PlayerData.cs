@@ -377,9 +377,7 @@ public class PlayerData : PlayFabData
 
             foreach (var data in GameDataManager.Instance.CharacterList.GetAll())
             {
-                RivrData rivrData = new RivrData();
-
-                this._rivrDic.Add(data.key, rivrData);
+                this._rivrDic.Add(data.key, new RivrData());
             }
         }
         else
@@ -388,8 +386,7 @@ public class PlayerData : PlayFabData
             {
                 if (this._rivrDic.ContainsKey(data.key) == false)
                 {
-                    RivrData rivrData = new RivrData();
-                    this._rivrDic.Add(data.key, rivrData);
+                    this._rivrDic.Add(data.key, new RivrData());
                 }
             }
         }
@@ -506,9 +503,7 @@ public class PlayerData : PlayFabData
 
             foreach (var data in GameDataManager.Instance.CharacterList.GetAll())
             {
-                RivrData rivrData = new RivrData();
-
-                this._rivrDic.Add(data.key, rivrData);
+                this._rivrDic.Add(data.key, new RivrData());
             }
         }
 

@@ -1016,8 +1016,6 @@ public static class RMAnalyticsHelper
 
         data.characterID = structure.key;
 
-        CharacterData character = CurrentCharacterSelected();
-
         data.characterRarity = RarityClass.FromCharacterRarity(structure.rarity);
 
         data.isTrial = SingletonBehaviour<PlayerDataManager>.Instance.IsRunningTrial();
@@ -1094,8 +1092,6 @@ public static class RMAnalyticsHelper
 
     public static void OnPromoBundlePurchased(string characterID, string skinID, ShopItemPurchaseLocation gameLocation, bool discounted, Product unityProduct)
     {
-        CharacterData characterStructureData = GameDataManager.Instance.CharacterList.CharacterDataForKey(characterID);
-
         // Only the shared player stats, location and discount flag are set here; characterID and
         // skinID are not added to the event.
         OnPromoBundlePurchased(new PromoBundlePurchasedData(unityProduct)

@@ -30,8 +30,7 @@ public class RMGiftManager : SingletonBehaviour<RMGiftManager>, IPlayFabGiftDele
 
     public string GetGiftJSON()
     {
-        var json = PlayFabSimpleJson.SerializeObject(SingletonBehaviour<PlayerDataManager>.Instance.SaveData.GiftDataList);
-        return json;
+        return PlayFabSimpleJson.SerializeObject(SingletonBehaviour<PlayerDataManager>.Instance.SaveData.GiftDataList);
     }
 
     void Start()

@@ -44,8 +44,7 @@ public class RMPromoManager : SingletonBehaviour<RMPromoManager>, IPlayFabPromoD
 
     public string GetPromoJSON()
     {
-        var json = PlayFabSimpleJson.SerializeObject(SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PromoDataList);
-        return json;
+        return PlayFabSimpleJson.SerializeObject(SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PromoDataList);
     }
 
     void Start()

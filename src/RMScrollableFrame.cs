@@ -73,8 +73,7 @@ public class RMScrollableFrame<T> : ScrollableFrame<T> where T : UnityEngine.Obj
 
 	protected override ScrollableItem CreateScrollableItemForIndex(EnhancedScroller scroller, int dataIndex, int cellIndex)
 	{
-		RMScrollableItem<T> item = base.CreateScrollableItemForIndex(scroller, dataIndex, cellIndex) as RMScrollableItem<T>;
-		return item;
+		return base.CreateScrollableItemForIndex(scroller, dataIndex, cellIndex) as RMScrollableItem<T>;
 	}
 
 	/// <summary>
@@ -92,7 +91,7 @@ public class RMScrollableFrame<T> : ScrollableFrame<T> where T : UnityEngine.Obj
 	protected override void ScrollScrolled(EnhancedScroller scroller, Vector2 val, float scrollPosition)
 	{
 		float scrollTarget = scroller.transform.position.x;
-		SmallList<EnhancedScrollerCellView> cells = ((RMEnhancedScroller)((object)(scroller))).ActiveCells();
+		SmallList<EnhancedScrollerCellView> cells = ((RMEnhancedScroller)scroller).ActiveCells();
 
 		// The sentinel is far larger than any on-screen distance. Every active item is resized,
 		// not only the nearest.
@@ -102,7 +101,7 @@ public class RMScrollableFrame<T> : ScrollableFrame<T> where T : UnityEngine.Obj
 		{
 			if (cells[cellCount] is RMScrollableItem<T>)
 			{
-				RMScrollableItem<T> item = (RMScrollableItem<T>)((object)(cells[cellCount]));
+				RMScrollableItem<T> item = (RMScrollableItem<T>)cells[cellCount];
 				if (item != null)
 				{
 					float dist = RecalculateModelSize(item);
@@ -168,7 +167,7 @@ public class RMScrollableFrame<T> : ScrollableFrame<T> where T : UnityEngine.Obj
 		{
 			if (cells[cellCount] is RMScrollableItem<T>)
 			{
-				RMScrollableItem<T> item = (RMScrollableItem<T>)((object)(cells[cellCount]));
+				RMScrollableItem<T> item = (RMScrollableItem<T>)cells[cellCount];
 				if (item != null)
 				{
 					item.RecheckCentered();

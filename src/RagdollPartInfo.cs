@@ -25,7 +25,6 @@ public class RagdollPartInfo {
 	/// </summary>
 	public RagdollPartInfo Copy()
 	{
-		var info = new RagdollPartInfo(key, primarySearch);
-		return info;
+		return new RagdollPartInfo(key, primarySearch);
 	}
 }

@@ -47,8 +47,7 @@ public class RivrDataManager : SingletonBehaviour<RivrDataManager>{
 				}else{
 					level --; //since the 0th element is empty.
 				}
-				RivrUpgradeLevelData lvlData = urd.levelData[level];
-				return lvlData.upgradeValue;
+				return urd.levelData[level].upgradeValue;
 			}
 		}
 		return 0;

@@ -107,9 +107,7 @@ public class RivrFrame : ScalingFrame, IRivrItemSelect {
 	public void ComputeForCoinsToCollect()
 	{
 		// Redrawn every frame with "n0", e.g. 12345.6 shows as "12,346" under an English culture.
-		double revenueAmount = 0;
-		revenueAmount += RivrDataManager.Instance.GetCoinsToCollect();
-		revenueText.text = "" + revenueAmount.ToString("n0") + "";
+		revenueText.text = RivrDataManager.Instance.GetCoinsToCollect().ToString("n0");
 	}
 
 	public void UpdateCollectButton()

@@ -65,7 +65,7 @@ public class RivrUpgradeFrame : ScalingFrame, IRivrUpgradeSelect
 		
 		foreach(RivrUpgradeData data in rivrUpgradeList.GetRivrUpgradeList())
 		{
-			GameObject newItemObj = GameObject.Instantiate(rivrUpgradeItemPrefab, container) as GameObject;
+			GameObject newItemObj = GameObject.Instantiate(rivrUpgradeItemPrefab, container);
 		
 			RivrUpgradeItem newUpgradeItem = newItemObj.GetComponent<RivrUpgradeItem>();
 			

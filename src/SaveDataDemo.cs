@@ -88,8 +88,7 @@ public class SaveDataDemo : PlayFabData
 	
 	public void SetPowerUp (int powerUpNumber, int value)
 	{
-		EncryptedInt powerUpQty = _powerUps [powerUpNumber];
-		powerUpQty.Value = value;
+		_powerUps [powerUpNumber].Value = value;
 	}
 	
 	public bool IsMusicEnabled {
@@ -214,8 +213,7 @@ public class SaveDataDemo : PlayFabData
 		
 		int i = 0;
 		foreach (string character in list) {
-			FieldDataDemo fieldData = _characters [i];
-			fieldData.Deserialize (character);
+			_characters [i].Deserialize (character);
 			i++;
 		}
 	}

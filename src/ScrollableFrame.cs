@@ -121,8 +121,7 @@ public class ScrollableFrame<T> : ScalingFrame, IEnhancedScrollerDelegate {
 			return CreateScrollableItemForIndex (scroller, dataIndex, cellIndex);
 		}
 		else {
-			EnhancedScrollerCellView cellView = scroller.GetCellView(emptyPrefab.GetComponent<EnhancedScrollerCellView>());
-			return cellView;
+			return scroller.GetCellView(emptyPrefab.GetComponent<EnhancedScrollerCellView>());
 		}
 	}
 

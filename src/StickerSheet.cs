@@ -125,8 +125,6 @@ public class StickerSheet : MonoBehaviour
 
         if (stickerPanel.activeSelf)
         {
-            RectTransform _cutoffRect = transform as RectTransform;
-
             // Every button under the pointer is tested, so if buttons overlap, each one spawns a
             // sticker and the last one becomes dragSprite.
             foreach (StickerButton _btn in imageSheet)

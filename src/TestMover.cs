@@ -155,9 +155,7 @@ public class TestMover : MonoBehaviour
 
             // When testAngle is 0 the heading is already inside the limit, so the ratio is 1.
             ratio = testAngle == 0f ? 1f : Mathf.Abs(clampedAngle / testAngle);
-            var newDirection = Vector3.Slerp(Vector3.forward, boatDirection, ratio);
-
-            boatDirection = newDirection;
+            boatDirection = Vector3.Slerp(Vector3.forward, boatDirection, ratio);
             var newRotation = Quaternion.LookRotation(boatDirection, Vector3.up);
 
             transform.rotation = Quaternion.RotateTowards(body.rotation, newRotation, rotationSpeed * Time.deltaTime);
@@ -179,8 +177,7 @@ public class TestMover : MonoBehaviour
         // The counter tracks overlapping triggers, so the object counts as grounded while at least
         // one overlap is still open.
         isGrounded = collisionCount > 0;
-        var color = isGrounded ? Color.blue : Color.yellow;
-        groundedRenderer.material.color = color;
+        groundedRenderer.material.color = isGrounded ? Color.blue : Color.yellow;
     }
 
     public void OnTriggerEnter(Collider other)

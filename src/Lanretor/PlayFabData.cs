@@ -126,8 +126,7 @@ namespace Lanretor
 
 			public virtual Dictionary<string,string> GetHashableUserData()
 			{
-				var output = new Dictionary<string, string>();
-				return output;
+				return new Dictionary<string, string>();
 			}
 
 			/// <summary>

@@ -400,8 +400,7 @@ namespace NorriZo {
 			CurrentFrame.needsMinimize = false;
 			Frame frame = PrefabInstanceForKey<Frame>("watchadcontinue");
 			Show(frame);
-			WatchAdContinueFrame watchAdFrame = frame.GetComponent<WatchAdContinueFrame>();
-			return watchAdFrame;
+			return frame.GetComponent<WatchAdContinueFrame>();
 		}
 
 		public void ShowWatchAdQuest()
@@ -458,7 +457,6 @@ namespace NorriZo {
 			CurrentFrame.needsMinimize = false;
 			Frame frame = PrefabInstanceForKey<Frame>("resetdatamodal");
 			Show(frame);
-			ResetDataModal resetDataModalFrame = frame.GetComponent<ResetDataModal>();
 		}
 
 		public void PushFrame(string frameKey)

@@ -197,8 +197,7 @@ namespace Stats
                         iapsPurchased = PlayerDataManager.Instance.GetInAppsBoughtQuantity(),
                         rewardedAdsViewed = PlayerDataManager.Instance.GetRewardedAdsViewCount()
                     });
-                    var notif = new AchievementNotification(Localizer.GetText(_name));
-                    NotificationManager.Instance.Push(notif);
+                    NotificationManager.Instance.Push(new AchievementNotification(Localizer.GetText(_name)));
                     _completionNotified = true;
                     PlayerDataManager.Instance.SetAchievementCompletionNotified(_id, _completionNotified);
                 }

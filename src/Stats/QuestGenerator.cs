@@ -62,8 +62,7 @@ namespace Stats
                 .OrderBy(x => rand.Next())
                 .First();
 
-            DailyQuestListItem nextQuest = _questMasterlist[nextQuestName];
-            return nextQuest;
+            return _questMasterlist[nextQuestName];
         }
     }
 }

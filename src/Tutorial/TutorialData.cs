@@ -55,8 +55,7 @@ namespace Tutorial {
                     // The target state key must exist in statesDict, or the indexer throws
                     // KeyNotFoundException.
                     TutorialState state = statesDict[navAction];
-                    int newIndex = tutorialStates.IndexOf(state);
-                    currentIndex = newIndex;
+                    currentIndex = tutorialStates.IndexOf(state);
                     LoadState();
                 }
             }

@@ -207,8 +207,7 @@ namespace Tutorial {
         }
 
         public void OnEnable () {
-            EventManager eventManager = SingletonBehaviour<EventManager>.Instance;
-            eventManager.AddListener<UniversalEvents.LoadingScreenEnded>(DidHideLoading);
+            SingletonBehaviour<EventManager>.Instance.AddListener<UniversalEvents.LoadingScreenEnded>(DidHideLoading);
         }
 
         public void OnDisable () {

@@ -44,14 +44,7 @@ namespace Daldedor.MapGeneration
         }
       }
 
-      var returnSlice = randomizer.GetOne();
-
-      if (returnSlice != null)
-      {
-        return returnSlice;
-      }
-
-      return null;
+      return randomizer.GetOne();
     }
 
     public void AddSlice(GameObject prefab)

@@ -46,8 +46,7 @@ namespace Daldedor.Powerups
             this.collector.ActivateMagnetPowerup(new Vector3(magnetScale, magnetScale, magnetScale));
             AudioManager.Instance.PlaySFX(AudioId.PowerUpMagnet);
 
-            var recycler = ObjectRecycler.Instance;
-            var effectsObject = recycler.Spawn(this._effectsKey);
+            var effectsObject = ObjectRecycler.Instance.Spawn(this._effectsKey);
             this._effects = effectsObject.GetComponent<ParticleGroup>();
 
             // On an empty group the spawned object stays out and _magnetEffect stays null, which
@@ -82,8 +81,7 @@ namespace Daldedor.Powerups
             // Reparenting back first keeps the pooled group whole for its next spawn.
             this._magnetEffect.transform.SetParent(this._effects.transform, false);
 
-            var recycler = ObjectRecycler.Instance;
-            recycler.Despawn(this._effects.gameObject);
+            ObjectRecycler.Instance.Despawn(this._effects.gameObject);
 
             // Clearing the references keeps a later stop from despawning the same object twice.
             this._effects = null;

@@ -127,9 +127,7 @@ namespace Lanretor.Data
 					return null;
 				}
 
-				SaveData dataObject = (SaveData)Activator.CreateInstance (Type.GetType (file.type));
-
-				return dataObject;
+				return (SaveData)Activator.CreateInstance (Type.GetType (file.type));
 			}
 			return null;
 		}

@@ -193,8 +193,7 @@ namespace Lanretor.NorriZo
 		private float Truncate(float value, int digits) 
 		{
 			double mult = Math.Pow(10.0, digits);
-			double result = Math.Truncate( mult * value ) / mult;
-			return (float)result;
+			return (float)(Math.Truncate( mult * value ) / mult);
 		}
 
 

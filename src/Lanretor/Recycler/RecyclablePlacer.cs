@@ -46,7 +46,7 @@ namespace Lanretor.Recycler
 				GameObject obj = recycler.FindPrefab(prefabKey);
 				if (obj != null)
 				{
-					instance = (GameObject)Instantiate(obj);
+					instance = Instantiate(obj);
                     instance.GetComponent<Recyclable>().placer = this;
                     instance.transform.SetParent(transform);
 					instance.transform.localPosition = Vector3.zero;

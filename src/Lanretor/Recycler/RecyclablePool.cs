@@ -47,7 +47,7 @@ namespace Lanretor.Recycler
 			for (int i = 0; i < preloadCount; i++)
 			{
     			// Create a fresh prefab
-        		GameObject obj = GameObject.Instantiate(prefabObject) as GameObject;
+        		GameObject obj = GameObject.Instantiate(prefabObject);
         		// Names carry an index, e.g. key "Coin" gives "Coin0", "Coin1"…
         		obj.name = prefabName + i.ToString();
                 
@@ -94,7 +94,7 @@ namespace Lanretor.Recycler
 				return objectsList.Pop();
 			}
 			// An empty stack creates a new instance, so Get never waits for a return.
-			return GameObject.Instantiate(prefabObject) as GameObject;
+			return GameObject.Instantiate(prefabObject);
 		}
 
 		void Push(GameObject obj)

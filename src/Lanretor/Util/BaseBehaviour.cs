@@ -284,9 +284,7 @@ namespace Lanretor.Util {
 		#region Tasks
 		public Task ScheduleTask(IEnumerator coroutine) {
 			// Passes true as the third argument to Task along with this behaviour.
-			var task = new Task(this, coroutine, true);
-
-            return task;
+			return new Task(this, coroutine, true);
 		}
 		#endregion
 
