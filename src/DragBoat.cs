@@ -64,7 +64,7 @@ public class DragBoat : Boat
 	/// Minimum seconds between jumps, measured in unscaled time so a paused or slowed timescale
 	/// does not shorten it.
 	/// </summary>
-	private float _jumpInterval = 1.0f;
+	private float _jumpInterval = DEFAULT_JUMP_INTERVAL;
 	private int _localTrickAmount = DEFAULT_TRICK_COINS;
 
 	public CharacterFaceSwitcher switcher;

@@ -362,7 +362,7 @@ namespace Stats
 					_achievementTallies.Add(listItemTally.tallyID, newTally);
 					// Tally trackers get a target of -1, the ignore-condition value, so their
 					// counts are never capped.
-					InitializeTracker(listItemTally.tracker, GetTrigger(newTally, listItemTally.tracker.TriggerType), listItemTally.mainTrigger, -1);
+					InitializeTracker(listItemTally.tracker, GetTrigger(newTally, listItemTally.tracker.TriggerType), listItemTally.mainTrigger, StatTracker.IGNORE_CONDITION_VALUE);
 				}
 				_achievementTallies[listItemTally.tallyID].RegisterListener(newAchievement);
 			}
