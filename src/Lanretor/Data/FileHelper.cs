@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
@@ -185,6 +187,7 @@ namespace Lanretor.Data
 					using (FileStream fileStream = File.Open(filePath, FileMode.Open))
 					{
 						BinaryFormatter formatter = new BinaryFormatter();
+						formatter.Binder = new DataFileBinder();
 						loadedObj = formatter.Deserialize(fileStream);
 					}
 					if (loadedObj != null && resultCallback != null) resultCallback (true, loadedObj, "Success");
@@ -305,6 +308,40 @@ namespace Lanretor.Data
 		
 
 		#region Helpers
+
+		/// <summary>
+		/// Lets a loaded file make only what the game's data files hold: the game's own types, plain
+		/// values, and lists and dictionaries of them with the framework's equality comparer that a
+		/// dictionary keeps. A file that names any other type does not load.
+		/// </summary>
+		private sealed class DataFileBinder : SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName);
+				if (type == null || !IsDataType(type))
+				{
+					throw new SerializationException("Not a type of the game's data: " + typeName);
+				}
+				return type;
+			}
+
+			private static bool IsDataType(Type type)
+			{
+				if (!type.IsGenericType)
+				{
+					return type.IsPrimitive || type.IsEnum || type == typeof(string) || type.Assembly == typeof(SaveData).Assembly;
+				}
+				Type[] arguments = type.GetGenericArguments();
+				foreach (Type argument in arguments)
+				{
+					if (!IsDataType(argument)) return false;
+				}
+				Type definition = type.GetGenericTypeDefinition();
+				return definition == typeof(List<>) || definition == typeof(Dictionary<,>) || definition == typeof(KeyValuePair<,>)
+					|| (arguments.Length == 1 && type.BaseType == typeof(EqualityComparer<>).MakeGenericType(arguments) && type.Assembly == typeof(List<>).Assembly);
+			}
+		}
 		
 		private static void CreateDirectoryIfNotExists(string directoryPath, Action<bool, string> resultCallback)
 		{
