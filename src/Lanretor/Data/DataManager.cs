@@ -153,9 +153,10 @@ namespace Lanretor.Data
 			var file = dataFiles [slotNumber];
 
 			if (file != null) {
-				// Deletes only the main file; the cached .lss and .lsl backups stay and can be
-				// loaded as fallbacks.
+				// The cached .lss and .lsl backups go too, or a load would fall back to them.
 				FileHelper.DeleteData (DirectoryType.PersistentData, file.directory, file.fileName);
+				FileHelper.DeleteData (DirectoryType.TemporaryCache, file.directory, file.fileName + ".lss");
+				FileHelper.DeleteData (DirectoryType.TemporaryCache, file.directory, file.fileName + ".lsl");
 			}
 
 			if (callback != null) {
