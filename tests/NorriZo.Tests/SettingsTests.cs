@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using Common.Audio;
 using Lanretor.Data;
 using Lanretor.PlayFab;
@@ -88,7 +89,8 @@ namespace NorriZo.Tests
         }
 
         // The main file, its copy before each save (.lss) and the copy of the last good load (.lsl); a damaged
-        // main file is recovered from .lss without spoiling .lsl, then from .lsl, then new data is made.
+        // main file is recovered from .lss without spoiling .lsl, then from .lsl, then new data is made. A file
+        // that holds another program's type does not load; a deleted slot takes its backups with it.
         [Fact]
         public void DamagedSaveIsRecoveredAndTheLastGoodLoadKept()
         {
@@ -108,7 +110,21 @@ namespace NorriZo.Tests
             manager = LoadAlone();
             Assert.Contains("TUT_INITIAL", ((PlayerData)manager.GetSaveData(0)).PlayerInfo.TutorialKeys);
 
+            using (FileStream other = File.Create(main))
+            {
+                new BinaryFormatter().Serialize(other, new System.Version(1, 2));
+            }
+            bool loaded = true;
+            FileHelper.LoadBinaryData(DirectoryType.PersistentData, "Save", "PlayerData.dat", (success, data, message) => loaded = success);
+            Assert.False(loaded);
+
+            // Nothing is left for a load to fall back to.
+            manager.DeleteData(0);
+            Assert.False(File.Exists(main));
+            Assert.Empty(Directory.GetFiles(Path.GetDirectoryName(backup)));
+
             // With the last good load damaged too, the game (offline: no cloud copy) starts on new data.
+            File.WriteAllText(main, "damaged");
             File.WriteAllText(backup + ".lsl", "damaged");
             Assert.StartsWith("[tutorialplay]", Boot(offline: true).Screen());
         }
