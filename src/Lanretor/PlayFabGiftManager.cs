@@ -157,10 +157,10 @@ namespace Lanretor
 						// stays unchanged in that case.
 						lastUpdateTime = currentDate;
 						string giftData;
-						if (data.TryGetValue(titleDataKey, out giftData))
+						if (data.TryGetValue(titleDataKey, out giftData) && Json.Deserialize(giftData) is Dictionary<string, object>)
 						{
-							// The raw JSON is cached as it came from the server, before parsing,
-							// so a bad payload is also cached.
+							// The raw JSON is cached as it came from the server; a value that is no
+							// JSON object is neither cached nor used.
 							FileHelper.SaveBinaryData(DirectoryType.TemporaryCache, cacheDirectory, configFileName, giftData, null);
 							IngestGiftData(giftData);
 							RefreshClaimableGifts(currentDate);

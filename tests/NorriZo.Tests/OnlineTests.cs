@@ -215,6 +215,30 @@ namespace NorriZo.Tests
             Assert.Equal(2500, Data.PlayerInfo.Resources.Coins);
         }
 
+        // Gifts that the server holds as no JSON object are neither offered nor cached, and the next fetch (the
+        // services started again by a Facebook login) asks the server again.
+        [Fact]
+        public void GiftsThatAreNoJsonAreNotCachedAndFetchedAgain()
+        {
+            Player player = Returning(tutorials: 1);
+            player.Quit();
+            string cache = Path.Combine(Application.temporaryCachePath, "Promos", "gifts_config.dat");
+            File.Delete(cache);
+            string titleData = PlayFabServer.TitleDataPath;
+            string file = Path.Combine(Environment.GetEnvironmentVariable("NORRIZO_DATA"), "BadGifts.json");
+            File.WriteAllText(file, "{\"titleData\": {\"Gifts\": \"not json\"}}");
+            Environment.SetEnvironmentVariable("NORRIZO_FACEBOOK_USER", "fb1:Ann Lee");
+            player = Boot(started: () => PlayFabServer.TitleDataPath = file);
+            Assert.DoesNotContain("receivegift", Frames(player));
+            Assert.False(File.Exists(cache));
+
+            PlayFabServer.TitleDataPath = titleData;
+            player.Click("SettingsButton");
+            player.Click("facebookButton");
+            player.Wait(3f);
+            Assert.Contains("receivegift", Frames(player));
+        }
+
         // A paid purchase is validated by PlayFab, granted, and recorded with the bought character's rarity.
         [Fact]
         public void EventsOfABootAPurchaseAndARunAreRecordedWithTheirParameters()
