@@ -764,9 +764,8 @@ public class GameManager : SingletonBehaviour<GameManager> {
 
 			mapSliceManager.LoadDefaultPattern();
 
-			// The current distance is kept as an offset, so the distance reported next carries on
-			// from this value.
-			_currentDistanceOffset = _currentDistance;
+			// A new run's distance starts from zero.
+			_currentDistanceOffset = 0;
 
 			var floorPos = floorTransform.position;
 			floorPos.y = -0.55f;
